@@ -1,0 +1,8 @@
+public interface AI_StateInterface
+{
+	void InitializeState();
+
+	void OnEnterState();
+
+	void OnExitState();
+}

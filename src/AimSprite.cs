@@ -1,0 +1,10 @@
+public enum AimSprite
+{
+	Default,
+	Mineable,
+	Shovelable,
+	Shearable,
+	Bucketable,
+	Macheteable,
+	Choppable
+}

@@ -1,0 +1,7 @@
+public enum AnimatorPropertyType
+{
+	Bool,
+	Float,
+	Trigger,
+	Int
+}

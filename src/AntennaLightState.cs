@@ -1,0 +1,1 @@
+public enum AntennaLightState { Off, Green, Red }

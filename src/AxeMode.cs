@@ -1,0 +1,6 @@
+public enum AxeMode
+{
+	None,
+	Chopping,
+	RemovingBlock
+}

@@ -1,0 +1,11 @@
+public enum Axis
+{
+	X,
+	Y,
+	Z,
+	NX,
+	NY,
+	NZ,
+	All,
+	None
+}

@@ -1,0 +1,10 @@
+using UnityEngine;
+
+public struct BlockQuadHitInfo
+{
+	public bool valid;
+
+	public BlockQuad quad;
+
+	public RaycastHit hit;
+}

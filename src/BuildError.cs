@@ -1,0 +1,11 @@
+public enum BuildError
+{
+	None,
+	PositionOccupied,
+	PositionOccupied_Same,
+	NotStable,
+	NoResources,
+	InMenu,
+	InWater,
+	UnKnown
+}

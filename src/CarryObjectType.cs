@@ -1,0 +1,7 @@
+public enum CarryObjectType
+{
+	None,
+	VarunaBossBarrel,
+	UtopiaCogwheel,
+	UtopiaBox
+}

@@ -1,0 +1,6 @@
+public enum ChaseType
+{
+	Move,
+	MoveLook,
+	MoveLookObstacle
+}

@@ -1,0 +1,5 @@
+public enum CookingRecipeType
+{
+	CookingPot,
+	Juicer
+}

@@ -1,0 +1,15 @@
+public enum CraftingCategory
+{
+	Tools,
+	Other,
+	Resources,
+	Decorations,
+	Equipment,
+	Nothing,
+	FoodWater,
+	Navigation,
+	CreativeMode,
+	Hidden,
+	Weapons,
+	Skin
+}

@@ -1,0 +1,8 @@
+using Fragsurf.Movement;
+using TMPro;
+using UnityEngine;
+using UnityEngine.UI;
+
+public class CreditsBox : MenuBox
+{
+}

@@ -1,0 +1,7 @@
+public enum DisconnectReason
+{
+	None,
+	HostDisconnected,
+	SelfDisconnected,
+	Timeout
+}

@@ -1,0 +1,6 @@
+public enum DomesticStateType
+{
+	Landmark,
+	Raft,
+	Water
+}

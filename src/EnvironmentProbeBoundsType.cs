@@ -1,0 +1,8 @@
+public enum EnvironmentProbeBoundsType
+{
+	Sphere,
+	Cylinder,
+	Box,
+	Collider,
+	Hemisphere
+}

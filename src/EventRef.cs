@@ -1,0 +1,3 @@
+class EventRef {
+
+}

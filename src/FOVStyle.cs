@@ -1,0 +1,5 @@
+public enum FOVStyle
+{
+	CurrentSetting,
+	Default
+}

@@ -1,0 +1,5 @@
+public enum FiringType
+{
+	TYPE_CHARGE,
+	TYPE_CLICK
+}

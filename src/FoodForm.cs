@@ -1,0 +1,6 @@
+public enum FoodForm
+{
+	None,
+	Solid,
+	Fluid
+}

@@ -1,0 +1,7 @@
+public enum FoodType
+{
+	None,
+	SaltWater,
+	Water,
+	Food
+}

@@ -1,0 +1,9 @@
+public enum GameMode
+{
+	Normal,
+	Hardcore,
+	Creative,
+	Easy,
+	None,
+	Peaceful
+}

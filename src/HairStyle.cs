@@ -1,0 +1,10 @@
+public enum HairStyle
+{
+	Bald,
+	Full,
+	Half,
+	CaptainsHat,
+	HeadLight,
+	MayorHat,
+	HeadLightAdvanced
+}

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+internal interface IBlockPlaced
+{
+	void OnBlockPlacedInterface();
+}

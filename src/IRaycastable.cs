@@ -1,0 +1,8 @@
+public interface IRaycastable
+{
+	void OnIsRayed();
+
+	void OnRayEnter();
+
+	void OnRayExit();
+}

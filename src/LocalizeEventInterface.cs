@@ -1,0 +1,4 @@
+internal interface LocalizeEventInterface
+{
+	void OnLocalizeEvent();
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+using Steamworks;
+
+public class NametagToSign : MonoBehaviour
+{
+    private void Start()
+    {
+    }
+}

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class Notification_NoteBook : Notification_Animated
+{
+
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public class PlacementGhost
+{
+	public Transform transform;
+
+	public GameObject prefabObject;
+}

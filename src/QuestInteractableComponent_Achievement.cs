@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class QuestInteractableComponent_Achievement : QuestInteractableComponentBase<QuestInteractable_ComponentData_Achievement>
+{
+
+}

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class QuestInteractableComponent_ChangeMesh : QuestInteractableComponentBase<QuestInteractable_ComponentData_ChangeMesh>
+{
+
+}

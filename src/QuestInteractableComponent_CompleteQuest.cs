@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class QuestInteractableComponent_CompleteQuest : QuestInteractableComponentBase<QuestInteractable_ComponentData_Quest>
+{
+
+}

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class QuestInteractableComponent_Inventory : QuestInteractableComponentBase<QuestInteractable_ComponentData_Inventory>
+{
+
+}

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class QuestInteractableComponent_Light : QuestInteractableComponentBase<LightComponentData>
+{
+
+}

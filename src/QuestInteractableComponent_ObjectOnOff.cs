@@ -1,0 +1,5 @@
+using UnityEngine;
+
+public class QuestInteractableComponent_ObjectOnOff : QuestInteractableComponentBase<QuestInteractable_ComponentData_ObjectOnOff>
+{
+}

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class QuestInteractableComponent_Particles : QuestInteractableComponentBase<QuestInteractable_ComponentData_Particles>
+{
+
+}

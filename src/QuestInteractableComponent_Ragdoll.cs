@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class QuestInteractableComponent_Ragdoll : QuestInteractableComponentBase<QuestInteractable_ComponentData_RagdollComponent>
+{
+
+}

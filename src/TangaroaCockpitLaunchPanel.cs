@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public class TangaroaCockpitLaunchPanel : MonoBehaviour
+{
+	private void Start()
+	{
+	}
+}

@@ -1,0 +1,6 @@
+using UnityEngine;
+using Steamworks;
+
+public class WateringComponent : MonoBehaviour
+{
+}

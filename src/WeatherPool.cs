@@ -1,0 +1,6 @@
+[System.Serializable]
+public class WeatherPool
+{
+    public WeatherPoolType poolType;
+    public Randomizer randomizer;
+}
