@@ -10,7 +10,7 @@ public class AI_State_ButlerBot_Dead : AI_State_Dead
 		if (pickupColliderToReset != null)
 		{
 			pickupColliderToReset.enabled = true;
-			pickupColliderToReset.gameObject.SetActiveSafe(active: true);
+			pickupColliderToReset.gameObject.SetActiveSafe(value: true);
 		}
 	}
 }

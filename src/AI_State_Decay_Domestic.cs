@@ -9,7 +9,7 @@ public class AI_State_Decay_Domestic : AI_State_Decay
 		base.EnterState();
 		if (this.gameObjectToDisable != null)
 		{
-			this.gameObjectToDisable.SetActiveSafe(isActive: false);
+			this.gameObjectToDisable.SetActiveSafe(value: false);
 		}
 	}
    

@@ -84,7 +84,7 @@ public class BiomeZoneManager : MonoBehaviour, SceneEventInterface
 
 	void SceneEventInterface.OnSceneEvent(SceneEvent sceneEvent)
 	{
-		if (sceneEvent == SceneEvent.Return_To_Main_Menu)
+		if (sceneEvent == SceneEvent.QuitToMainMenu)
 		{
 			CleanUp();
 		}

@@ -1,5 +1,4 @@
 using System;
-using RGDSerializer;
 using UnityEngine;
 using UnityEngine.AI;
 

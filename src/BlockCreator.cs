@@ -413,7 +413,7 @@ public class BlockCreator : MonoBehaviour_Network, SceneEventInterface
 
     void SceneEventInterface.OnSceneEvent(SceneEvent sceneEvent)
     {
-        if (sceneEvent == SceneEvent.Unloaded)
+        if (sceneEvent == SceneEvent.Unload)
         {
             FoundationCount = 0;
             MaxHeight = 1f;

@@ -19,7 +19,7 @@ public class Chair : MonoBehaviour_ID_Network, IBlockPlaced
     public override bool Deserialize(Message_NetworkBehaviour msg, CSteamID remoteID)
     {
         Messages type = msg.Type;
-        return type == Messages.PlayerSeat_RequestSeat || type == Messages.PlayerSeat_RequestExitSeat ?
+        return type == Messages.PlayerSeat_Take || type == Messages.PlayerSeat_Leave ?
             multiplePlayerSeat.HandleDeserialize(msg, remoteID) : false;
     }
 }

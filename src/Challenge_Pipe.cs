@@ -9,7 +9,7 @@ public class Challenge_Pipe : MonoBehaviour_ID_Network
     public override bool Deserialize(Message_NetworkBehaviour msg, CSteamID remoteID)
     {
         Messages type = msg.Type;
-        return type == Messages.X_C_Pipe_Rotate || type == Messages.Y_C_Pipe_Rotate || type == Messages.Z_C_Pipe_Rotate ?
+        return type == Messages.RotationComponentRotate || type == Messages.RotationComponentSetRotation || type == Messages.RotationComponentRequestRotation ?
             rotationComponent.Deserialize(msg, remoteID) : base.Deserialize(msg, remoteID);
     }
 }

@@ -273,15 +273,6 @@ public class CharacterModelModifications : MonoBehaviour
 	}
 }
 
-public enum HairStyle
-{
-	Full,
-	Bald,
-	LongHair,
-	ShortHair,
-	Hazmat
-}
-
 public enum VoiceType
 {
 	Regular,

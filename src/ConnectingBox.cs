@@ -1,6 +1,5 @@
 using System.Collections;
 using System.Collections.Generic;
-using Fragsurf.Movement;
 using Steamworks;
 using TMPro;
 using UnityEngine;

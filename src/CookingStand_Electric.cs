@@ -22,9 +22,9 @@ public class CookingStand_Electric : CookingStand
     {
         switch (msg.Type)
         {
-            case Messages.Battery_TurnOn:
-            case Messages.Battery_TurnOff:
-            case Messages.Battery_AddElectricity:
+            case Messages.Battery_Insert:
+            case Messages.Battery_Take:
+            case Messages.Battery_Update:
                 Message_Battery Battery_msg = msg as Message_Battery;
                 if(msg != null && Battery_msg.batteryIndex == electricCookingStand.battery.BatteryIndex)
                 return electricCookingStand.battery.OnBatteryMessage(msg);

@@ -114,7 +114,7 @@ public class CookingTable_Juicer : CookingTable
 	public override bool Deserialize(Message_NetworkBehaviour msg, CSteamID remoteID)
 	{
 		Messages type = msg.Type;
-		if (type >= Messages.Battery_RemoveBattery && type - Messages.Battery_RemoveBattery <= 2)
+		if (type >= Messages.Battery_Insert && type - Messages.Battery_Insert <= 2)
 		{
 			return this.battery.OnBatteryMessage(msg);
 		}

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using HedgeNetworking;
 using Steamworks;
 
 public class Dialogue : MonoBehaviour, IRaycastable

@@ -1,4 +1,3 @@
-using HedgeNetworking;
 using Steamworks;
 using UnityEngine;
 

@@ -118,9 +118,9 @@ public class Electric_Purifier : MonoBehaviour_ID_Network, IBlockPlaced
     {
         switch (msg.Type)
         {
-            case Messages.Battery:
-            case Messages.Battery_SetValue:
-            case Messages.Battery_Gauges_SetValue:
+            case Messages.Battery_Insert:
+            case Messages.Battery_Take:
+            case Messages.Battery_Update:
             {
                 Message_Battery batteryMessage = msg as Message_Battery;
                 if (batteryMessage != null)

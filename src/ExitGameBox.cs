@@ -1,4 +1,3 @@
-using Fragsurf.Movement;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;

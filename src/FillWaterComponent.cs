@@ -119,7 +119,7 @@ public class FillWaterComponent : MonoBehaviour
                 if (MyInput.GetButtonUp("RMB"))
                 {
                     holdToPourTimer.ResetTimer();
-                    canvas.SetLoadCircle(active: false);
+                    canvas.SetLoadCircle(_active: false);
                 }
             }
         }

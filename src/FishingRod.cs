@@ -58,7 +58,7 @@ public class FishingRod : MonoBehaviour
 
         if (playerNetwork.IsLocalPlayer == false) { return; }
 
-        bool shouldLock = personController.SubmersionState != SubmersionState.Dry || personController.controllerType == ControllerType.Water || canUseRod == false;
+        bool shouldLock = personController.SubmersionState != SubmersionState.None || personController.controllerType == ControllerType.Water || canUseRod == false;
         if(shouldLock == true && throwable.IsLocked == false)
         {
             throwable.ResetCanThrow();

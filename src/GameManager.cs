@@ -1,4 +1,3 @@
-using Plugins.Notifications.Scripts;
 using Steamworks;
 using System;
 using System.Collections.Generic;

@@ -1,5 +1,4 @@
 using UnityEngine;
-using ScriptableObjectArchitecture;
 
 public static class GameModeValueManager
 {

@@ -177,9 +177,9 @@ public class Instrument : MonoBehaviour_ID_Network
         {
             case Messages.Instrument_KeyModified:
                 return DeserializeInstrumentMessage(msg);
-            case Messages.Instrument_SeatModified:
+            case Messages.PlayerSeat_Take:
                 return playerSeat.HandleDeserialize(msg, remoteID);
-            case Messages.Instrument_SeatAssignmentChanged:
+            case Messages.PlayerSeat_Leave:
                 return playerSeat.HandleDeserialize(msg, remoteID);
             default:
                 return base.Deserialize(msg, remoteID);

@@ -49,7 +49,7 @@ public class Instrument_Animator
     {
         if (player != null)
         {
-            player.Animator.SetAnimation(value ? PlayerFullBodyAnimation.PlayingInstrument : PlayerFullBodyAnimation.NoFullBodyAnim);
+            player.Animator.SetAnimation(value ? PlayerFullBodyAnimation.UsingInstrument_3 : PlayerFullBodyAnimation.None_0);
         }
     }
 }

@@ -148,11 +148,11 @@ public class Keypad : MonoBehaviour_ID_Network
 		{
 			if (sucessLamp != null)
 			{
-				sucessLamp.SetActiveSafe(state: true);
+				sucessLamp.SetActiveSafe(value: true);
 			}
 			if (failureLamp != null)
 			{
-				failureLamp.SetActiveSafe(state: false);
+				failureLamp.SetActiveSafe(value: false);
 			}
 		}
 		yield return new WaitForSeconds(displayFeedbackTime);

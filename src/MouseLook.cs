@@ -46,7 +46,7 @@ public class MouseLook : MonoBehaviour
 	{
 		// Returning here leaves the targets untouched, so mouse movement while a menu is open is
 		// dropped, not queued.
-		if (CanvasHelper.ActiveMenu != CanvasHelper.Menu.None) { return; }
+		if (CanvasHelper.ActiveMenu != MenuType.None) { return; }
 
 		if (rotationLocked)
 		{

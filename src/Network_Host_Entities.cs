@@ -1,5 +1,3 @@
-using HSVPicker;
-using SickDev.CommandSystem;
 using Steamworks;
 using System.Collections;
 using System.Collections.Generic;

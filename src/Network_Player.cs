@@ -623,7 +623,7 @@ public class Network_Player : MonoBehaviour_NetworkTick
         
         //Apply latest known 
         if(Animator == null || Animator.anim == null) { yield break; }
-        Animator.SetAnimation(msg.Anim_UsingInstrument ? PlayerFullBodyAnimation.PLAYING_GUITAR : PlayerFullBodyAnimation.NONE);
+        Animator.SetAnimation(msg.Anim_UsingInstrument ? PlayerFullBodyAnimation.UsingInstrument_3 : PlayerFullBodyAnimation.None_0);
     }
 
     public bool ApplyOutfit(int outfitIndex) {

@@ -1,4 +1,3 @@
-using Boop;
 using System.Collections.Generic;
 using UnityEngine;
 

@@ -35,9 +35,9 @@ public class PlaceableFirework : MonoBehaviour_ID_Network, IBlockPlaced
 				return fireworkBlock.LightFuse();
 			}
 			break;
-		case Messages.FireworkBlock_ChangeRotation:
-		case Messages.FireworkBlock_RotationChanged:
-		case Messages.FireworkBlock_RotationBuffer:
+		case Messages.RotationComponentRotate:
+		case Messages.RotationComponentSetRotation:
+		case Messages.RotationComponentRequestRotation:
 			return fireworkBlock.rotationComponent.Deserialize(msg, remoteID);
 		}
 		return base.Deserialize(msg, remoteID);

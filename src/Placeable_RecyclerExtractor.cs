@@ -62,9 +62,9 @@ public class Placeable_RecyclerExtractor : Placeable_Extractor {
 
 	public override bool Deserialize(Message_NetworkBehaviour msg, Steamworks.CSteamID remoteID) {
 		switch (msg.Type) {
-			case Messages.Battery_RemoveBatteryUses:
-			case Messages.Battery_AddBatteryUses:
-			case Messages.Battery_SetBool:
+			case Messages.Battery_Insert:
+			case Messages.Battery_Take:
+			case Messages.Battery_Update:
 				Message_Battery msg_Battery = (Message_Battery)msg;
 				if (msg != null && msg_Battery.batteryIndex == battery.BatteryIndex) {
 					return battery.OnBatteryMessage(msg);

@@ -50,7 +50,7 @@ public class PlantManager : MonoBehaviour_Network, SceneEventInterface
 
 	void SceneEventInterface.OnSceneEvent(SceneEvent sceneEvent)
 	{
-		if(sceneEvent == SceneEvent.CleanUp)
+		if(sceneEvent == SceneEvent.Cleanup)
 			allCropplots.Clear();
 	}
 

@@ -23,7 +23,7 @@ public class RGD_ItemInstance : SerializableBehaviour
         if(itemIndex != -1)
         {
             return new ItemInstance(
-                item: ItemManager.GetItemByIndex(itemIndex), 
+                itemBase: ItemManager.GetItemByIndex(itemIndex), 
                 amount: this.amount, 
                 uses: this.uses,
                 exclusiveString: this.exclusiveString);

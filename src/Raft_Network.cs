@@ -584,7 +584,7 @@ public partial class Raft_Network : MonoBehaviour, SceneEventInterface
 				Packet packet = SerializationUtility.DeserializeValue<Packet>(receivedBytes, DataFormat.Binary);
 				Packet_Single deSerializePacketSingle = null;
 				Packet_Multiple deserializePacketMulti = null;
-				if (packet.PacketType == PacketType.SINGLE)
+				if (packet.PacketType == PacketType.Single)
 				{
 					deSerializePacketSingle = packet as Packet_Single;
 
@@ -719,7 +719,7 @@ public partial class Raft_Network : MonoBehaviour, SceneEventInterface
 				Packet packet = SerializationUtility.DeserializeValue<Packet>(receivedBytes, DataFormat.Binary);
 				Packet_Single deSerializePacketSingle = null;
 				Packet_Multiple deserializePacketMulti = null;
-				if (packet.PacketType == PacketType.SINGLE)
+				if (packet.PacketType == PacketType.Single)
 				{
 					deSerializePacketSingle = packet as Packet_Single;
 					if (deSerializePacketSingle.message.Type == Messages.FragmentedPacket)

@@ -131,7 +131,7 @@ public class RemovePlaceables : MonoBehaviour
     {
         removeTimer = 0f;
         currentBlock = null;
-        canvas.SetLoadCircle(active: false);
+        canvas.SetLoadCircle(_active: false);
         showingText = false;
         canvas.displayTextManager.HideDisplayTexts();
     }

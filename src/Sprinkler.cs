@@ -131,7 +131,7 @@ public class Sprinkler : MonoBehaviour_ID_Network
 			break;
 		case Messages.Battery_Insert:
 		case Messages.Battery_Take:
-		case Messages.Battery_Uses:
+		case Messages.Battery_Update:
 			return this.battery.OnBatteryMessage(msg);
 		}
 		return base.Deserialize(msg, remoteID);

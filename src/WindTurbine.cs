@@ -112,9 +112,9 @@ public class WindTurbine : MonoBehaviour_ID_Network
 	{
 		switch (msg.Type)
 		{
-			case Messages.Battery_Toggle:
-			case Messages.Battery_Button_Pressed:
-			case Messages.Battery_Change_UsesLeft:
+			case Messages.Battery_Insert:
+			case Messages.Battery_Take:
+			case Messages.Battery_Update:
 				Message_Battery battMsg = msg as Message_Battery;
 				if (msg != null)
 				{

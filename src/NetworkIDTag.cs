@@ -1,0 +1,5 @@
+public enum NetworkIDTag
+{
+	None,
+	ChickenEgg
+}

@@ -1,0 +1,5 @@
+public enum PacketType : byte
+{
+	Single,
+	Multiple
+}

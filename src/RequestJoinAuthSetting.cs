@@ -1,0 +1,7 @@
+public enum RequestJoinAuthSetting
+{
+	ALLOW_NONE,
+	ALLOW_FRIENDS,
+	ALLOW_ALL,
+	ALLOW_FRIENDS_OF_FRIENDS
+}

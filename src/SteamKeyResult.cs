@@ -1,0 +1,8 @@
+public enum SteamKeyResult
+{
+	Valid,
+	WrongFormat,
+	NoMatch,
+	NoKeysAvailable,
+	Error
+}

@@ -1,0 +1,140 @@
+// Stands in for UnityEngine.Events (UnityEvent, UnityEvent<T..>, UnityAction<..>): listeners added in code
+// are held and called in order by Invoke; there are no persistent (inspector) listeners.
+using System;
+using System.Collections.Generic;
+
+namespace UnityEngine.Events
+{
+	public delegate void UnityAction();
+	public delegate void UnityAction<T0>(T0 arg0);
+	public delegate void UnityAction<T0, T1>(T0 arg0, T1 arg1);
+	public delegate void UnityAction<T0, T1, T2>(T0 arg0, T1 arg1, T2 arg2);
+
+	[Serializable]
+	public abstract class UnityEventBase
+	{
+		protected readonly List<Delegate> listeners = new List<Delegate>();
+
+		public int GetPersistentEventCount()
+		{
+			return 0;
+		}
+
+		public void RemoveAllListeners()
+		{
+			listeners.Clear();
+		}
+
+		protected void Add(Delegate call)
+		{
+			if (call != null)
+			{
+				listeners.Add(call);
+			}
+		}
+
+		protected void Remove(Delegate call)
+		{
+			int index = listeners.LastIndexOf(call);
+			if (index >= 0)
+			{
+				listeners.RemoveAt(index);
+			}
+		}
+
+		// A copy, so a listener may add or remove listeners while the event runs. Listeners added in code
+		// are not carried over when the owner is instantiated (their slots come back empty), as in Unity.
+		protected Delegate[] Calls()
+		{
+			return listeners.FindAll(call => call != null).ToArray();
+		}
+	}
+
+	[Serializable]
+	public class UnityEvent : UnityEventBase
+	{
+		public void AddListener(UnityAction call)
+		{
+			Add(call);
+		}
+
+		public void RemoveListener(UnityAction call)
+		{
+			Remove(call);
+		}
+
+		public void Invoke()
+		{
+			foreach (Delegate call in Calls())
+			{
+				((UnityAction)call)();
+			}
+		}
+	}
+
+	[Serializable]
+	public class UnityEvent<T0> : UnityEventBase
+	{
+		public void AddListener(UnityAction<T0> call)
+		{
+			Add(call);
+		}
+
+		public void RemoveListener(UnityAction<T0> call)
+		{
+			Remove(call);
+		}
+
+		public void Invoke(T0 arg0)
+		{
+			foreach (Delegate call in Calls())
+			{
+				((UnityAction<T0>)call)(arg0);
+			}
+		}
+	}
+
+	[Serializable]
+	public class UnityEvent<T0, T1> : UnityEventBase
+	{
+		public void AddListener(UnityAction<T0, T1> call)
+		{
+			Add(call);
+		}
+
+		public void RemoveListener(UnityAction<T0, T1> call)
+		{
+			Remove(call);
+		}
+
+		public void Invoke(T0 arg0, T1 arg1)
+		{
+			foreach (Delegate call in Calls())
+			{
+				((UnityAction<T0, T1>)call)(arg0, arg1);
+			}
+		}
+	}
+
+	[Serializable]
+	public class UnityEvent<T0, T1, T2> : UnityEventBase
+	{
+		public void AddListener(UnityAction<T0, T1, T2> call)
+		{
+			Add(call);
+		}
+
+		public void RemoveListener(UnityAction<T0, T1, T2> call)
+		{
+			Remove(call);
+		}
+
+		public void Invoke(T0 arg0, T1 arg1, T2 arg2)
+		{
+			foreach (Delegate call in Calls())
+			{
+				((UnityAction<T0, T1, T2>)call)(arg0, arg1, arg2);
+			}
+		}
+	}
+}
