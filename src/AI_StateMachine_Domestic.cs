@@ -34,7 +34,7 @@ public class AI_StateMachine_Domestic : AI_StateMachine_Animal
 
 	protected override void OnSwitchDamageTakenState()
 	{
-		if(networkBehaviourDomestic != null && networkBehaviourDomestic.DomesticState == AI_NetworkBehaviour_Domestic.State.Wild
+		if(networkBehaviourDomestic != null && networkBehaviourDomestic.DomesticState == DomesticStateType.Landmark
 		  && !networkBehaviourDomestic.carryScript.IsBeingCarried && !networkBehaviourDomestic.captureScript.IsCaptured)
 		{
 			base.OnSwitchDamageTakenState();

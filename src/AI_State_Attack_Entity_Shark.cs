@@ -317,7 +317,7 @@ public class AI_State_Attack_Entity_Shark : AI_State
         if (!HasBitten && !playerToAttack.PersonController.HasRaftAsParent)
         {
             //Damage opject in the way still for testing
-            IEnumerable<Collider> overlaps = biteBox.GetOverlaps(true, LayerMasks.MASK_Players);
+            IEnumerable<Collider> overlaps = biteBox.GetOverlaps(true, LayerMasks.MASK_Players, 1f);
             bool hitSucesfull = false;
             foreach (Collider collider in overlaps)
             {

@@ -73,7 +73,7 @@ public class AI_State_Charger_Charge : AI_State
 		{
 			loadTimer += Time.deltaTime;
 			chargePosition = charger.target.transform.position + Vector3.up * 0.5f;
-			movement.Look(stateMachine.transform, chargePosition, chargeRotateSpeed, look: false);
+			movement.Look(stateMachine.transform, chargePosition, chargeRotateSpeed, ignoreZRotation: false);
 			yield return null;
 		}
 		if (Vector3.Distance(stateMachine.transform.position, chargePosition) > maxChargeDistance)

@@ -122,19 +122,19 @@ public class AI_State_Chase : AI_State
 		startChaseOrigin = ((Component)stateMachine).transform.position;
 		if (targetMovementLerpSpeed == 0f && targetMovementSpeed != 0f)
 		{
-			stateMachine.movement.SetMovementSpeed(targetMovementSpeed, isDefaultSpeed: true);
+			stateMachine.movement.SetMovementSpeed(targetMovementSpeed, resetLerp: true);
 		}
 		else
 		{
-			stateMachine.movement.SetMovementSpeed(0f, isDefaultSpeed: true);
+			stateMachine.movement.SetMovementSpeed(0f, resetLerp: true);
 		}
 		if (targetRotationLerpSpeed == 0f && targetRotationSpeed != 0f)
 		{
-			stateMachine.movement.SetRotationSpeed(targetRotationSpeed, isDefaultSpeed: true);
+			stateMachine.movement.SetRotationSpeed(targetRotationSpeed, resetLerp: true);
 		}
 		else
 		{
-			stateMachine.movement.SetRotationSpeed(0f, isDefaultSpeed: true);
+			stateMachine.movement.SetRotationSpeed(0f, resetLerp: true);
 		}
 		stateMachine.movement.SetMovementType(movementType);
 		if (Raft_Network.IsHost)

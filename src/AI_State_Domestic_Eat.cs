@@ -25,7 +25,7 @@ public class AI_State_Domestic_Eat : AI_State_Wait
 			Vector3 vector = plantToEat.transform.position;
 			vector.y = stateMachine.transform.position.y;
 			Vector3 direction = vector - stateMachine.transform.position;
-			stateMachine.movement.LookDirection(direction, stateMachine.movement.RotationSpeed, look: false);
+			stateMachine.movement.LookDirection(direction, stateMachine.movement.RotationSpeed, ignoreZRotation: false);
 		}
 	}
 

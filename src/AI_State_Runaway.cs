@@ -113,7 +113,7 @@ public class AI_State_Runaway : AI_State
 				switch (stateMachine.movement.MovementType)
 				{
 				case MovementType.NavmeshAgent:
-					if (stateMachine.movement.agent.enabled && stateMachine.movement.IsValidNavmeshPath(network_Player, checkTargetIsInsideNavmesh: false))
+					if (stateMachine.movement.agent.enabled && stateMachine.movement.IsValidNavmeshPath(network_Player, snapToClosestNavmesh: false))
 					{
 						stateMachine.ChangeState(seePlayerState);
 					}

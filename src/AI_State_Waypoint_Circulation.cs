@@ -129,7 +129,7 @@ public class AI_State_Waypoint_Circulation : AI_State
 		}
 		else
 		{
-			stateMachine.movement.LerpMovementSpeedTowards(movementCirculationSpeed, movementLerpTime);
+			stateMachine.movement.LerpMovementSpeedTowards(movementCirculationSpeed, movementLerpTime, stateMachine.movement.MovementSpeed);
 		}
 		if (rotationLerpTime <= 0f)
 		{
@@ -137,7 +137,7 @@ public class AI_State_Waypoint_Circulation : AI_State
 		}
 		else
 		{
-			stateMachine.movement.LerpRotationSpeedTowards(movementRotationSpeed, rotationLerpTime);
+			stateMachine.movement.LerpRotationSpeedTowards(movementRotationSpeed, rotationLerpTime, stateMachine.movement.RotationSpeed);
 		}
 		if (waypointHandler == null)
 		{

@@ -6,6 +6,7 @@
  * the prefab.
  */
 using UnityEngine;
+using Steamworks;
 
 /*
 This script gets attached when the throwable item is spawned(throwable items have this script)

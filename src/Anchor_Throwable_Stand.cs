@@ -114,7 +114,7 @@ public class Anchor_Throwable_Stand : MonoBehaviour_Network
     this.thrownAnchor = thrownAnchor;
     this.thrownAnchor.SetReciever(transform);
     this.thrownAnchor.transform.SetParent(null);
-    this.thrownAnchor.gameObject.SetLayerSafe(LayerMask.NameToLayer("Anchor"));
+    this.thrownAnchor.gameObject.SetLayerSafe(LayerMask.GetMask("Anchor"));
     HasThrownAnchor = true;
     playerNetwork.Animator.anim.SetBool("HookThrow", false);
     playerNetwork.Animator.anim.SetBool("HookInHand", false);

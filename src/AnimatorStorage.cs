@@ -4,10 +4,11 @@ using UnityEngine;
 /*
  * The float, int and bool parameters of an Animator, kept while its object is disabled (Unity resets
  * an animator's parameters when the object is turned off). Triggers are not kept: a pending trigger
- * does not outlive the disable in Unity either. Filled by SaveAnimatorParameters and given back by
- * LoadAnimatorParameters (ExtensionMethods), see AI_StateMachine_Animal.OnDisable/OnEnable.
+ * does not outlive the disable in Unity either. SaveAnimatorParameters (ExtensionMethods) makes one
+ * with new AnimatorStorage(animator), LoadAnimatorParameters gives it back with ApplyTo(animator);
+ * see AI_StateMachine_Animal.OnDisable/OnEnable. An empty (default) storage gives back nothing.
  */
-public class AnimatorStorage
+public struct AnimatorStorage
 {
 	private struct StoredParameter
 	{
@@ -18,33 +19,35 @@ public class AnimatorStorage
 		public bool boolValue;
 	}
 
-	private readonly List<StoredParameter> parameters = new List<StoredParameter>();
+	private StoredParameter[] parameters;
 
 	public AnimatorStorage(Animator animator)
 	{
+		List<StoredParameter> stored = new List<StoredParameter>();
 		foreach (AnimatorControllerParameter parameter in animator.parameters)
 		{
-			StoredParameter stored = new StoredParameter { nameHash = parameter.nameHash, type = parameter.type };
 			switch (parameter.type)
 			{
 				case AnimatorControllerParameterType.Float:
-					stored.floatValue = animator.GetFloat(parameter.nameHash);
+					stored.Add(new StoredParameter { nameHash = parameter.nameHash, type = parameter.type, floatValue = animator.GetFloat(parameter.nameHash) });
 					break;
 				case AnimatorControllerParameterType.Int:
-					stored.intValue = animator.GetInteger(parameter.nameHash);
+					stored.Add(new StoredParameter { nameHash = parameter.nameHash, type = parameter.type, intValue = animator.GetInteger(parameter.nameHash) });
 					break;
 				case AnimatorControllerParameterType.Bool:
-					stored.boolValue = animator.GetBool(parameter.nameHash);
+					stored.Add(new StoredParameter { nameHash = parameter.nameHash, type = parameter.type, boolValue = animator.GetBool(parameter.nameHash) });
 					break;
-				default:
-					continue;
 			}
-			parameters.Add(stored);
 		}
+		parameters = stored.ToArray();
 	}
 
 	public void ApplyTo(Animator animator)
 	{
+		if (parameters == null)
+		{
+			return;
+		}
 		foreach (StoredParameter stored in parameters)
 		{
 			switch (stored.type)

@@ -140,14 +140,14 @@ public class AttachPlayer : MonoBehaviour
 			playerToAttach.PersonController.ResetPlayerPivotToOriginal();
 			if (disableMouseLook)
 			{
-				playerToAttach.PlayerScript.SetMouseLookScripts(enable: false);
+				playerToAttach.PlayerScript.SetMouseLookScripts(canLook: false);
 			}
 			else if (cameraX.enabled && cameraX.isChild)
 			{
 				playerToAttach.PlayerScript.mouseLookXScript.isChild = true;
 				if (!cameraX.keepRotationOnEnter)
 				{
-					playerToAttach.PlayerScript.mouseLookXScript.SetTargetRotX(cameraX.localRotationOnEnter, applyRotation: false);
+					playerToAttach.PlayerScript.mouseLookXScript.SetTargetRotX(cameraX.localRotationOnEnter, applyInstantly: false);
 				}
 				else
 				{
@@ -187,7 +187,7 @@ public class AttachPlayer : MonoBehaviour
 		return true;
 	}
 
-	public void StopCarryingPlayer(bool manipulatePosition, bool manipulateEuler = true)
+	public void StopCarryingPlayer(bool manipulatePosition = true, bool manipulateEuler = true)
 	{
 		if (!HasPlayerAttached)
 		{
@@ -232,7 +232,7 @@ public class AttachPlayer : MonoBehaviour
 			PlayerItemManager.IsBusy = PlayerItemManager.ShouldItBeBusy();
 			if (disableMouseLook)
 			{
-				carriedPlayer.PlayerScript.SetMouseLookScripts(enable: true);
+				carriedPlayer.PlayerScript.SetMouseLookScripts(canLook: true);
 			}
 			else
 			{
@@ -248,7 +248,7 @@ public class AttachPlayer : MonoBehaviour
 					}
 					else
 					{
-						carriedPlayer.PlayerScript.mouseLookXScript.SetTargetRotX(cameraX.localRotationOnExit, applyRotation: false);
+						carriedPlayer.PlayerScript.mouseLookXScript.SetTargetRotX(cameraX.localRotationOnExit, applyInstantly: false);
 					}
 					carriedPlayer.PlayerScript.mouseLookXScript.ApplyRotations();
 				}

@@ -67,19 +67,19 @@ public class Axe : MonoBehaviour
 				else if (aimedAtBlock == null)
 				{
 					aimedAtBlock = block;
-					aimedAtBlock.SetInstanceOutline(_active: true);
+					aimedAtBlock.SetInstanceOutline(outlineState: true);
 				}
 				else if (aimedAtBlock != block)
 				{
-					aimedAtBlock.SetInstanceOutline(_active: false);
+					aimedAtBlock.SetInstanceOutline(outlineState: false);
 					aimedAtBlock = block;
-					aimedAtBlock.SetInstanceOutline(_active: true);
+					aimedAtBlock.SetInstanceOutline(outlineState: true);
 				}
 			}
 		}
 		if (block == null && aimedAtBlock != null)
 		{
-			aimedAtBlock.SetInstanceOutline(_active: false);
+			aimedAtBlock.SetInstanceOutline(outlineState: false);
 			aimedAtBlock = null;
 		}
 		if (MyInput.GetButton("LMB"))
@@ -107,7 +107,7 @@ public class Axe : MonoBehaviour
 						if (chopTimer >= num)
 						{
 							chopTimer = 0f;
-							Message_BlockCreator_RemoveBlock message_BlockCreator_RemoveBlock = new Message_BlockCreator_RemoveBlock(Messages.Axe_RemoveBlock, playerNetwork, new CSteamID(0uL), currentBlockToRemove, _updateBounds: true);
+							Message_BlockCreator_RemoveBlock message_BlockCreator_RemoveBlock = new Message_BlockCreator_RemoveBlock(Messages.Axe_RemoveBlock, playerNetwork, new CSteamID(0uL), currentBlockToRemove, updateBounds: true);
 							if (Raft_Network.IsHost)
 							{
 								playerNetwork.Network.RPC(message_BlockCreator_RemoveBlock, Target.Other, EP2PSend.k_EP2PSendReliable, NetworkChannel.Channel_Game);
@@ -207,7 +207,7 @@ public class Axe : MonoBehaviour
 		}
 		if (aimedAtBlock != null)
 		{
-			aimedAtBlock.SetInstanceOutline(_active: false);
+			aimedAtBlock.SetInstanceOutline(outlineState: false);
 			aimedAtBlock = null;
 		}
 	}
@@ -228,7 +228,7 @@ public class Axe : MonoBehaviour
 		}
 		if (playerNetwork.IsLocalPlayer)
 		{
-			RemovePlaceables.ReturnItemsFromBlock(block, playerNetwork, _showAlphaWarning: true);
+			RemovePlaceables.ReturnItemsFromBlock(block, playerNetwork, giveItems: true);
 			AchievementHandler.AddBuildRemoveCount(1);
 		}
 		BlockCreator.RemoveBlock(block, playerNetwork, updateRaftBounds);

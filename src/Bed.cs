@@ -1,4 +1,5 @@
 using UnityEngine;
+using Steamworks;
 
 [RequireComponent(typeof(RaycastInteractable))]
 public class Bed : Block, IRaycastable

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 using FMODUnity;
+using Steamworks;
 
 [Serializable]
 public class Beehive_HoneyLevel

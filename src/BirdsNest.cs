@@ -1,6 +1,7 @@
 using FMODUnity;
 using System.Collections.Generic;
 using UnityEngine;
+using Steamworks;
 
 [RequireComponent(typeof(RaycastInteractable))]
 public class BirdsNest : MonoBehaviour_Network, IRaycastable

@@ -536,7 +536,7 @@ public class BlockCreator : MonoBehaviour_Network, SceneEventInterface
                             playerRemovingBlock.Inventory.AddItem(destroyedBlock.itemToReturnOnDestroy.UniqueName, 1);
                         }
 
-                        RemovePlaceables.ReturnItemsFromBlock(destroyedBlock, playerRemovingBlock);
+                        RemovePlaceables.ReturnItemsFromBlock(destroyedBlock, playerRemovingBlock, true);
                     }
                 }
 
@@ -1425,7 +1425,7 @@ public class BlockCreator : MonoBehaviour_Network, SceneEventInterface
                                 continue;
 
                             bool wasTargetColliderAttachedToOldBlock = false;
-                            foreach (var attachedToColliderBLocks in placeableGizmoCol.GetOverlaps(false))
+                            foreach (var attachedToColliderBLocks in placeableGizmoCol.GetOverlaps(false, LayerMasks.MASK_Block, 1f))
                             {
                                 if (attachedToColliderBLocks == null)
                                     continue;
@@ -1463,7 +1463,7 @@ public class BlockCreator : MonoBehaviour_Network, SceneEventInterface
 
             if (playerNetwork != null)
             {
-                playerNetwork.AxeScript.DestroyBlock(oldBlock);
+                playerNetwork.AxeScript.DestroyBlock(oldBlock, true);
             }
 
             upgradePreview.ResetPreview();

@@ -251,7 +251,7 @@ public class CarryNetworked_Stackable : CarryNetworked
 			return base.Deserialize(msg, remoteID);
 		}
 		Message_StopCarryStack message_StopCarryStack = msg as Message_StopCarryStack;
-		CarryNetworked networkIDFromObjectIndex = this.NetworkIDManager.GetNetworkIDFromObjectIndex<CarryNetworked>(message_StopCarryStack.otherCarryObjectIndex);
+		CarryNetworked networkIDFromObjectIndex = NetworkIDManager.GetNetworkIDFromObjectIndex<CarryNetworked>(message_StopCarryStack.otherCarryObjectIndex);
 		return this.StopCarryStack(this.network.GetPlayerFromID(message_StopCarryStack.SteamID), networkIDFromObjectIndex);
 	}
 

@@ -471,5 +471,16 @@ public partial class ChatTextFieldController : MonoBehaviour
         DisableChatTyping();
     }
 
+    private void PreHandleChatMessage(string p_message)
+    {
+        if (p_message != string.Empty)
+        {
+            currentPrevMessageIndex = 0;
+            chatManager.SendChatMessage(p_message, localPlayer.steamID);
+            ClearPreviousMessagesStorage();
+        }
+        HandleOnSendMessageInputField();
+    }
+
     #endregion
 }

@@ -145,7 +145,7 @@ public class ChunkManager : MonoBehaviour_ID_Network, SceneEventInterface
 						{
 							BiomeZone biomeAtPoint = BiomeZoneManager.GetBiomeAtPoint(chunkPoint.worldPosition);
 							ObjectSpawner_Chunk spawner = GetSpawner(chunkPoint.rule.ChunkPointType, biomeAtPoint);
-							SpawnableFloatingObject objectToSpawn = (spawner != null) ? spawner.GetObjectToSpawn(ignoreProbabilities: true) : null;
+							SpawnableFloatingObject objectToSpawn = (spawner != null) ? spawner.GetObjectToSpawn(randomizeIfSpawnCountOne: false) : null;
 							if (spawner != null && objectToSpawn != null)
 							{
 								List<ChunkPoint> chunkPointsFromPointType = GetChunkPointsFromPointType(chunkPoint.rule.ChunkPointType);

@@ -26,7 +26,7 @@ public class ChunkPoint
     
     public void RemoveObject()
     {
-		if (this.rule != null && this.rule.BiomeZoneID != BiomeZone.BiomeZoneIdentifier.None)
+		if (this.rule != null && this.rule.BiomeZoneID != BiomeZone.BiomeZoneIdentifier.BIOME_NONE)
         {
 			BiomeZone closestBiomeTo = BiomeZoneManager.GetClosestBiomeTo(this.worldPosition);
 			if (closestBiomeTo != null && closestBiomeTo.zoneID == this.rule.BiomeZoneID)

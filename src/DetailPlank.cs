@@ -7,6 +7,7 @@
  * then relays it to the others; a client only sends its request to the host.
  */
 using UnityEngine;
+using Steamworks;
 
 public class DetailPlank : UsableTool {
 	[SerializeField]

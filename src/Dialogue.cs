@@ -290,7 +290,7 @@ public class Dialogue : MonoBehaviour, IRaycastable
 
     private SO_VoiceData.Instance_VoiceData CreateInstanceFromVoiceData(SO_VoiceData vD)
     {
-        SO_VoiceData.Instance_VoiceData instance = new SO_VoiceData.Instance_VoiceData(vD);
+        SO_VoiceData.Instance_VoiceData instance = new SO_VoiceData.Instance_VoiceData(vD, null);
         instance.OnStarted += (instance) =>
         {
             OnVoiceDataPlayed?.Invoke(instance);

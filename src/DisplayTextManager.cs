@@ -37,6 +37,14 @@ public class DisplayTextManager : MonoBehaviour
 		}
 	}
 
+	public void HideDisplayTexts(int index)
+	{
+		if (index >= 0 && index < displayTexts.Length && displayTexts[index] != null)
+		{
+			displayTexts[index].Hide();
+		}
+	}
+
 	public void HideDisplayTexts()
 	{
 		foreach (DisplayText displayText in displayTexts)

@@ -4,5 +4,6 @@ public enum EntityType
 	Player,
 	Enemy,
 	FallDamage,
-	Environment
+	Environment,
+	Other
 }

@@ -12,12 +12,17 @@ using UnityEngine;
 public static class ExtensionMethods
 {
 	#region Unity objects
-	public static void SetActiveSafe(this GameObject gameObject, bool value)
+	/// <summary>
+	/// Sets the active state if the object exists and is not in it yet; true when it changed.
+	/// </summary>
+	public static bool SetActiveSafe(this GameObject gameObject, bool value)
 	{
-		if (gameObject != null && gameObject.activeSelf != value)
+		if (gameObject == null || gameObject.activeSelf == value)
 		{
-			gameObject.SetActive(value);
+			return false;
 		}
+		gameObject.SetActive(value);
+		return true;
 	}
 
 	public static void SetEnabledSafe(this Behaviour behaviour, bool enabled)
@@ -28,12 +33,17 @@ public static class ExtensionMethods
 		}
 	}
 
-	public static void SetParentSafe(this Transform transform, Transform parent)
+	/// <summary>
+	/// Re-parents (keeping the world position) unless the parent is already the one; true when it changed.
+	/// </summary>
+	public static bool SetParentSafe(this Transform transform, Transform parent)
 	{
-		if (transform != null && transform.parent != parent)
+		if (transform == null || transform.parent == parent)
 		{
-			transform.SetParent(parent, true);
+			return false;
 		}
+		transform.SetParent(parent, true);
+		return true;
 	}
 
 	public static Transform FindChildRecursively(this Transform transform, string name)
@@ -60,11 +70,152 @@ public static class ExtensionMethods
 	}
 
 	/// <summary>
+	/// Puts the object on the layer of a one-layer mask (callers pass LayerMasks.MASK_X.value).
+	/// </summary>
+	public static void SetLayerSafe(this GameObject gameObject, int layerMask)
+	{
+		int layer = MaskToLayer(layerMask);
+		if (gameObject != null && gameObject.layer != layer)
+		{
+			gameObject.layer = layer;
+		}
+	}
+
+	public static void SetLayerRecursivly(this GameObject gameObject, int layerMask)
+	{
+		foreach (Transform child in gameObject.GetComponentsInChildren<Transform>(true))
+		{
+			child.gameObject.SetLayerSafe(layerMask);
+		}
+	}
+
+	private static int MaskToLayer(int layerMask)
+	{
+		for (int layer = 0; layer < 32; layer++)
+		{
+			if ((layerMask & (1 << layer)) != 0)
+			{
+				return layer;
+			}
+		}
+		return 0;
+	}
+
+	public static void FindChildrenByLayer(this Transform transform, ref List<Transform> children, LayerMask layerMask)
+	{
+		if (children == null)
+		{
+			children = new List<Transform>();
+		}
+		foreach (Transform child in transform.GetComponentsInChildren<Transform>(true))
+		{
+			if ((layerMask.value & (1 << child.gameObject.layer)) != 0)
+			{
+				children.AddUniqueOnly(child);
+			}
+		}
+	}
+
+	public static void GetComponentsInChildrenRecursively<T>(this Transform transform, ref List<T> components)
+	{
+		if (components == null)
+		{
+			components = new List<T>();
+		}
+		components.AddRange(transform.GetComponentsInChildren<T>(true));
+	}
+
+	public static Vector3 GetLocalPositionComparedToRoot(this Transform root, Transform child)
+	{
+		return root.InverseTransformPoint(child.position);
+	}
+
+	/// <summary>
+	/// Lets go of the attached children carrying a T (sharks biting a bait), keeping them where they are.
+	/// </summary>
+	public static void UnparentChildrenOfComponentType<T>(this Transform transform) where T : Component
+	{
+		foreach (T component in transform.GetComponentsInChildren<T>(true))
+		{
+			if (component.transform != transform)
+			{
+				component.transform.SetParentSafe(null);
+			}
+		}
+	}
+
+	/// <summary>
 	/// Unity's null check (a destroyed object counts as null), also for callers holding the object as an interface.
 	/// </summary>
 	public static bool IsNotNull(this UnityEngine.Object obj)
 	{
 		return obj != null;
+	}
+
+	/// <summary>
+	/// Halts a navmesh agent where it stands, if it is on the navmesh (Unity throws otherwise).
+	/// </summary>
+	public static void StopSafe(this UnityEngine.AI.NavMeshAgent agent)
+	{
+		if (agent != null && agent.enabled && agent.isOnNavMesh)
+		{
+			agent.isStopped = true;
+			agent.ResetPath();
+		}
+	}
+
+	public static void ResumeSafe(this UnityEngine.AI.NavMeshAgent agent)
+	{
+		if (agent != null && agent.enabled && agent.isOnNavMesh)
+		{
+			agent.isStopped = false;
+		}
+	}
+
+	public static void TurnOffSafe(this UnityEngine.AI.NavMeshAgent agent)
+	{
+		if (agent != null && agent.enabled)
+		{
+			agent.StopSafe();
+			agent.enabled = false;
+		}
+	}
+
+	public static void TurnOnSafe(this UnityEngine.AI.NavMeshAgent agent)
+	{
+		if (agent != null && !agent.enabled)
+		{
+			agent.enabled = true;
+		}
+	}
+
+	/// <summary>
+	/// Keeps the animator's parameters, which Unity resets when the object is disabled.
+	/// </summary>
+	public static void SaveAnimatorParameters(this Animator animator, ref AnimatorStorage storage)
+	{
+		storage = new AnimatorStorage(animator);
+	}
+
+	public static void LoadAnimatorParameters(this Animator animator, AnimatorStorage storage)
+	{
+		storage.ApplyTo(animator);
+	}
+
+	public static void PlaySafe(this ParticleSystem particleSystem)
+	{
+		if (particleSystem != null && !particleSystem.isPlaying)
+		{
+			particleSystem.Play();
+		}
+	}
+
+	public static void StopSafe(this ParticleSystem particleSystem)
+	{
+		if (particleSystem != null && particleSystem.isPlaying)
+		{
+			particleSystem.Stop();
+		}
 	}
 	#endregion
 
@@ -80,12 +231,17 @@ public static class ExtensionMethods
 		return collection.ContainsItems();
 	}
 
-	public static void AddUniqueOnly<T>(this List<T> list, T item)
+	/// <summary>
+	/// Adds the item unless the list has it already; true when it was added.
+	/// </summary>
+	public static bool AddUniqueOnly<T>(this List<T> list, T item)
 	{
-		if (!list.Contains(item))
+		if (list.Contains(item))
 		{
-			list.Add(item);
+			return false;
 		}
+		list.Add(item);
+		return true;
 	}
 
 	public static void AddRangeUniqueOnly<T>(this List<T> list, IEnumerable<T> items)
@@ -228,6 +384,34 @@ public static class ExtensionMethods
 				RuntimeManager.PlayOneShotAttached(eventRef, gameObject);
 			}
 		}
+
+		/// <summary>
+		/// Plays an event once at a position with one parameter set before it starts.
+		/// </summary>
+		public static void PlayOneShot(string eventRef, string paramName, float paramValue, Vector3 position)
+		{
+			EventInstance instance = RuntimeManager.CreateInstance(eventRef);
+			instance.setParameterByName(paramName, paramValue);
+			instance.set3DAttributes(position.To3DAttributes());
+			instance.start();
+			instance.release();
+		}
+
+		/// <summary>
+		/// Makes the instance follow a point at a world-space offset from the transform; each transform
+		/// keeps one such point, moved to the latest offset.
+		/// </summary>
+		public static void AttachInstanceToGameObject(EventInstance instance, Transform transform, Vector3 offset, bool nonRigidbodyVelocity)
+		{
+			Transform point = transform.Find("SoundAttachPoint");
+			if (point == null)
+			{
+				point = new GameObject("SoundAttachPoint").transform;
+				point.SetParent(transform, false);
+			}
+			point.position = transform.position + offset;
+			RuntimeManager.AttachInstanceToGameObject(instance, point, nonRigidbodyVelocity);
+		}
 	}
 
 	/// <summary>
@@ -246,22 +430,6 @@ public static class ExtensionMethods
 		if (emitter != null && emitter.IsPlaying())
 		{
 			emitter.Stop();
-		}
-	}
-
-	public static void PlaySafe(this ParticleSystem particleSystem)
-	{
-		if (particleSystem != null && !particleSystem.isPlaying)
-		{
-			particleSystem.Play();
-		}
-	}
-
-	public static void StopSafe(this ParticleSystem particleSystem)
-	{
-		if (particleSystem != null && particleSystem.isPlaying)
-		{
-			particleSystem.Stop();
 		}
 	}
 

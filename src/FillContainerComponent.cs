@@ -80,7 +80,7 @@ public class FillContainerComponent : MonoBehaviour
         transformToMove.gameObject.SetActiveSafe(false);
     }
 
-    public void SetNormalizedValue(float normalizedValue, bool instant)
+    public void SetNormalizedValue(float normalizedValue, bool instant = false)
     {
         if (!gameObject.activeInHierarchy || instant)
         {

@@ -110,7 +110,7 @@ public class FillWaterComponent : MonoBehaviour
                         RuntimeManager.PlayOneShot(eventRef_pourWater, transform.position);
                         slot.SetItem(emptyItem, 1);
                         inventory.hotbar.ReselectCurrentSlot();
-                        playerNetwork.Animator.SetAnimation(PlayerAnimation.Trigger_Plant, animationEvent: true);
+                        playerNetwork.Animator.SetAnimation(PlayerAnimation.Trigger_Plant, triggering: true);
                     }
 
                     canvas.SetLoadCircle(holdToPourTimer.GetNormalizedProgress());

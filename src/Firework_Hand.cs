@@ -1,5 +1,6 @@
 using System;
 using UnityEngine;
+using Steamworks;
 
 // Token: 0x0200023F RID: 575
 public class Firework_Hand : MonoBehaviour

@@ -9,6 +9,7 @@
  */
 using FMODUnity;
 using UnityEngine;
+using Steamworks;
 
 public class Hammer : MonoBehaviour {
 	[SerializeField]

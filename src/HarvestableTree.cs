@@ -117,7 +117,7 @@ public class HarvestableTree : MonoBehaviour
                     ParticleManager.PlaySystem(particleSystemName, t.position, t.rotation, true);
                 }
             }
-            ComponentManager<SoundManager>.Value.PlayBlockBreak(transform.position);
+            ComponentManager<SoundManager>.Value.PlayBlockBreak(transform.position, false);
 
             if (hideOnDepleted) 
                 gameObject.SetActive(false);

@@ -153,6 +153,10 @@ public static class Helper
 		{
 			return value;
 		}
+		if (obj != null && typeof(T).IsEnum)
+		{
+			return (T)Enum.ToObject(typeof(T), obj);
+		}
 		if (obj is IConvertible && typeof(IConvertible).IsAssignableFrom(typeof(T)))
 		{
 			return (T)Convert.ChangeType(obj, typeof(T));
@@ -255,7 +259,7 @@ public static class Helper
 		return (lineStart + line * t - center).sqrMagnitude <= radius * radius;
 	}
 
-	public static bool ObjectIsOnLayer(GameObject obj, LayerMask mask)
+	public static bool ObjectIsOnLayer(this GameObject obj, LayerMask mask)
 	{
 		return obj != null && (mask.value & (1 << obj.layer)) != 0;
 	}

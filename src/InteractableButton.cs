@@ -174,7 +174,7 @@ public class InteractableButton_Network_Forwarder
 {
     public InteractableButton_Networked[] buttons;
 
-    public InteractableButton_Network_Forwarder(InteractableButton_Networked[] buttons)
+    public InteractableButton_Network_Forwarder(params InteractableButton_Networked[] buttons)
     {
         this.buttons = buttons;
     }

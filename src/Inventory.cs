@@ -97,7 +97,10 @@ public class Inventory : MonoBehaviour
 		{
 			return amount;
 		}
-		return AddToSlots(new ItemInstance(item, amount, item.MaxUses, ""));
+		ItemInstance instance = new ItemInstance(item, amount, item.MaxUses, "");
+		int left = AddToSlots(instance.Clone());
+		DropLeftover(instance, left);
+		return left;
 	}
 
 	public virtual void AddItem(string uniqueItemName, Slot slot, int amount)
@@ -124,21 +127,35 @@ public class Inventory : MonoBehaviour
 			return;
 		}
 		int left = AddToSlots(itemInstance.Clone());
-		if (left > 0 && dropIfFull)
+		if (dropIfFull)
 		{
-			Network_Player player = ComponentManager<Network_Player>.Value;
-			if (player != null)
-			{
-				ItemInstance rest = itemInstance.Clone();
-				rest.Amount = left;
-				Helper.DropItem(rest, player.transform.position, player.CameraTransform.forward, player.PersonController.HasRaftAsParent);
-			}
+			DropLeftover(itemInstance, left);
 		}
 	}
 
 	/// <summary>
+	/// What does not fit is dropped in front of the local player.
+	/// </summary>
+	private void DropLeftover(ItemInstance itemInstance, int left)
+	{
+		Network_Player player = ComponentManager<Network_Player>.Value;
+		if (left <= 0 || player == null)
+		{
+			return;
+		}
+		ItemInstance rest = itemInstance.Clone();
+		rest.Amount = left;
+		if (left < itemInstance.Amount)
+		{
+			// The used first item went into a slot; the rest are whole.
+			rest.SetUsesToMax();
+		}
+		Helper.DropItem(rest, player.transform.position, player.CameraTransform.forward, player.PersonController.HasRaftAsParent);
+	}
+
+	/// <summary>
 	/// Puts the stack into this inventory: onto unfilled stacks of the same item first, then into
-	/// empty slots. Returns how many did not fit.
+	/// empty slots. Returns how many did not fit. Changes the instance's uses.
 	/// </summary>
 	private int AddToSlots(ItemInstance instance)
 	{

@@ -59,7 +59,7 @@ public class LandmarkItem_WaterLoggedHatch : LandmarkItem_Quest
 
 	public void StartFilling()
 	{
-		fillComponent.SetNormalizedValue(1f, updateContainer: false);
+		fillComponent.SetNormalizedValue(1f, instant: false);
 		waterPlane.SetActiveSafe(true);
 	}
 

@@ -38,7 +38,7 @@ public class Landmark_WaterWell : MonoBehaviour_ID_Network
 			{
 				flag = true;
 			}
-			fillContainer.SetNormalizedValue(fillCounter.NormalizedAmount, updateContainer: false);
+			fillContainer.SetNormalizedValue(fillCounter.NormalizedAmount, instant: false);
 		}
 		if ((bool)waterCollisionCollider)
 		{

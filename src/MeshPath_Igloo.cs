@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
+using Steamworks;
 
 public class MeshPath_Igloo : MeshPath, IRaycastable
 {
@@ -52,13 +53,13 @@ public class MeshPath_Igloo : MeshPath, IRaycastable
                     {
                         // Host removed the path
                         // We send the message to the other network players with their message queue
-                        localPlayer.Network.RPC(message, Target.Other, EP2PSend.Reliable, NetworkChannel.Channel_Game);
+                        localPlayer.Network.RPC(message, Target.Other, EP2PSend.k_EP2PSendReliable, NetworkChannel.Channel_Game);
                     }
                 }
                 else
                 {
                     // Client interacted, we send the message to the host only and it will do the needful
-                    localPlayer.SendP2P(message, EP2PSend.Reliable, NetworkChannel.Channel_Game);
+                    localPlayer.SendP2P(message, EP2PSend.k_EP2PSendReliable, NetworkChannel.Channel_Game);
                 }
             }
         }

@@ -1,4 +1,5 @@
 using UnityEngine;
+using Steamworks;
 
 public class MeshPath_Zipline : MeshPath, IRaycastable
 {
@@ -26,7 +27,7 @@ public class MeshPath_Zipline : MeshPath, IRaycastable
             return;
         }
 
-        if (localPlayer.ZiplinePlayer.IsAttachedToZipline || RecentlyCreatedMeshPath)
+        if (localPlayer.ZiplinePlayer.IsAttachedToZipline || MeshPathBase.RecentlyCreatedMeshPath)
         {
             canvas.displayTextManager.HideDisplayTexts();
             return;
@@ -57,7 +58,7 @@ public class MeshPath_Zipline : MeshPath, IRaycastable
         if (localPlayer != null && localPlayer.ZiplinePlayer.AttachToZipline(this))
         {
             MeshPathConnection connection = GetBlockConnection(this);
-            localPlayer.Network.SendP2P(localPlayer.Network.HostID, new Message_Zipline_Attach(Messages.ZiplineAttach, localPlayer, connection), EP2PSend.Reliable, NetworkChannel.Channel_Game);
+            localPlayer.Network.SendP2P(localPlayer.Network.HostID, new Message_Zipline_Attach(Messages.ZiplineAttach, localPlayer, connection), EP2PSend.k_EP2PSendReliable, NetworkChannel.Channel_Game);
         }
     }
     #endregion

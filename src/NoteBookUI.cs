@@ -12,6 +12,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
+using Steamworks;
 
 public class NoteBookUI : MonoBehaviour
 {

@@ -1,12 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
 
-public enum ObjectOfInterestType
-{
-    None,
-    PlayerAudioListener
-}
-
 public class ObjectManager : MonoBehaviour
 {
     public enum ItemInfo

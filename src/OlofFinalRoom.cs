@@ -81,7 +81,7 @@ public class OlofFinalRoom : MonoBehaviour_ID_Network
                 {
                     List<Network_Player> players = Helper.PlayersWithinRange(olofParent.position, 15, includeLocal: true);
                     if (players != null && players.ContainsItems())
-                        dialogue_olofCaught.PlayNextVoice_Networked();
+                        dialogue_olofCaught.PlayNextVoice_Networked(players[0]);
                 }
 
                 olofAnimator.SetInteger("Speed", 0);

@@ -274,7 +274,7 @@ public class PaintBrush : UsableTool
 				playerNetwork.SendP2P(message_PaintBlock, EP2PSend.k_EP2PSendReliable, NetworkChannel.Channel_Game);
 			}
 		}
-		playerAnimator.SetAnimation(PlayerAnimation.Trigger_ItemHitTrigger, value: false);
+		playerAnimator.SetAnimation(PlayerAnimation.Trigger_ItemHitTrigger, triggering: false);
 	}
 
 	public bool PaintBlock(Block block, Vector3 localLockedPivotPosition, SO_ColorValue primary, SO_ColorValue secondary, int paintSide, uint patternIndex, bool skipValidChecks)

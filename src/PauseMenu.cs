@@ -207,7 +207,7 @@ public class PauseMenu : MonoBehaviour, LocalizeEventInterface
         canvas.hostDisconnected = false;
         hostDisconnectedPanel.SetActive(false);
         Helper.LogBuild("Button_Exit_WithSave: " + exitScene);
-        network.LeaveGame(DisconnectReason.SelfDisconnected, exitScene);
+        network.LeaveGame(DisconnectReason.SelfDisconnected, exitScene, true);
     }
     public void Button_Exit_WithoutSave()
     {

@@ -418,6 +418,6 @@ public class Pickup : MonoBehaviour, SceneEventInterface
 				PickupObjectManager.RemovePickupItem(note.networkID, playerNetwork.steamID);
 			}
 		}
-		note.noteBook.UnlockSpecificNoteNetworked(note.noteIndex);
+		note.noteBook.UnlockSpecificNoteNetworked(note.noteIndex, true);
 	}
 }

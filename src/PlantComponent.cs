@@ -49,7 +49,7 @@ public class PlantComponent : MonoBehaviour
                     {
                         message_PlantSeed.plantObjectIndex = SaveAndLoad.GetUniqueObjectIndex();
                         message_PlantSeed.waterPlantedSeed = ComponentManager<WeatherManager>.Value.GetCurrentWeatherType() == UniqueWeatherType.Rain;
-                        plantManager.PlantSeed(cropplot, plantPrefab, message_PlantSeed.plantObjectIndex, message_PlantSeed.waterPlantedSeed, sendRPC: true);
+                        plantManager.PlantSeed(cropplot, plantPrefab, message_PlantSeed.plantObjectIndex, message_PlantSeed.waterPlantedSeed, treatAsPlayerPlanted: true);
                         playerNetwork.Network.RPC(message_PlantSeed, Target.Other, Steamworks.EP2PSend.k_EP2PSendReliable, NetworkChannel.Channel_Game);
                     }
                     else

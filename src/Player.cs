@@ -1,6 +1,7 @@
 using UnityEngine;
 using UltimateWater;
 using System.Collections;
+using Steamworks;
 
 public class Player : MonoBehaviour, SceneEventInterface
 {

@@ -129,7 +129,7 @@ public class PlayerInventory : Inventory
         }
         AddItem(uniqueItemName, 1);
     }
-    public override int AddItem(string uniqueItemName, int amount)
+    public override int AddItem(string uniqueItemName, int amount = 1)
     {
         if (amount == 0) return 0;
 

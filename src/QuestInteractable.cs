@@ -17,7 +17,7 @@ public class QuestInteractable : QuestEventBase, IRaycastable
     {
         get
         {
-            return this.PlayerItemManager.IsBusy;
+            return PlayerItemManager.IsBusy;
         }
     }
 

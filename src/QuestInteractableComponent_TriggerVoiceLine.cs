@@ -21,7 +21,7 @@ public class QuestInteractable_ComponentData_VoiceLine : QuestInteractable_Compo
 
         base.OnFinishedInteraction(player, atStart, successfull);
 
-        dialogue.PlayVoice(voiceLine);
+        dialogue.PlayVoice(voiceLine, player);
     }
 
     void StartIK(SO_VoiceLine vo) {

@@ -1379,6 +1379,16 @@ public partial class Raft_Network : MonoBehaviour, SceneEventInterface
 		}
 	}
 
+	private static int ParseIntStartsWith(string argument, string start)
+	{
+		int value;
+		if (int.TryParse(argument.Substring(start.Length), out value))
+		{
+			return value;
+		}
+		return -1;
+	}
+
 	private void HandleConnectArgument(string argument)
 	{
 		if (IsConnectedToHost == false)

@@ -144,7 +144,7 @@ public class RessurectComponent : MonoBehaviour
             carriedPlayer.PersonController.enabled = true;
             carriedPlayer.PersonController.SwitchControllerType(playerNetwork.PersonController.controllerType);
             carriedPlayer.PersonController.waterFloat.setToSurface = playerNetwork.PersonController.waterFloat.setToSurface;
-            if (carriedPlayer.PlayerScript.diedUnderWater && playerNetwork.PersonController.controllerType == ControllerType.Land)
+            if (carriedPlayer.PlayerScript.diedUnderWater && playerNetwork.PersonController.controllerType == ControllerType.Ground)
             {
                 carriedPlayer.PlayerScript.diedUnderWater = false;
             }
@@ -166,7 +166,7 @@ public class RessurectComponent : MonoBehaviour
         }
         Network_Player network_Player = carriedPlayer;
         StopCarryingPlayer(manipulatePosition: false);
-        network_Player.PlayerScript.StartRespawn(bed, travelToBed: false, calledFromOutside: true);
+        network_Player.PlayerScript.StartRespawn(bed, clearInventory: false, modifyStats: true);
         return true;
     }
 

@@ -549,7 +549,7 @@ public class Shark : MonoBehaviour_NetworkTick, SceneEventInterface
 
     private void PassiveSurfaceUpdate()
     {
-        if (targetToAttack.PersonController.controllerType == ControllerType.Island)
+        if (targetToAttack.PersonController.controllerType == ControllerType.Ground)
         {
             if (MoveTowards(targetPoint))
             {
@@ -613,7 +613,7 @@ public class Shark : MonoBehaviour_NetworkTick, SceneEventInterface
                 }
             }
         }
-        else if (targetToAttack.PersonController.controllerType == ControllerType.Island)
+        else if (targetToAttack.PersonController.controllerType == ControllerType.Ground)
         {
             ChangeState(SharkState.PassiveSurface);
         }
@@ -1066,7 +1066,7 @@ public class Shark : MonoBehaviour_NetworkTick, SceneEventInterface
             else
             {
                 float newDistance = Vector3.Distance(transform.position, personController.transform.position);
-                if (personController.controllerType == ControllerType.Water && chosenPlayer.PersonController.controllerType == ControllerType.Island)
+                if (personController.controllerType == ControllerType.Water && chosenPlayer.PersonController.controllerType == ControllerType.Ground)
                 {
                     chosenPlayer = pair.Value;
                     distance = newDistance;

@@ -110,7 +110,7 @@ public class SnowmobileShed : MonoBehaviour_ID_Network
 			spawnedSnowmobile.transform.rotation = spawnPoint.rotation;
 			spawnedSnowmobile.ResetToDefaults();
 			spawnedSnowmobile.transform.SetParentSafe(snowmobileParent);
-			spawnedSnowmobile.PlayImpactSound();
+			spawnedSnowmobile.PlayImpactSound(1f, false);
 			if (viaWater)
 			{
 				AchievementHandler.UnlockAchievement(AchievementType.ach_snowmobileIsNotABoat);

@@ -63,7 +63,7 @@ public class VasagatanBomb : MonoBehaviour
 				{
 					if (Helper.HasVisionToPlayer(item, ExplosionPosition))
 					{
-						networkManager.DamageEntity(item.Stats, null, explosionDamage, item.transform.position, Vector3.up);
+						networkManager.DamageEntity(item.Stats, null, explosionDamage, item.transform.position, Vector3.up, EntityType.Environment);
 					}
 				}
 			}

@@ -191,7 +191,7 @@ public class VendingMachine : MonoBehaviour_ID_Network
 		{
 			if (latestPurchase.itemExtract.IsQuestItem)
 			{
-				QuestItemManager.AddQuestItem(latestPurchase.itemExtract.questItem.questItemType, latestPurchase.itemExtract.amount);
+				QuestItemManager.AddQuestItem(latestPurchase.itemExtract.questItem.questItemType, latestPurchase.itemExtract.amount, true);
 			}
 		}	
 

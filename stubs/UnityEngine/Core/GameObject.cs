@@ -141,6 +141,7 @@ namespace UnityEngine
 			}
 			Component component = (Component)Activator.CreateInstance(componentType, true);
 			component.gameObjectField = this;
+			ObjectCloner.FillSerializedFields(component, 0);
 			components.Add(component);
 			foreach (RequireComponent require in componentType.GetCustomAttributes(typeof(RequireComponent), true))
 			{

@@ -122,6 +122,50 @@ namespace UnityEngine
 			return go;
 		}
 
+		// As the engine's serializer does for a new script or asset: its serialized fields that are null get
+		// an empty string, array or list, or a new instance of their [Serializable] class.
+		internal static void FillSerializedFields(object target, int depth)
+		{
+			for (Type type = target.GetType(); type != null && !IsEngineBase(type) && IsGameType(type); type = type.BaseType)
+			{
+				foreach (FieldInfo field in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+				{
+					if (field.IsNotSerialized || field.IsInitOnly || !(field.IsPublic || field.IsDefined(typeof(SerializeField), false)) || field.GetValue(target) != null)
+					{
+						continue;
+					}
+					object value = NewSerializedValue(field.FieldType, depth);
+					if (value != null)
+					{
+						field.SetValue(target, value);
+					}
+				}
+			}
+		}
+
+		static object NewSerializedValue(Type type, int depth)
+		{
+			if (type == typeof(string))
+			{
+				return "";
+			}
+			if (type.IsArray && type.GetArrayRank() == 1)
+			{
+				return Array.CreateInstance(type.GetElementType(), 0);
+			}
+			if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>))
+			{
+				return Activator.CreateInstance(type);
+			}
+			if (depth > 6 || !type.IsClass || type.IsAbstract || !type.IsSerializable || typeof(Object).IsAssignableFrom(type) || typeof(Delegate).IsAssignableFrom(type) || IsSystemType(type) || type.ContainsGenericParameters)
+			{
+				return null;
+			}
+			object value = CreateRaw(type);
+			FillSerializedFields(value, depth + 1);
+			return value;
+		}
+
 		static object CreateRaw(Type type)
 		{
 			try

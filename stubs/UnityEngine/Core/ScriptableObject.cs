@@ -14,6 +14,7 @@ namespace UnityEngine
 		public static ScriptableObject CreateInstance(Type type)
 		{
 			ScriptableObject instance = (ScriptableObject)Activator.CreateInstance(type, true);
+			ObjectCloner.FillSerializedFields(instance, 0);
 			instance.CallMessage("Awake");
 			instance.CallMessage("OnEnable");
 			return instance;

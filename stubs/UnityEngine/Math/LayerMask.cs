@@ -16,8 +16,8 @@ namespace UnityEngine
 		private static readonly string[] layerNames =
 		{
 			"Default", "TransparentFX", "Ignore Raycast", "", "Water", "UI", "", "",
-			"LocalPlayer", "Item", "DropItem", "Anchor", "Ragdoll", "", "", "",
-			"", "", "", "", "", "", "", "",
+			"LocalPlayer", "Item", "DropItem", "Anchor", "Ragdoll", "Block", "BuildQuad", "BlockCreatorOverlap",
+			"RaycastInteractable", "HandCamera", "Player", "Obstruction", "Terrain", "DomesticRaftCollision", "DomesticLandmarkCollision", "ZiplineCollision",
 			"", "", "", "", "", "", "", ""
 		};
 
