@@ -1,6 +1,6 @@
 /// <summary>
 /// Names each overworld object of interest with a fixed integer, so a name keeps its number
-/// wherever it sits in the list; the numbers 0 to 23 are each used once, and an unset field
+/// wherever it sits in the list; the numbers 0 to 24 are each used once, and an unset field
 /// defaults to None (0).
 /// </summary>
 public enum ObjectOfInterestType
@@ -29,4 +29,5 @@ public enum ObjectOfInterestType
     Utopia_HyenaBossAreaZone = 21,
     Varuna_Boss_AreaZone_AllowedTarget = 22,
     Varuna_Boss_HelperScript = 23,
+    PlayerAudioListener = 24,
 }

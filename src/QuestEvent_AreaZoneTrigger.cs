@@ -6,7 +6,7 @@ public class QuestEvent_AreaZoneTrigger : QuestEventBase
     {
         if (Raft_Network.IsHost && this.CanStillBeInteractedWith && this.areaZone.PlayersIsInArea)
         {
-            this.SendOnInteractNetwork(this.areaZone.playersInArea[0], overwriteInventoryValidation: false);
+            this.SendOnInteractNetwork(this.areaZone.playersInArea[0], sendFullInputData: false);
         }
     }
 

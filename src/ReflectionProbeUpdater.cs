@@ -58,7 +58,7 @@ public class ReflectionProbeUpdater : MonoBehaviour {
             return;
         }
 
-        if (SkyManager.ReflectionMode != SkyReflectionMode.Simple_NoRefresh) {
+        if (SkyManager.ReflectionMode != ReflectionType.Simple_NoRefresh) {
             var res = SkyManager.DesiredReflectionResolution;
 
             if (res >= 8 && probe.resolution != res) {

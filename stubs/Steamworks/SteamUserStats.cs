@@ -78,6 +78,12 @@ namespace Steamworks
 			return received;
 		}
 
+		public static bool GetAchievement(string pchName, out bool pbAchieved)
+		{
+			pbAchieved = received && achievements.Contains(pchName);
+			return received;
+		}
+
 		public static bool SetAchievement(string pchName)
 		{
 			if (received)

@@ -135,6 +135,11 @@ namespace UnityEngine
 			uvChannels[channel] = uvs.ToArray();
 		}
 
+		public void SetUVs(int channel, List<Vector3> uvs)
+		{
+			uvChannels[channel] = uvs.ConvertAll(uv => (Vector2)uv).ToArray();
+		}
+
 		public void SetTriangles(int[] inTriangles, int subMesh)
 		{
 			SetTriangles(inTriangles, subMesh, true);

@@ -1,0 +1,5 @@
+public enum QuestItemType
+{
+	Tangaroa_Token,
+	Temperance_ElectricalCable
+}

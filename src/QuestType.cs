@@ -1,0 +1,23 @@
+public enum QuestType
+{
+	None,
+	RadioTowerReached,
+	BalboaRelayStation1,
+	BalboaRelayStation2,
+	BalboaRelayStation3,
+	MamaBearLurePlaced,
+	MamaBearKilled,
+	VarunaCraneKey,
+	VarunaBossGateEntered,
+	Varuna_Boss_Started,
+	VarunaBossKilled,
+	TangaroaFloodStarted,
+	TangaroaGeneratorRepaired,
+	TemperanceCoolingRodsInserted,
+	TemperanceCoolingLeverPulled,
+	TemperanceReactorComplete,
+	Utopia_Boss_Started,
+	Utopia_OlofFall,
+	Utopia_LarsKilled,
+	Utopia_People_Rescued
+}

@@ -1,0 +1,4 @@
+public enum SubregionComponent_SoundType
+{
+	None
+}

@@ -1,0 +1,6 @@
+// Sent over the network and saved as an int.
+public enum UniqueWeatherType
+{
+	Default,
+	Rain
+}
