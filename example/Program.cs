@@ -1,5 +1,4 @@
 using System;
-using System.Collections;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.Globalization;
@@ -79,15 +78,15 @@ public static class Program
 
 	static void ReportPlayers()
 	{
-		Type network = SceneFile.Class("Raft_Network");
-		if (network != null && SceneFile.Get(UnityEngine.Object.FindObjectOfType(network), "remoteUsers") is IDictionary users)
+		Raft_Network network = ComponentManager<Raft_Network>.Value;
+		if (network != null)
 		{
 			List<string> names = new List<string>();
-			foreach (object player in users.Values)
+			foreach (Network_Player player in network.remoteUsers.Values)
 			{
-				names.Add(((Component)player).name);
+				names.Add(player.characterSettings.Name + " (" + player.steamID + ")");
 			}
-			UnityEngine.Debug.Log("Start: " + users.Count + " players in the game: " + string.Join(", ", names));
+			UnityEngine.Debug.Log("Start: " + network.remoteUsers.Count + " players in the game: " + string.Join(", ", names));
 		}
 	}
 

@@ -1,17 +1,13 @@
 using System;
-using System.Collections;
-using System.Collections.Generic;
 using System.Reflection;
 using UnityEngine;
 
 /*
- * What Unity does with a scene file: a scene names each script by its class and each inspector value by
- * its field, and Unity makes the script and writes the values. The start does the same, so a class goes
- * onto its GameObject as soon as it is in the build; until then it is named once in the log and left out.
+ * What Unity does with a scene file: it makes the objects and their scripts and writes the inspector
+ * values, private serialized fields included (Set).
  */
 public static class SceneFile
 {
-	static readonly HashSet<string> missing = new HashSet<string>();
 	static Transform assets;
 
 	// A root object of the scene being loaded, inactive until the whole scene is made (as Unity wakes a
@@ -46,178 +42,115 @@ public static class SceneFile
 		return go;
 	}
 
-	public static Component Add(GameObject go, string className)
-	{
-		Type type = Type.GetType(className + ", Assembly-CSharp");
-		if (type == null)
-		{
-			if (missing.Add(className))
-			{
-				Debug.Log("Start: " + className + " is not in the build yet, left out of the scene");
-			}
-			return null;
-		}
-		return go.GetComponent(type) ?? go.AddComponent(type);
-	}
-
 	public static T Add<T>(GameObject go) where T : Component
 	{
-		return go.GetComponent<T>() ?? go.AddComponent<T>();
+		T component = go.GetComponent<T>();
+		if (component == null)
+		{
+			component = go.AddComponent<T>();
+			Deserialized(component, 0);
+		}
+		return component;
 	}
 
-	public static ScriptableObject Asset(string className, string path)
+	// As Unity's serializer leaves a scene or asset object: no serialized string, array, list or plain
+	// serializable class field is null.
+	static void Deserialized(object target, int depth)
 	{
-		Type type = Type.GetType(className + ", Assembly-CSharp");
-		if (type == null)
+		for (Type type = target.GetType(); type != null && type != typeof(MonoBehaviour) && type != typeof(ScriptableObject); type = type.BaseType)
 		{
-			missing.Add(className);
-			return null;
+			foreach (FieldInfo info in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+			{
+				bool serialized = (info.IsPublic || info.IsDefined(typeof(SerializeField))) && !info.IsNotSerialized && !info.IsInitOnly;
+				if (!serialized || info.GetValue(target) != null)
+				{
+					continue;
+				}
+				Type field = info.FieldType;
+				if (field == typeof(string))
+				{
+					info.SetValue(target, "");
+				}
+				else if (field.IsArray)
+				{
+					info.SetValue(target, Array.CreateInstance(field.GetElementType(), 0));
+				}
+				else if (field.IsGenericType && field.GetGenericTypeDefinition() == typeof(System.Collections.Generic.List<>))
+				{
+					info.SetValue(target, Activator.CreateInstance(field));
+				}
+				else if (depth < 7 && field.IsClass && !field.IsAbstract && field.IsSerializable && !typeof(UnityEngine.Object).IsAssignableFrom(field) && field.GetConstructor(Type.EmptyTypes) != null && !typeof(Delegate).IsAssignableFrom(field))
+				{
+					object value = Activator.CreateInstance(field);
+					info.SetValue(target, value);
+					Deserialized(value, depth + 1);
+				}
+			}
 		}
-		ScriptableObject asset = ScriptableObject.CreateInstance(type);
+	}
+
+	public static T Asset<T>(string path) where T : ScriptableObject
+	{
+		T asset = ScriptableObject.CreateInstance<T>();
+		Deserialized(asset, 0);
 		Host.RegisterAsset(path, asset);
 		return asset;
 	}
 
-	// Writes an inspector value; a GameObject given for a script field stands for its script of that type.
+	// Writes a private serialized field, as the scene's inspector value.
 	public static void Set(object target, string field, object value)
 	{
-		if (target == null || value == null)
-		{
-			return;
-		}
 		for (Type type = target.GetType(); type != null; type = type.BaseType)
 		{
-			FieldInfo info = type.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
+			FieldInfo info = type.GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.DeclaredOnly);
 			if (info != null)
 			{
-				info.SetValue(target, Convert(value, info.FieldType));
+				info.SetValue(target, value);
 				return;
 			}
 		}
-		Debug.LogWarning("Start: " + target.GetType().Name + " has no field " + field);
+		throw new MissingFieldException(target.GetType().Name, field);
 	}
 
-	static object Convert(object value, Type type)
+	// Every UI control field of a script left empty gets a control of its own, as the scene wires them.
+	public static void Controls(Component script)
 	{
-		if (type.IsInstanceOfType(value))
+		for (Type type = script.GetType(); type != typeof(MonoBehaviour); type = type.BaseType)
 		{
-			return value;
-		}
-		if (type.IsEnum && value is string name)
-		{
-			return Enum.Parse(type, name);
-		}
-		if (value is Component component)
-		{
-			value = component.gameObject;
-		}
-		if (value is GameObject go && typeof(Component).IsAssignableFrom(type))
-		{
-			return go.GetComponent(type);
-		}
-		if (value is IList list)
-		{
-			Type element = type.IsArray ? type.GetElementType() : type.GetGenericArguments()[0];
-			IList result = type.IsArray ? Array.CreateInstance(element, list.Count) : (IList)Activator.CreateInstance(type);
-			for (int i = 0; i < list.Count; i++)
+			foreach (FieldInfo info in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
 			{
-				if (type.IsArray)
+				bool control = typeof(UnityEngine.UI.Selectable).IsAssignableFrom(info.FieldType) || info.FieldType == typeof(UnityEngine.UI.Text);
+				if (control && info.GetValue(script) == null)
 				{
-					result[i] = Convert(list[i], element);
-				}
-				else
-				{
-					result.Add(Convert(list[i], element));
+					GameObject go = Child(script.gameObject, info.Name);
+					info.SetValue(script, go.AddComponent(info.FieldType));
+					if (info.FieldType == typeof(UnityEngine.UI.Dropdown))
+					{
+						go.AddComponent<LocalizeDropdownDravelin>();
+					}
 				}
 			}
-			return result;
-		}
-		return value;
-	}
-
-	// A plain serialized class of the game (not a script), with its fields.
-	public static object Make(string className, params object[] fieldsAndValues)
-	{
-		Type type = Type.GetType(className + ", Assembly-CSharp");
-		if (type == null)
-		{
-			missing.Add(className);
-			return null;
-		}
-		object made = Activator.CreateInstance(type);
-		for (int i = 0; i + 1 < fieldsAndValues.Length; i += 2)
-		{
-			Set(made, (string)fieldsAndValues[i], fieldsAndValues[i + 1]);
-		}
-		return made;
-	}
-
-	public static object Get(object target, string member)
-	{
-		if (target == null)
-		{
-			return null;
-		}
-		Type type = target as Type ?? target.GetType();
-		object instance = target is Type ? null : target;
-		BindingFlags flags = BindingFlags.Public | BindingFlags.NonPublic | (instance == null ? BindingFlags.Static : BindingFlags.Instance) | BindingFlags.FlattenHierarchy;
-		PropertyInfo property = type.GetProperty(member, flags);
-		if (property != null)
-		{
-			return property.GetValue(instance);
-		}
-		FieldInfo field = type.GetField(member, flags);
-		return field != null ? field.GetValue(instance) : null;
-	}
-
-	public static Type Class(string className)
-	{
-		return Type.GetType(className + ", Assembly-CSharp");
-	}
-
-	// A persistent call as a scene stores it on a UnityEvent: target, method name and argument.
-	public static void Call(object target, string method, params object[] args)
-	{
-		if (target == null)
-		{
-			return;
-		}
-		MethodInfo info = null;
-		foreach (MethodInfo candidate in target.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
-		{
-			if (candidate.Name == method && candidate.GetParameters().Length == args.Length)
-			{
-				info = candidate;
-			}
-		}
-		if (info == null)
-		{
-			Debug.LogWarning("Start: " + target.GetType().Name + " has no method " + method);
-			return;
-		}
-		try
-		{
-			info.Invoke(target, args);
-		}
-		catch (TargetInvocationException e)
-		{
-			Debug.LogException(e.InnerException);
 		}
 	}
 
-	public static UnityEngine.UI.Button Button(GameObject parent, string name, object target, string method, params object[] args)
+	public static UnityEngine.UI.Button Button(GameObject parent, string name, UnityEngine.Events.UnityAction onClick)
 	{
 		UnityEngine.UI.Button button = Add<UnityEngine.UI.Button>(Child(parent, name));
-		button.onClick.AddListener(() => Call(target, method, args));
+		button.onClick.AddListener(onClick);
 		return button;
 	}
 
 	// Clicks a button as the user does: nothing happens while it is hidden or not interactable.
 	public static void Click(UnityEngine.UI.Button button)
 	{
-		if (button != null)
+		// The event system logs what a click handler throws and goes on.
+		try
 		{
 			button.OnPointerClick(null);
+		}
+		catch (Exception e)
+		{
+			Debug.LogException(e);
 		}
 	}
 }

@@ -32,7 +32,6 @@ public class AI_ComponentManager : MonoBehaviour
                 if (comp.connectedState == state)
                 {
                     comp.OnEnterState();
-                    break;
                 }
             }
         }
@@ -50,7 +49,6 @@ public class AI_ComponentManager : MonoBehaviour
                 if (comp.connectedState == state)
                 {
                     comp.OnExitState();
-                    break;
                 }
             }
         }

@@ -21,7 +21,7 @@ public class AI_State_MoveAwayFromRaft_Shark : AI_State_Movetowards_Destination
         base.EnterState();
 
         maxStateProgression = 0f;
-        destinationPoint = -(stateMachineShark.transform.forward * backOffRange);
+        destinationPoint = stateMachineShark.transform.position - (stateMachineShark.transform.forward * backOffRange);
     }
 
     public override void ExitState()
@@ -32,6 +32,7 @@ public class AI_State_MoveAwayFromRaft_Shark : AI_State_Movetowards_Destination
     public override void UpdateState()
     {
         base.UpdateState();
+        MoveTowardsDestinationPoint();
     }
 
     protected override void MoveTowardsDestinationPoint()

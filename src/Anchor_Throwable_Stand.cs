@@ -272,7 +272,7 @@ public class Anchor_Throwable_Stand : MonoBehaviour_Network
       return false;
     case Messages.ThrowableStandCreate:
       if(thrownAnchor != null)
-        Destroy(thrownAnchor);
+        Destroy(thrownAnchor.gameObject);
       Message_ThrowableStandCreate createMessage = msg as Message_ThrowableStandCreate;
       pickupModel.SetActive(true);
       pickupModel.transform.SetParent(null);

@@ -48,7 +48,7 @@ public class ChatManager : MonoBehaviour_Network
             case Messages.Ingame_Chat_Message:
                 Message_IngameChat chatMessage = msg as Message_IngameChat;
                 if (!IsValidChatSender(chatMessage.SteamID, remoteID))
-                    return true;
+                    return false;
                 HandleChatMessageInput(chatMessage.messageText, chatMessage.SteamID);
                 return true;
 

@@ -183,7 +183,7 @@ public class MouseLook : MonoBehaviour
 
 	public void SetTargetRotY(float newTarget, bool applyInstantly = false)
 	{
-		targetRotY = Mathf.Clamp(newTarget, minimumX, maximumX);
+		targetRotY = Mathf.Clamp(newTarget, minimumY, maximumY);
 
 		if (applyInstantly)
 		{
@@ -236,10 +236,10 @@ public class MouseLook : MonoBehaviour
 		switch (axes)
 		{
 			case RotationAxes.MouseX:
-				euler.x = rotY;
+				euler.y = rotX;
 				break;
 			case RotationAxes.MouseY:
-				euler.y = rotX;
+				euler.x = rotY;
 				break;
 			case RotationAxes.MouseXAndY:
 				euler.x = rotY;

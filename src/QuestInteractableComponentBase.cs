@@ -137,12 +137,12 @@ public class QuestInteractableComponentBase<T> : MonoBehaviour where T : QuestIn
 
         for (int i = 0; i < this.dataComponents.Count; i++)
         {
-            if (!hasSubscribedToSucess && this.dataComponents[i].triggeredAt == QuestInteractable_TriggeredAt.TRIGGER_SUCCESS)
+            if (!hasSubscribedToSucess && this.dataComponents[i].triggeredAt != QuestInteractable_TriggeredAt.TRIGGER_FAIL)
             {
                 SubscribeToSuccess();
             }
 
-            if (!hasSubscribedToFail && this.dataComponents[i].triggeredAt == QuestInteractable_TriggeredAt.TRIGGER_FAIL)
+            if (!hasSubscribedToFail && this.dataComponents[i].triggeredAt != QuestInteractable_TriggeredAt.TRIGGER_SUCCESS)
             {
                 SubscribeToFail();
             }

@@ -853,7 +853,7 @@ public partial class Raft_Network : MonoBehaviour, SceneEventInterface
 		savedFragmentedPackets.Add(fragment);
 		if (fragment.finalFragmentPacket == true)
 		{
-			var sorted = savedFragmentedPackets.Where(x => x.packetID == fragment.packetID).OrderBy(x => x.packetID).ToList();
+			var sorted = savedFragmentedPackets.Where(x => x.packetID == fragment.packetID).OrderBy(x => x.packetIndex).ToList();
 			List<byte> byteList = new List<byte>();
 			foreach (var sort in sorted)
 			{

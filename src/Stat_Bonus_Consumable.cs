@@ -53,7 +53,7 @@ public class Stat_Bonus_Consumable : Stat_Bonus
             if (num < 0f)
             {
                 Bonus.Value -= amount + num;
-                Normal.Value -= num;
+                Normal.Value += num;
             }
             else
             {

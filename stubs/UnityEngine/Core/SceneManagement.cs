@@ -355,7 +355,14 @@ namespace UnityEngine.SceneManagement
 					activeSceneChanged?.Invoke(previous, new Scene(loaded.handle));
 				}
 				load.operation.Complete();
-				sceneLoaded?.Invoke(new Scene(loaded.handle), load.mode);
+				try
+				{
+					sceneLoaded?.Invoke(new Scene(loaded.handle), load.mode);
+				}
+				catch (Exception e)
+				{
+					Debug.LogException(e);
+				}
 			}
 		}
 	}
