@@ -2,15 +2,11 @@ using System.Reflection;
 using Steamworks;
 using UnityEngine;
 using Xunit;
+using static Engine;
 
 // Building, raft movement and the stations on the raft, run as the host.
 public class BuildingRaftTests
 {
-	static void SetHost(bool host)
-	{
-		typeof(Raft_Network).GetField("isHost", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, host);
-	}
-
 	static GameObject Root(string name)
 	{
 		GameObject go = new GameObject(name);
@@ -31,12 +27,6 @@ public class BuildingRaftTests
 		GameObject go = new GameObject(name);
 		go.transform.SetParent(Root("Assets").transform, false);
 		return go;
-	}
-
-	// An inspector field.
-	static void Set(object target, string field, object value)
-	{
-		target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).SetValue(target, value);
 	}
 
 	// The item assets the game loads once at start-up.
@@ -251,6 +241,7 @@ public class BuildingRaftTests
 		Engine.Fresh();
 		SetHost(true);
 		GameManager.IsInNewGame = true;
+		Set(typeof(GameModeValueManager), "isSetup", false);
 		Host.RegisterAsset("GameModeSO/Normal", ScriptableObject.CreateInstance<SO_GameModeValue>());
 		Host.RegisterAsset("GameModeSO/Easy", ScriptableObject.CreateInstance<SO_GameModeValue>());
 		ComponentManager<Raft_Network>.Value = Root("Network").AddComponent<Raft_Network>();

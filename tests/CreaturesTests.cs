@@ -2,13 +2,14 @@ using System.Collections.Generic;
 using System.Reflection;
 using UnityEngine;
 using Xunit;
+using static Engine;
 
 public class CreaturesTests
 {
 	// A creature root (inactive until wired, as a prefab is) with its state machine; the game runs as host with landmarks loaded.
 	static GameObject Creature<T>(out T machine) where T : AI_StateMachine
 	{
-		SetStatic(typeof(Raft_Network), "isHost", true);
+		SetHost(true);
 		Raft_Network.IsAllLandmarksLoaded = true;
 		GameObject root = new GameObject("Creature");
 		root.SetActive(false);
@@ -22,26 +23,6 @@ public class CreaturesTests
 		GameObject go = new GameObject(name);
 		go.transform.SetParent(root.transform);
 		return go.AddComponent<T>();
-	}
-
-	// Writes an inspector field, as the prefab would.
-	static void Set(object target, string field, object value)
-	{
-		for (System.Type t = target.GetType(); t != null; t = t.BaseType)
-		{
-			FieldInfo f = t.GetField(field, BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance);
-			if (f != null)
-			{
-				f.SetValue(target, value);
-				return;
-			}
-		}
-		throw new System.MissingFieldException(target.GetType().Name, field);
-	}
-
-	static void SetStatic(System.Type type, string field, object value)
-	{
-		type.GetField(field, BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, value);
 	}
 
 	// An animal with animator, health and network behaviour (no ticks, no particles); still inactive.
@@ -203,12 +184,12 @@ public class CreaturesTests
 		Engine.Fresh();
 		SO_GameModeValue mode = ScriptableObject.CreateInstance<SO_GameModeValue>();
 		mode.gameMode = GameMode.Peaceful;
-		SetStatic(typeof(GameModeValueManager), "isSetup", true);
-		SetStatic(typeof(GameModeValueManager), "gameModeValues", new[] { mode, mode });
-		SetStatic(typeof(GameModeValueManager), "currentDifficulty", mode);
+		Set(typeof(GameModeValueManager), "isSetup", true);
+		Set(typeof(GameModeValueManager), "gameModeValues", new[] { mode, mode });
+		Set(typeof(GameModeValueManager), "currentDifficulty", mode);
 		GameObject scene = new GameObject("GameManager");
 		scene.SetActive(false);
-		SetStatic(typeof(SingletonGeneric<GameManager>), "singleton", scene.AddComponent<GameManager>());
+		Set(typeof(SingletonGeneric<GameManager>), "singleton", scene.AddComponent<GameManager>());
 		ComponentManager<Network_Host_Entities>.Value = scene.AddComponent<Network_Host_Entities>();
 		GameObject root = Creature(out AI_StateMachine_Shark shark);
 		root.AddComponent<Rigidbody>();
@@ -260,7 +241,7 @@ public class CreaturesTests
 		client.networkBehaviour.Deserialize(update, Steamworks.CSteamID.Nil);
 		Assert.Same(clientHunt, client.currentState);
 		Assert.Equal(1.5f, client.animController.GetFloat("Speed"));
-		SetStatic(typeof(Raft_Network), "isHost", false);
+		SetHost(false);
 		Host.RunFrames(400);
 		Assert.Equal(4.56f, clientRoot.transform.position.x, 2);
 	}

@@ -3,21 +3,11 @@ using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Xunit;
+using static Engine;
 
 // Player, inventory, items, stats and buffs (notes/player-items-tools.md).
 public class ItemsPlayerTests : System.IDisposable
 {
-	const BindingFlags Any = BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Static;
-
-	static void Set(object target, string field, object value)
-	{
-		System.Type type = target as System.Type ?? target.GetType();
-		while (type.GetField(field, Any) == null)
-		{
-			type = type.BaseType;
-		}
-		type.GetField(field, Any).SetValue(target is System.Type ? null : target, value);
-	}
 
 	// Item assets as Resources "IItems" holds them; ItemManager's cache is dropped so it loads these.
 	static Item_Base Item(string name, int index, int stackSize = 20, int maxUses = 1)

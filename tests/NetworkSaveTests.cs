@@ -12,6 +12,7 @@ using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
+using static Engine;
 
 // The host is this process's Steam user; joiners are other Steam users on their own UDP ports,
 // speaking the Steam stand-in's datagrams with the packets the game serializes.
@@ -205,11 +206,6 @@ public class NetworkSaveTests
 	static void Unguard(Type type)
 	{
 		type.GetField("initialized", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, false);
-	}
-
-	static void Set(object target, string field, object value)
-	{
-		target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).SetValue(target, value);
 	}
 
 	static void Frames(int n)

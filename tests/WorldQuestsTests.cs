@@ -3,30 +3,16 @@ using System.Collections.Generic;
 using System.Reflection;
 using UnityEngine;
 using Xunit;
+using static Engine;
 
 public class WorldQuestsTests
 {
 	// The session's network objects, as the main scene has them; this peer hosts.
 	static void Hosting()
 	{
-		typeof(Raft_Network).GetField("isHost", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, true);
+		SetHost(true);
 		new GameObject("Network").AddComponent<Raft_Network>();
 		new GameObject("NetworkIDManager").AddComponent<NetworkIDManager>();
-	}
-
-	// Writes an inspector field, as the prefab would.
-	static void Set(object target, string field, object value)
-	{
-		for (Type t = target.GetType(); t != null; t = t.BaseType)
-		{
-			FieldInfo f = t.GetField(field, BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance);
-			if (f != null)
-			{
-				f.SetValue(target, value);
-				return;
-			}
-		}
-		throw new MissingFieldException(target.GetType().Name, field);
 	}
 
 	// A quest door (inactive until its fields are set, as a prefab) with an on/off component.
