@@ -9,10 +9,10 @@ using UnityEngine.SceneManagement;
 
 /*
  * The start: does Unity's part and no more. It loads the first scene (the menu scene unless told
- * otherwise), runs the player loop in real time for the seconds given, pumps Steam once a frame as
- * Unity's SteamManager does, and then leaves the game through its own menus, which ends in
- * Application.Quit. Everything else on the command line is the game's own (Raft_Network reads
- * "Con:<id>" itself).
+ * otherwise), runs the player loop in real time for the seconds given, pumps Steam once a frame after
+ * the scripts' Update as Unity's SteamManager does, logs the players in the game whenever their number
+ * changes, and then leaves the game through its own menus, which ends in Application.Quit. Everything
+ * else on the command line is the game's own (Raft_Network reads "Con:<id>" itself).
  *
  *   example <seconds> [MainScene | MainMenuScene [NewWorld:<name>]] [game arguments]
  *
@@ -49,9 +49,15 @@ public static class Program
 		SceneManager.LoadScene(startScene);
 		Stopwatch clock = Stopwatch.StartNew();
 		bool worldCreated = false;
+		int players = 0;
 		while (clock.Elapsed.TotalSeconds < seconds && !Host.QuitRequested)
 		{
 			Frame(clock);
+			if (PlayerCount() != players)
+			{
+				players = PlayerCount();
+				ReportPlayers();
+			}
 			if (worldName != null && !worldCreated && Time.time > 1f && SceneManager.GetActiveScene().name == Scenes.MenuSceneName)
 			{
 				worldCreated = CreateWorld(worldName, clock);
@@ -66,8 +72,8 @@ public static class Program
 	// One frame of the player loop, kept to the wall clock so that two runs talk in real time.
 	static void Frame(Stopwatch clock)
 	{
-		SteamAPI.RunCallbacks();
 		Host.RunFrames(1);
+		SteamAPI.RunCallbacks();
 		frames++;
 		double ahead = frames * Host.FrameSeconds - clock.Elapsed.TotalSeconds;
 		if (ahead > 0)
@@ -76,6 +82,13 @@ public static class Program
 		}
 	}
 
+	static int PlayerCount()
+	{
+		Raft_Network network = ComponentManager<Raft_Network>.Value;
+		return network != null ? network.remoteUsers.Count : 0;
+	}
+
+	// Logged whenever the number of players changes, and at the end before leaving.
 	static void ReportPlayers()
 	{
 		Raft_Network network = ComponentManager<Raft_Network>.Value;
@@ -84,7 +97,7 @@ public static class Program
 			List<string> names = new List<string>();
 			foreach (Network_Player player in network.remoteUsers.Values)
 			{
-				names.Add(player.characterSettings.Name + " (" + player.steamID + ")");
+				names.Add(SteamFriends.GetFriendPersonaName(player.steamID) + " (" + player.steamID + ")");
 			}
 			UnityEngine.Debug.Log("Start: " + network.remoteUsers.Count + " players in the game: " + string.Join(", ", names));
 		}

@@ -96,11 +96,6 @@ public static class Scenes
 		modelScript.hatParent = Child(model, "HatParent").transform;
 		modelScript.fullBodyMesh = Add<SkinnedMeshRenderer>(Child(model, "Body"));
 		Set(modelScript, "armMesh", Add<SkinnedMeshRenderer>(Child(model, "Arms")));
-		modelScript.thirdPersonSettings = new ThirdPerson();
-		modelScript.outfits = new Outfit[0];
-		modelScript.hairStyles = new HairStyleConnection[0];
-		modelScript.hairMeshes = new SkinnedMeshRenderer[0];
-		modelScript.entityColliders = new BoxCollider[0];
 		modelScript.incapacitatedCollider = Add<BoxCollider>(model);
 		Asset<SO_Character>("SO_Character/Character").modelPrefab = modelScript;
 
@@ -117,6 +112,7 @@ public static class Scenes
 		raftNetwork.playerPrefab = playerPrefab;
 		raftNetwork.connectTimeoutTime = 20f;
 		Add<CharacterManager>(network);
+		Add<CoroutineManager>(network);
 
 		GameObject saveAndLoad = Root("SaveAndLoad");
 		Add<SaveAndLoad>(saveAndLoad);
@@ -156,6 +152,17 @@ public static class Scenes
 		GameObject join = Child(canvas, "JoinGameBox", false);
 		JoinGameBox joinGameBox = Add<JoinGameBox>(join);
 		Set(joinGameBox, "joinGameButton", Add<Button>(Child(join, "Join")));
+		ScrollRect games = Add<ScrollRect>(Child(join, "Games"));
+		games.content = Add<RectTransform>(Child(games.gameObject, "Content"));
+		Set(joinGameBox, "scrollRect", games);
+		Set(joinGameBox, "noGamesFoundsText", Child(join, "NoGamesFound"));
+		GameObject selection = Prefab("JoinGame_Selection");
+		JoinGame_Selection selectionScript = Add<JoinGame_Selection>(selection);
+		Set(selectionScript, "text_GameName", Add<Text>(Child(selection, "GameName")));
+		Set(selectionScript, "image_Avatar", Add<Image>(Child(selection, "Avatar")));
+		Set(selectionScript, "image_passwordLock", Add<Image>(Child(selection, "PasswordLock")));
+		selectionScript.image_selection = Child(selection, "Selected", false);
+		Set(joinGameBox, "gameSelectionPrefab", selectionScript);
 		GameObject connecting = Child(canvas, "ConnectingBox", false);
 		ConnectingBox connectingBox = Add<ConnectingBox>(connecting);
 		connectingBox.connectingText = Add<Text>(Child(connecting, "Text"));
@@ -296,10 +303,11 @@ public static class Scenes
 		gameManagerScript.raftColliderParent = Child(lockedPivot, "Colliders").transform;
 
 		GameObject world = Root("WorldManagers");
-		Add<WorldManager>(world);
+		host.worldManager = Add<WorldManager>(world);
 		Add<ObjectSpawnerManager>(world);
 		Add<ChunkManager>(world);
 		Add<TreasurePointManager>(world);
+		host.worldShiftManager = Add<WorldShiftManager>(world);
 		Add<AzureSkyController>(Child(world, "Sky"));
 		GameObject water = Child(world, "Water");
 		Add<Water>(water);
@@ -315,10 +323,20 @@ public static class Scenes
 		Randomizer weathers = new Randomizer { items = new RandomItem[] { new RandomItem { obj = calm } } };
 		Set(weatherManager, "weatherPools", new List<WeatherPool> { new WeatherPool { poolType = WeatherPoolType.Default, randomizer = weathers } });
 
+		// The pooled particle systems other players' splashes play from.
+		GameObject pools = Root("Pools");
+		Add<ParticleManager>(pools);
+		ObjectPool splashes = new ObjectPool { name = "WaterSplash_Player" };
+		GameObject splash = Prefab("WaterSplash_Player");
+		Add<ParticleSystem>(splash);
+		Set(splashes, "objectPrefab", splash);
+		Set(splashes, "initialPoolSize", 4);
+		Add<PoolManager>(pools).objectPools.Add(splashes);
+
 		GameObject sceneLoader = Root("SceneLoader");
 		Add<SceneLoader>(sceneLoader);
 		// Awake order: what an Awake finds (FindObjectOfType, tags) wakes first.
-		return new List<GameObject> { canvas, world, raft, inventoryParent, respawn, gameManager, network, sceneLoader };
+		return new List<GameObject> { canvas, world, raft, inventoryParent, respawn, gameManager, network, pools, sceneLoader };
 	}
 
 	static UISlider_Stat StatSlider(GameObject parent, string name)
@@ -351,9 +369,9 @@ public static class Scenes
 		networkPlayer.playerPivot = Child(player, "Pivot").transform;
 		networkPlayer.leftHandParent = Child(player, "LeftHand").transform;
 		networkPlayer.rightHandParent = Child(player, "RightHand").transform;
-		networkPlayer.playerNameTextMesh = Add<TextMesh>(Child(Child(player, "NameTag"), "Name"));
-		networkPlayer.localBehaviours = new Behaviour[0];
-		networkPlayer.localObjects = new GameObject[0];
+		GameObject nameTag = Child(player, "NameTag");
+		Set(networkPlayer, "nameBillboard", Add<BillboardObject>(nameTag));
+		networkPlayer.playerNameTextMesh = Add<TextMesh>(Child(nameTag, "Name"));
 
 		GameObject statsObject = Child(player, "Stats");
 		stats.stat_health = Add<Stat_Health>(Child(statsObject, "Health"));

@@ -121,8 +121,8 @@ public class Reciever_Antenna : MonoBehaviour, IRaycastable
 
             return true;
         }
-        else
-            return false;
+        this.reciever = null;
+        return false;
     }
 
     public void DisconnectFromReciever()

@@ -35,13 +35,13 @@ public class SaveAndLoad : MonoBehaviour, SceneEventInterface
 
 	private void Start()
 	{
-		SaveAndLoad.AppPath = Application.persistentDataPath + "\\User\\User_" + Steamworks.SteamUser.GetSteamID().m_SteamID + "\\";
-		SaveAndLoad.WorldPath = SaveAndLoad.AppPath + "World\\";
-		SaveAndLoad.PlayerPath = SaveAndLoad.AppPath + "Player\\";
+		SaveAndLoad.AppPath = Application.persistentDataPath + "/User/User_" + Steamworks.SteamUser.GetSteamID().m_SteamID + "/";
+		SaveAndLoad.WorldPath = SaveAndLoad.AppPath + "World/";
+		SaveAndLoad.PlayerPath = SaveAndLoad.AppPath + "Player/";
 		SaveAndLoad.RGDUserPath = SaveAndLoad.PlayerPath + "RGD_Users.rgd";
 		SaveAndLoad.BackupFolderName = "OldSaveSystem-Backup";
-		SaveAndLoad.BackupFolderPath = SaveAndLoad.WorldPath + "\\" + SaveAndLoad.BackupFolderName;
-		this.CreateDirectory(Application.persistentDataPath + "\\User");
+		SaveAndLoad.BackupFolderPath = SaveAndLoad.WorldPath + "/" + SaveAndLoad.BackupFolderName;
+		this.CreateDirectory(Application.persistentDataPath + "/User");
 		this.CreateDirectory(SaveAndLoad.AppPath);
 		this.CreateNecessaryLoadDirectories();
 	}
@@ -192,7 +192,7 @@ public class SaveAndLoad : MonoBehaviour, SceneEventInterface
 		if (text != string.Empty)
 		{
 			rgdGameDirInfo = new DirectoryInfo(text);
-			RGD_Game[] rgdgamesFromFolder = this.GetRGDGamesFromFolder(text + "\\");
+			RGD_Game[] rgdgamesFromFolder = this.GetRGDGamesFromFolder(text + "/");
 			if (rgdgamesFromFolder.Length != 0)
 			{
 				flag = true;
@@ -219,7 +219,7 @@ public class SaveAndLoad : MonoBehaviour, SceneEventInterface
 			{
 				DirectoryInfo directoryInfo4 = new DirectoryInfo(path);
 				rgdGameDirInfo = directoryInfo4;
-				RGD_Game[] rgdgamesFromFolder2 = this.GetRGDGamesFromFolder(directoryInfo4.FullName + "\\");
+				RGD_Game[] rgdgamesFromFolder2 = this.GetRGDGamesFromFolder(directoryInfo4.FullName + "/");
 				if (rgdgamesFromFolder2.Length != 0)
 				{
 					return rgdgamesFromFolder2[0];
@@ -319,7 +319,7 @@ public class SaveAndLoad : MonoBehaviour, SceneEventInterface
 
 	private string CreateSaveDateFolderPath(string rootFolderPath, DateTime time)
 	{
-		return rootFolderPath + "\\" + time.ToString(SaveAndLoad.dateTimeFormattingSaveFile);
+		return rootFolderPath + "/" + time.ToString(SaveAndLoad.dateTimeFormattingSaveFile);
 	}
 
 	private void MoveDirectory(string source, string target)
@@ -367,7 +367,7 @@ public class SaveAndLoad : MonoBehaviour, SceneEventInterface
 			Debug.Log("File " + text + " has '.'(period symbol) in name");
 			return;
 		}
-		string text2 = fi.DirectoryName + "\\" + text;
+		string text2 = fi.DirectoryName + "/" + text;
 		bool flag = false;
 		string[] files = null;
 		try
@@ -403,7 +403,7 @@ public class SaveAndLoad : MonoBehaviour, SceneEventInterface
 		string text3 = this.CreateSaveDateFolderPath(text2, DateTime.Now) + SaveAndLoad.latestStringNameEnding;
 		try
 		{
-			fi.CopyTo(SaveAndLoad.BackupFolderPath + "\\" + name);
+			fi.CopyTo(SaveAndLoad.BackupFolderPath + "/" + name);
 		}
 		catch (Exception ex)
 		{
@@ -412,7 +412,7 @@ public class SaveAndLoad : MonoBehaviour, SceneEventInterface
 		this.CreateDirectory(text3);
 		try
 		{
-			fi.MoveTo(text3 + "\\" + name);
+			fi.MoveTo(text3 + "/" + name);
 		}
 		catch (Exception arg)
 		{
@@ -570,8 +570,8 @@ public class SaveAndLoad : MonoBehaviour, SceneEventInterface
 		}
 		this.CreateDirectory(path2 + SaveAndLoad.latestStringNameEnding);
 		RGD_Game saveFile = this.CreateRGDGame();
-		this.Save(path2 + "-Latest\\" + SaveAndLoad.CurrentGameFileName, saveFile);
-		this.CheckSaveLimit(SaveAndLoad.WorldPath + SaveAndLoad.CurrentGameFileName + "\\", 8);
+		this.Save(path2 + "-Latest/" + SaveAndLoad.CurrentGameFileName, saveFile);
+		this.CheckSaveLimit(SaveAndLoad.WorldPath + SaveAndLoad.CurrentGameFileName + "/", 8);
 	}
 
 	public void RestoreUser()

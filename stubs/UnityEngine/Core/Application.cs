@@ -38,11 +38,9 @@ namespace UnityEngine
 			return path.Replace('\\', '/');
 		}
 
-		// Ends in '/': the game joins its save paths with Windows separators ("\\User\\..."), which this
-		// keeps as names inside the chosen folder.
 		public static string persistentDataPath
 		{
-			get { return Folder("UNITY_PERSISTENT_DATA_PATH", "PersistentData") + "/"; }
+			get { return Folder("UNITY_PERSISTENT_DATA_PATH", "PersistentData"); }
 		}
 
 		public static string streamingAssetsPath
