@@ -30,6 +30,7 @@ public static class Program
 			Console.Error.WriteLine("usage: example <seconds> [MainScene | MainMenuScene [NewWorld:<name>]] [game arguments]");
 			return 2;
 		}
+		frames = 0;
 		Scenes.Load();
 		string startScene = Scenes.MenuSceneName;
 		string worldName = null;

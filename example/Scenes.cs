@@ -38,6 +38,9 @@ public static class Scenes
 		Host.SetBuildScenes(MenuSceneName, GameSceneName);
 		RegisterAssets();
 		playerPrefab = PlayerPrefab();
+		// A new run in the same process (the tests) makes the managers again and listens once.
+		managersMade = false;
+		Host.SceneLoading -= OnSceneLoading;
 		Host.SceneLoading += OnSceneLoading;
 	}
 
@@ -96,6 +99,8 @@ public static class Scenes
 		modelScript.hatParent = Child(model, "HatParent").transform;
 		modelScript.fullBodyMesh = Add<SkinnedMeshRenderer>(Child(model, "Body"));
 		Set(modelScript, "armMesh", Add<SkinnedMeshRenderer>(Child(model, "Arms")));
+		Set(modelScript, "fullBodyMeshHazmat", Child(model, "BodyHazmat", false));
+		Set(modelScript, "armMeshHazmat", Child(model, "ArmsHazmat", false));
 		modelScript.incapacitatedCollider = Add<BoxCollider>(model);
 		Asset<SO_Character>("SO_Character/Character").modelPrefab = modelScript;
 
@@ -353,10 +358,11 @@ public static class Scenes
 	static Network_Player PlayerPrefab()
 	{
 		GameObject player = Prefab("Player");
-		Add<CharacterController>(player);
+		CharacterController characterController = Add<CharacterController>(player);
 		Network_Player networkPlayer = Add<Network_Player>(player);
 		PlayerStats stats = Add<PlayerStats>(player);
 		Player playerScript = Add<Player>(player);
+		playerScript.characterControllerCollider = characterController;
 		playerScript.mouseLookXScript = Add<MouseLook>(player);
 		playerScript.mouseLookXScript.axes = MouseLook.RotationAxes.MouseX;
 		Add<WaterFloatOxygenBounds>(player);
@@ -416,6 +422,7 @@ public static class Scenes
 		Set(Add<PlayerEquipment>(Child(tools, "PlayerEquipment")), "playerNetwork", networkPlayer);
 		PlayerBuffManager buffManager = Add<PlayerBuffManager>(Child(tools, "PlayerBuffManager"));
 		buffManager.player = networkPlayer;
+		Set(buffManager, "entity", stats);
 		stats.buffManager = buffManager;
 		Set(Add<HazmatSuit>(Child(tools, "HazmatSuit")), "playerNetwork", networkPlayer);
 		return networkPlayer;
