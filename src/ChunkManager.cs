@@ -777,7 +777,7 @@ public class ChunkManager : MonoBehaviour_ID_Network, SceneEventInterface
 		List<ChunkPoint> list = new List<ChunkPoint>();
 		for (int num = ((ruleFromPointType == null) ? 1 : ruleFromPointType.SpawnsPerChunk.GetRandomValue()), i = 0; i < num; i++)
 		{
-			if (ruleFromPointType.TestSpawnChance())
+			if (ruleFromPointType != null && ruleFromPointType.TestSpawnChance())
 			{
 				ChunkPoint chunkPoint = new ChunkPoint();
 				chunkPoint.worldPosition = chunk.GetRandomPoint();

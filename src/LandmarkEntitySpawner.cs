@@ -126,7 +126,7 @@ public class LandmarkEntitySpawner : MonoBehaviour
 
 
         RGD_AI_NetworkBehaviour data = rgdSpawner.spawnedEntityData;
-        spawnedEntityBehaviour = networkHostEntities.CreateAINetworkBehaviour(data.networkBehaviourType, data.position.Value, -data.scaleSize, data.aiObjectIndex, data.aiEntityObjectIndex, this);
+        spawnedEntityBehaviour = networkHostEntities.CreateAINetworkBehaviour(data.networkBehaviourType, data.position.Value, data.scaleSize, data.aiObjectIndex, data.aiEntityObjectIndex, this);
 
 
         if (spawnedEntityBehaviour != null)
