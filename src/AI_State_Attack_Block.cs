@@ -41,7 +41,7 @@ public class AI_State_Attack_Block : AI_State
             float dist = Vector3.Distance(closestBlockPos, transform.position);
             if (dist < 5)
             {
-                return null;
+                continue;
             }
             if (dist < closestBlockDistance || closestBlock == null)
             {

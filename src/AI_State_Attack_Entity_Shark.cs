@@ -57,6 +57,7 @@ public class AI_State_Attack_Entity_Shark : AI_State
         latestBitePosition = transform.position;
         hasStartedAttack = false;
         damageTreshHoldReached = false;
+        currentDmgRecieved = 0f;
     }
 
     protected override void Start()
