@@ -93,12 +93,12 @@ public class AudioSettingsBox : OptionsMenuBox {
         // Load dropdown options
         InitializeDropdowns();
 
-        MasterVolume = settings.audio.masterVolume * masterVolumeSlider.MaxValue;
-        MusicVolume = settings.audio.musicVolume * masterVolumeSlider.MaxValue;
-        AmbienceVolume = settings.audio.ambienceVolume * masterVolumeSlider.MaxValue;
-        SFXVolume = settings.audio.sfxVolume * masterVolumeSlider.MaxValue;
-        UIVolume = settings.audio.uiVolume * masterVolumeSlider.MaxValue;
-        NotebookVolume = settings.audio.notebookVolume * masterVolumeSlider.MaxValue;
+        MasterVolume = settings.audio.masterVolume;
+        MusicVolume = settings.audio.musicVolume;
+        AmbienceVolume = settings.audio.ambienceVolume;
+        SFXVolume = settings.audio.sfxVolume;
+        UIVolume = settings.audio.uiVolume;
+        NotebookVolume = settings.audio.notebookVolume;
 
         // Options are filled above first because Unity's Dropdown clamps value to its option
         // count; RefreshShownValue updates the caption to the selected option.

@@ -210,8 +210,8 @@ public class LoadGameBox : MenuBox
 
 	public void OnAllowFriendsToggle()
 	{
-		inputfield_Password.gameObject.SetActive(CheckAuthSettingFromDropdown() != RequestJoinAuthSetting.ALLOW_FRIENDS);
-		allowFriendlyFireToggle.gameObject.SetActive(CheckAuthSettingFromDropdown() != RequestJoinAuthSetting.ALLOW_FRIENDS);
+		inputfield_Password.gameObject.SetActive(CheckAuthSettingFromDropdown() != RequestJoinAuthSetting.ALLOW_NONE);
+		allowFriendlyFireToggle.gameObject.SetActive(CheckAuthSettingFromDropdown() != RequestJoinAuthSetting.ALLOW_NONE);
 	}
 
 	public RequestJoinAuthSetting CheckAuthSettingFromDropdown()

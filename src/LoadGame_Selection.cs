@@ -70,7 +70,7 @@ public class LoadGame_Selection : MonoBehaviour
 		
 		if (!isCorrupt)
 		{
-			rgdGame.name = con.directoryInfo.Name;
+			con.rgdGame.name = con.directoryInfo.Name;
 
 			saveFileComparedToAppStatus = GetSaveFileAppStatusFromSave(con.rgdGame);
 

@@ -142,7 +142,7 @@ public class NetworkSaveTests
 	}
 
 	// A game started straight in the game scene hosts itself; the menu's choice then sets who may join.
-	static Raft_Network StartHost(RequestJoinAuthSetting auth, string password)
+	internal static Raft_Network StartHost(RequestJoinAuthSetting auth, string password)
 	{
 		Engine.Fresh();
 		Unguard(typeof(Raft_Network));
@@ -192,7 +192,7 @@ public class NetworkSaveTests
 		return texts;
 	}
 
-	static Settings StartSaveAndSettings()
+	internal static Settings StartSaveAndSettings()
 	{
 		Unguard(typeof(SaveAndLoad));
 		Unguard(typeof(Settings));
@@ -203,12 +203,12 @@ public class NetworkSaveTests
 	}
 
 	// A new run of the program: the singleton guard of a manager made by an earlier test is lifted.
-	static void Unguard(Type type)
+	internal static void Unguard(Type type)
 	{
 		type.GetField("initialized", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, false);
 	}
 
-	static void Frames(int n)
+	internal static void Frames(int n)
 	{
 		for (int i = 0; i < n; i++)
 		{
@@ -220,7 +220,7 @@ public class NetworkSaveTests
 
 	// Another Steam user, sending and reading the stand-in's datagrams (header: magic, sender, channel,
 	// packet number, fragment index and count).
-	sealed class Peer : IDisposable
+	internal sealed class Peer : IDisposable
 	{
 		public readonly CSteamID id;
 		readonly UdpClient socket;
