@@ -1,12 +1,15 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Reflection;
+using Steamworks;
 using UnityEngine;
 
 [assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
 
-// Each test begins with a fresh engine stand-in and its own persistent data folder; Set writes an
-// inspector field (or, given a type, a static) as a scene or prefab would.
+// Each test begins as a new run of the program: a fresh engine stand-in, Steam closed, its own
+// persistent data folder, and the game's singleton guards and caches of the last test lifted. Set
+// writes an inspector field (or, given a type, a static) as a scene or prefab would.
 public static class Engine
 {
 	const BindingFlags Any = BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Static;
@@ -14,6 +17,19 @@ public static class Engine
 	public static string Fresh()
 	{
 		Host.Reset();
+		SteamAPI.Shutdown();
+		foreach (Type type in new[] { typeof(Raft_Network), typeof(SaveAndLoad), typeof(Settings), typeof(CoroutineManager) })
+		{
+			Set(type, "initialized", false);
+		}
+		Set(typeof(SaveAndLoad), "rgd_users", null);
+		Set(typeof(SaveAndLoad), "localPlayer", null);
+		Set(typeof(ItemManager), "allAvailableItems", null);
+		Set(typeof(GameModeValueManager), "isSetup", false);
+		BlockCreator.GetPlacedBlocks().Clear();
+		StorageManager.allStorages.Clear();
+		GameManager.IsQuittingGame = false;
+		Set(typeof(NetworkIDManager), "networkIDs", new Dictionary<Type, Dictionary<NetworkIDTag, HashSet<MonoBehaviour_ID_Network>>>());
 		string folder = Path.Combine(Path.GetTempPath(), "game-" + Guid.NewGuid().ToString("N"));
 		Directory.CreateDirectory(folder);
 		Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", folder);
