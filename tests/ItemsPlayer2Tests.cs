@@ -46,7 +46,7 @@ public class ItemsPlayer2Tests : System.IDisposable
 
 	// The game scene's canvas, locked pivot, hotbar and inventory, and a local player made like the
 	// start's player prefab and joined as Network_Player.OnPlayerCreated joins it.
-	static Network_Player LocalPlayer(bool local = true)
+	internal static Network_Player LocalPlayer(bool local = true)
 	{
 		GameObject scene = new GameObject("Scene");
 		scene.SetActive(false);
