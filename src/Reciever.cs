@@ -379,7 +379,7 @@ public class Reciever : MonoBehaviour_ID_Network, SceneEventInterface, IRaycasta
 		for (int j = 0; j < this.radarPoints.Count; j++)
 		{
 			Reciever_Dot reciever_Dot2 = this.radarPoints[j];
-			if (j >= num + 1)
+			if (j >= num)
 			{
 				if (reciever_Dot2 != null && reciever_Dot2.gameObject != null)
 				{

@@ -7,21 +7,21 @@ using static Engine;
 // Raft steering and motors, radio, signs, snowmobile, buttons, bee hive and scarecrow, run as the host.
 public class BuildingRaft3Tests
 {
-	static GameObject Root(string name)
+	internal static GameObject Root(string name)
 	{
 		GameObject go = new GameObject(name);
 		go.SetActive(false);
 		return go;
 	}
 
-	static GameObject Child(GameObject parent, string name)
+	internal static GameObject Child(GameObject parent, string name)
 	{
 		GameObject go = new GameObject(name);
 		go.transform.SetParent(parent.transform, false);
 		return go;
 	}
 
-	static Network_Player HostPlayer()
+	internal static Network_Player HostPlayer()
 	{
 		SetHost(true);
 		new GameObject("NetworkManagers").AddComponent<NetworkIDManager>();
@@ -144,7 +144,7 @@ public class BuildingRaft3Tests
 		Assert.Equal(0f, wheel.SteeringRotation);
 	}
 
-	static Network_Player Guest(Network_Player host)
+	internal static Network_Player Guest(Network_Player host)
 	{
 		Network_Player guest = new GameObject("Guest").AddComponent<Network_Player>();
 		guest.steamID = new CSteamID(76561198000000007UL);

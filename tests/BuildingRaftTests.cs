@@ -30,7 +30,7 @@ public class BuildingRaftTests
 	}
 
 	// The item assets the game loads once at start-up.
-	static void LoadItems(params Item_Base[] items)
+	internal static void LoadItems(params Item_Base[] items)
 	{
 		foreach (Item_Base item in items)
 		{
@@ -51,7 +51,7 @@ public class BuildingRaftTests
 		return player;
 	}
 
-	static Item_Base Item(string name, int index)
+	internal static Item_Base Item(string name, int index)
 	{
 		Item_Base item = ScriptableObject.CreateInstance<Item_Base>();
 		item.name = name;
