@@ -208,10 +208,10 @@ public class QuestProgressTracker
 			Message_ProgressQuest message_ProgressQuest = msg as Message_ProgressQuest;
 			if (Raft_Network.IsHost)
 			{
-				QuestProgressTracker.ProgressQuestRPC((QuestType)message_ProgressQuest.questIndex, 1);
+				QuestProgressTracker.ProgressQuestRPC((QuestType)message_ProgressQuest.questIndex, message_ProgressQuest.questProgress);
 				return;
 			}
-			QuestProgressTracker.ProgressQuest((QuestType)message_ProgressQuest.questIndex, 1);
+			QuestProgressTracker.ProgressQuest((QuestType)message_ProgressQuest.questIndex, message_ProgressQuest.questProgress);
 			return;
 		}
 	}
