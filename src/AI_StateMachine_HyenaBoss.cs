@@ -67,7 +67,7 @@ public class AI_StateMachine_HyenaBoss : AI_StateMachine_Animal
             if(statesToIncreaseEatTimer.Contains(currentState))
             {
                 eatTimer.DoUpdate(Time.deltaTime);
-                if(eatTimer.IsTimeBeyondCooldown() && canSwitchToEatStates.Contains(statesToIncreaseEatTimer[0]))
+                if(eatTimer.IsTimeBeyondCooldown() && canSwitchToEatStates.Contains(currentState))
                 {
 					switchToEatState = true;
 				}

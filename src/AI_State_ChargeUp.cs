@@ -84,7 +84,7 @@ public class AI_State_ChargeUp : AI_State
             return;
         }
 
-        currentSpeed = Mathf.Lerp(0f, stateMachine.movement.defaultMovementSpeed, originChargeTime / chargeTime);
+        currentSpeed = Mathf.Lerp(0f, stateMachine.movement.defaultMovementSpeed, chargeTime / originChargeTime);
 
         IncrementChannelTimer();
 

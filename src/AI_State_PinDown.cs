@@ -97,6 +97,11 @@ public class AI_State_PinDown : AI_State
 	public override void ExitState()
 	{
 		base.ExitState();
+		StopAllCoroutines();
+		if (attachPlayerScript.HasPlayerAttached)
+		{
+			StopPin();
+		}
 		stateMachine.movement.SetMovementSpeed(stateMachine.movement.defaultMovementSpeed, true);
 
 		if (droolParticles != null)

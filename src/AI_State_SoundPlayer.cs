@@ -77,7 +77,7 @@ public class AI_State_SoundPlayer : MonoBehaviour
                                 }
                                 else
                                 {
-                                    return;
+                                    continue;
                                 }
                             }
                             else if(setting.eventRef != string.Empty)

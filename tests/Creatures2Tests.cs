@@ -5,7 +5,7 @@ using static Engine;
 public class Creatures2Tests
 {
 	// The host's session (network, id manager, host and entity host) with the game mode set; returns the mode.
-	static SO_GameModeValue HostGame()
+	internal static SO_GameModeValue HostGame()
 	{
 		SetHost(true);
 		Raft_Network.IsAllLandmarksLoaded = true;
@@ -28,7 +28,7 @@ public class Creatures2Tests
 	}
 
 	// A player in the session (its object stays inactive, so only its stats take part).
-	static Network_Player Player(bool local, Vector3 position)
+	internal static Network_Player Player(bool local, Vector3 position)
 	{
 		GameObject go = new GameObject(local ? "Player" : "Guest");
 		go.SetActive(false);
@@ -135,7 +135,7 @@ public class Creatures2Tests
 	}
 
 	// An animal's root as its prefab holds it (inactive until wired): movement, animator, health, network behaviour.
-	static T Animal<T>(Vector3 position) where T : AI_StateMachine_Animal
+	internal static T Animal<T>(Vector3 position) where T : AI_StateMachine_Animal
 	{
 		GameObject root = new GameObject(typeof(T).Name);
 		root.SetActive(false);
@@ -155,7 +155,7 @@ public class Creatures2Tests
 	}
 
 	// The scene's GameManager with the raft pivot at the origin.
-	static GameManager Scene()
+	internal static GameManager Scene()
 	{
 		GameObject scene = new GameObject("GameManager");
 		scene.SetActive(false);
@@ -166,7 +166,7 @@ public class Creatures2Tests
 	}
 
 	// A prefab object under an inactive holder, so only its copies run.
-	static GameObject Prefab(string name)
+	internal static GameObject Prefab(string name)
 	{
 		GameObject holder = new GameObject("Prefabs");
 		holder.SetActive(false);
@@ -175,7 +175,7 @@ public class Creatures2Tests
 		return go;
 	}
 
-	static T State<T>(GameObject root, string name) where T : AI_State
+	internal static T State<T>(GameObject root, string name) where T : AI_State
 	{
 		GameObject go = new GameObject(name);
 		go.transform.SetParent(root.transform, false);
