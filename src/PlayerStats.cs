@@ -443,6 +443,7 @@ public class PlayerStats : Network_Entity
 		{
 			return;
 		}
+		if (damage != 999999f && IsInvurnerable) damage = 0f;
 		if (hasDeathPrevention && (stat_health.Value + stat_BonusHealth.statTarget.Value) - damage <= 0f)
 		{
 			buffManager.RemoveBuffDuration(BuffType.DeathPrevention);

@@ -204,9 +204,8 @@ public class Slot : MonoBehaviour, IPointerExitHandler, IPointerEnterHandler, IP
                 Cost item = itemInstance.settings_consumeable.ItemAfterUse;
                 if (addItemAfterUseToInventory && item.item != null)
                 {
-                    // SetItem replaces the whole instance, including the remaining Amount, with
-                    // the follow-up item and its amount.
-                    SetItem(item.item, item.amount);
+                    // The rest of the stack stays; the follow-up item goes into the inventory.
+                    inventory.AddItem(item.item.UniqueName, item.amount);
                 }
             }
             else

@@ -7,26 +7,12 @@ using static Engine;
 // More stations on the raft: extractors, receiver antennas, beds and bird's nests, run as the host.
 public class BuildingRaft2Tests
 {
-	static GameObject Root(string name)
-	{
-		GameObject go = new GameObject(name);
-		go.SetActive(false);
-		return go;
-	}
-
-	static GameObject Child(GameObject parent, string name)
-	{
-		GameObject go = new GameObject(name);
-		go.transform.SetParent(parent.transform, false);
-		return go;
-	}
-
 	static Raft_Network HostNetwork()
 	{
 		SetHost(true);
 		new GameObject("NetworkManagers").AddComponent<NetworkIDManager>();
 		Network_Player player = new GameObject("Player").AddComponent<Network_Player>();
-		player.Network = Root("Network").AddComponent<Raft_Network>();
+		player.Network = SceneFile.Root("Network").AddComponent<Raft_Network>();
 		ComponentManager<Network_Player>.Value = player;
 		ComponentManager<Raft_Network>.Value = player.Network;
 		return player.Network;
@@ -34,7 +20,7 @@ public class BuildingRaft2Tests
 
 	static Tank Tank(GameObject parent, int id)
 	{
-		Tank tank = Child(parent, "Tank" + id).AddComponent<Tank>();
+		Tank tank = SceneFile.Child(parent, "Tank" + id).AddComponent<Tank>();
 		tank.tankID = id;
 		tank.maxCapacity = 20f;
 		return tank;
@@ -45,13 +31,13 @@ public class BuildingRaft2Tests
 	{
 		Engine.Fresh();
 		HostNetwork();
-		GameObject go = Root("Extractor");
+		GameObject go = SceneFile.Root("Extractor");
 		Placeable_Extractor extractor = go.AddComponent<Placeable_Extractor>();
 		extractor.processingTank = Tank(go, 0);
 		extractor.outputTank = Tank(go, 1);
 		extractor.outputTank.harvestSetting = global::Tank.HarvestSetting.FULL;
 		extractor.outputTank.maxCapacity = 1f;
-		extractor.outputButton = Child(go, "Button").AddComponent<BlockButton>();
+		extractor.outputButton = SceneFile.Child(go, "Button").AddComponent<BlockButton>();
 		BoxCollider output = go.AddComponent<BoxCollider>();
 		Set(extractor, "outputCollider", output);
 		go.SetActive(true);
@@ -73,9 +59,9 @@ public class BuildingRaft2Tests
 
 	static Reciever_Antenna Antenna(Vector3 position)
 	{
-		GameObject go = Root("Antenna");
+		GameObject go = SceneFile.Root("Antenna");
 		go.transform.position = position;
-		Set(go.AddComponent<Reciever_Antenna>(), "wire", Child(go, "Wire").AddComponent<Rope>());
+		Set(go.AddComponent<Reciever_Antenna>(), "wire", SceneFile.Child(go, "Wire").AddComponent<Rope>());
 		go.SetActive(true);
 		return go.GetComponent<Reciever_Antenna>();
 	}
@@ -85,27 +71,27 @@ public class BuildingRaft2Tests
 	{
 		Engine.Fresh();
 		HostNetwork();
-		GameObject go = Root("Reciever");
+		GameObject go = SceneFile.Root("Reciever");
 		go.transform.position = new Vector3(0f, 3f, 0f);
 		Reciever reciever = go.AddComponent<Reciever>();
-		Battery battery = Child(go, "Battery").AddComponent<Battery>();
+		Battery battery = SceneFile.Child(go, "Battery").AddComponent<Battery>();
 		battery.itemEnabler = battery.gameObject.AddComponent<ItemObjectEnabler>();
-		Set(reciever, "canvasSection", Child(go, "Canvas"));
-		Set(reciever, "altitudeSection", Child(go, "Altitude"));
+		Set(reciever, "canvasSection", SceneFile.Child(go, "Canvas"));
+		Set(reciever, "altitudeSection", SceneFile.Child(go, "Altitude"));
 		Set(reciever, "antennasRequired", 2);
 		Set(reciever, "requiredAntennaDistance", new Interval_Float(2f, 10f));
-		AntennaPanel[] panels = { Child(go, "Panel0").AddComponent<AntennaPanel>(), Child(go, "Panel1").AddComponent<AntennaPanel>() };
+		AntennaPanel[] panels = { SceneFile.Child(go, "Panel0").AddComponent<AntennaPanel>(), SceneFile.Child(go, "Panel1").AddComponent<AntennaPanel>() };
 		foreach (AntennaPanel panel in panels)
 		{
 			foreach (string field in new[] { "error_CloseToReciever", "error_FarAwayFromReciever", "error_CloseToOtherAntenna", "error_WrongAltitude", "error_notConnected", "errorImage", "checkboxImage" })
 			{
-				Set(panel, field, Child(panel.gameObject, field));
+				Set(panel, field, SceneFile.Child(panel.gameObject, field));
 			}
 		}
 		Set(reciever, "antennaPanels", panels);
 		foreach (string button in new[] { "button_Cycle", "button_Up", "button_Down" })
 		{
-			Set(reciever, button, Child(go, button).AddComponent<BlockButton>());
+			Set(reciever, button, SceneFile.Child(go, button).AddComponent<BlockButton>());
 		}
 		reciever.sockets = new[] { go.transform, go.transform };
 		go.SetActive(true);
@@ -139,7 +125,7 @@ public class BuildingRaft2Tests
 		Bed respawnBed = respawn.AddComponent<Bed>();
 		AzureSkyController sky = new GameObject("Sky").AddComponent<AzureSkyController>();
 		ComponentManager<AzureSkyController>.Value = sky;
-		GameObject go = Root("BedManager");
+		GameObject go = SceneFile.Root("BedManager");
 		BedManager manager = go.AddComponent<BedManager>();
 		manager.canSleepAfterTime = 20f;
 		manager.wakeUpTime = 6f;
@@ -177,10 +163,10 @@ public class BuildingRaft2Tests
 		CSteamID guestID = new CSteamID(76561198000000007UL);
 		Network_Player guest = new GameObject("Guest").AddComponent<Network_Player>();
 		network.remoteUsers.Add(guestID, guest);
-		GameObject go = Root("Nest");
+		GameObject go = SceneFile.Root("Nest");
 		BirdsNest nest = go.AddComponent<BirdsNest>();
-		nest.eggs = new[] { Child(go, "Egg0"), Child(go, "Egg1") };
-		nest.feathers = new[] { Child(go, "Feather") };
+		nest.eggs = new[] { SceneFile.Child(go, "Egg0"), SceneFile.Child(go, "Egg1") };
+		nest.feathers = new[] { SceneFile.Child(go, "Feather") };
 		go.SetActive(true);
 		nest.LayFeather(0);
 		go.AddComponent<Block>().OnFinishedPlacement();

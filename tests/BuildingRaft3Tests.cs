@@ -7,26 +7,12 @@ using static Engine;
 // Raft steering and motors, radio, signs, snowmobile, buttons, bee hive and scarecrow, run as the host.
 public class BuildingRaft3Tests
 {
-	internal static GameObject Root(string name)
-	{
-		GameObject go = new GameObject(name);
-		go.SetActive(false);
-		return go;
-	}
-
-	internal static GameObject Child(GameObject parent, string name)
-	{
-		GameObject go = new GameObject(name);
-		go.transform.SetParent(parent.transform, false);
-		return go;
-	}
-
 	internal static Network_Player HostPlayer()
 	{
 		SetHost(true);
 		new GameObject("NetworkManagers").AddComponent<NetworkIDManager>();
 		Network_Player player = new GameObject("Player").AddComponent<Network_Player>();
-		player.Network = Root("Network").AddComponent<Raft_Network>();
+		player.Network = SceneFile.Root("Network").AddComponent<Raft_Network>();
 		ComponentManager<Network_Player>.Value = player;
 		ComponentManager<Raft_Network>.Value = player.Network;
 		return player;
@@ -41,13 +27,13 @@ public class BuildingRaft3Tests
 		Host.RegisterAsset("GameModeSO/Easy", ScriptableObject.CreateInstance<SO_GameModeValue>());
 		Sail.AllSails.Clear();
 		new GameObject("Managers").AddComponent<RaftVelocityManager>().OnSceneEvent(SceneEvent.Start_Initialize);
-		GameObject go = Root("Raft");
+		GameObject go = SceneFile.Root("Raft");
 		Raft raft = go.AddComponent<Raft>();
 		Rigidbody body = go.AddComponent<Rigidbody>();
 		go.AddComponent<RaftBounds>();
 		go.AddComponent<RaftWeightManager>();
 		Set(raft, "body", body);
-		Set(raft, "eventEmitter_idle", Child(go, "Idle").AddComponent<FMODUnity.StudioEventEmitter>());
+		Set(raft, "eventEmitter_idle", SceneFile.Child(go, "Idle").AddComponent<FMODUnity.StudioEventEmitter>());
 		go.SetActive(true);
 		return body;
 	}
@@ -63,15 +49,15 @@ public class BuildingRaft3Tests
 		Engine.Fresh();
 		HostPlayer();
 		Rigidbody body = DriftingRaft();
-		GameObject go = Root("MotorWheel");
+		GameObject go = SceneFile.Root("MotorWheel");
 		go.transform.eulerAngles = new Vector3(0f, 90f, 0f);
 		MotorWheel motor = go.AddComponent<MotorWheel>();
-		motor.FuelTank = Child(go, "Tank").AddComponent<MotorwheelFuelTank>();
-		InteractionMotorWheelPowerButton power = Child(go, "Power").AddComponent<InteractionMotorWheelPowerButton>();
-		BlockButton direction = Child(go, "Direction").AddComponent<BlockButton>();
+		motor.FuelTank = SceneFile.Child(go, "Tank").AddComponent<MotorwheelFuelTank>();
+		InteractionMotorWheelPowerButton power = SceneFile.Child(go, "Power").AddComponent<InteractionMotorWheelPowerButton>();
+		BlockButton direction = SceneFile.Child(go, "Direction").AddComponent<BlockButton>();
 		Set(motor, "button_EngineOnOff", power);
 		Set(motor, "button_ChangeDirection", direction);
-		Set(motor, "motorWheel", Child(go, "Wheel").transform);
+		Set(motor, "motorWheel", SceneFile.Child(go, "Wheel").transform);
 		Set(motor, "waterParticles", new ParticleSystem[0]);
 		Set(motor, "timePerFuel", 1f);
 		foreach (string sound in new[] { "eventEmitter_boiler", "eventEmitter_engine", "eventEmitter_waterWheel" })
@@ -111,19 +97,19 @@ public class BuildingRaft3Tests
 		Engine.Fresh();
 		Network_Player host = HostPlayer();
 		Rigidbody body = DriftingRaft();
-		GameObject prefabs = Root("Prefabs");
-		GameObject go = Root("SteeringWheel");
+		GameObject prefabs = SceneFile.Root("Prefabs");
+		GameObject go = SceneFile.Root("SteeringWheel");
 		go.transform.localPosition = new Vector3(0f, 4.84f, 0f);
 		SteeringWheel wheel = go.AddComponent<SteeringWheel>();
 		SteeringWheelRudderAttachment rudder = go.AddComponent<SteeringWheelRudderAttachment>();
-		rudder.rudderAttachmentPipeParent = Child(go, "Pipes").transform;
-		rudder.rudderPipePrefab = Child(prefabs, "Pipe");
-		rudder.rudderHalfPipePrefab = Child(prefabs, "HalfPipe");
-		rudder.rudderPrefab = Child(prefabs, "Rudder");
+		rudder.rudderAttachmentPipeParent = SceneFile.Child(go, "Pipes").transform;
+		rudder.rudderPipePrefab = SceneFile.Child(prefabs, "Pipe");
+		rudder.rudderHalfPipePrefab = SceneFile.Child(prefabs, "HalfPipe");
+		rudder.rudderPrefab = SceneFile.Child(prefabs, "Rudder");
 		wheel.rudderAttachment = rudder;
 		wheel.rudderPipeCollider = go.AddComponent<BoxCollider>();
-		wheel.smallerWheelCog = Child(go, "Cog").transform;
-		Set(wheel, "rotationTransform", Child(go, "Wheel").transform);
+		wheel.smallerWheelCog = SceneFile.Child(go, "Cog").transform;
+		Set(wheel, "rotationTransform", SceneFile.Child(go, "Wheel").transform);
 		go.SetActive(true);
 		go.AddComponent<Block>().OnFinishedPlacement();
 		Assert.Equal(3, rudder.rudderAttachmentPipeParent.childCount);
@@ -160,7 +146,7 @@ public class BuildingRaft3Tests
 		Network_Player guest = Guest(host);
 		Item_Base cassette = ScriptableObject.CreateInstance<Item_Base>();
 		cassette.UniqueIndex = 600;
-		GameObject go = Root("Radio");
+		GameObject go = SceneFile.Root("Radio");
 		RadioPlayer radio = go.AddComponent<RadioPlayer>();
 		MeshRenderer renderer = go.AddComponent<MeshRenderer>();
 		renderer.sharedMaterial = new Material((Shader)null);
@@ -171,7 +157,7 @@ public class BuildingRaft3Tests
 		Set(radio, "renderer", renderer);
 		Set(radio, "animator", go.AddComponent<Animator>());
 		Set(radio, "eventEmitter_radioOn", station);
-		Set(radio, "cassetteButton", Child(go, "Button").AddComponent<InteractableButton_Networked>());
+		Set(radio, "cassetteButton", SceneFile.Child(go, "Button").AddComponent<InteractableButton_Networked>());
 		Set(radio, "cassetteConnections", new[] { new RadioPlayer.CassetteConnection { cassetteIndex = 1, itemBase = cassette, cassetteEmitter = tape } });
 		go.SetActive(true);
 		go.AddComponent<Block>().OnFinishedPlacement();
@@ -204,18 +190,18 @@ public class BuildingRaft3Tests
 		Engine.Fresh();
 		Network_Player host = HostPlayer();
 		host.gameObject.AddComponent<PersonController>();
-		Child(host.gameObject, "Carry").AddComponent<CarryingComponent>();
+		SceneFile.Child(host.gameObject, "Carry").AddComponent<CarryingComponent>();
 		Set(host, "controller", host.GetComponent<PersonController>());
 		Set(host, "carryingComponent", host.GetComponentInChildren<CarryingComponent>());
 		CanvasHelper canvas = new GameObject("Canvas").AddComponent<CanvasHelper>();
 		ComponentManager<CanvasHelper>.Value = canvas;
-		GameObject writer = Root("TextWriter");
+		GameObject writer = SceneFile.Root("TextWriter");
 		TextWriterManager manager = writer.AddComponent<TextWriterManager>();
 		InputField input = writer.AddComponent<InputField>();
 		input.lineType = InputField.LineType.MultiLineNewline;
 		Set(manager, "inputField", input);
 		writer.SetActive(true);
-		GameObject go = Root("Sign");
+		GameObject go = SceneFile.Root("Sign");
 		TextWriterObject text = go.AddComponent<TextWriterObject>();
 		text.maxLineCount = 2;
 		text.maxLineCharacterCount = 5;
@@ -251,28 +237,28 @@ public class BuildingRaft3Tests
 		Engine.Fresh();
 		Network_Player host = HostPlayer();
 		Network_Player guest = Guest(host);
-		PlantManager plants = Child(host.gameObject, "PlantManager").AddComponent<PlantManager>();
+		PlantManager plants = SceneFile.Child(host.gameObject, "PlantManager").AddComponent<PlantManager>();
 		typeof(Network_Player).GetProperty("PlantManager").SetValue(host, plants);
-		GameObject go = Root("BeeHive");
+		GameObject go = SceneFile.Root("BeeHive");
 		BeeHive hive = go.AddComponent<BeeHive>();
-		GameObject honey = Child(go, "Honey");
+		GameObject honey = SceneFile.Child(go, "Honey");
 		honey.SetActive(false);
 		hive.honeyModelAlternator = go.AddComponent<ObjectEnabler>();
 		Set(hive.honeyModelAlternator, "objects", new[] { honey });
 		hive.beeParticleSystem = go.AddComponent<ParticleSystem>();
 		Set(hive, "beeAmbienceEmitter", Emitter(go));
-		Set(hive, "harvestBlockButton", Child(go, "Button").AddComponent<BlockButton_PickupItemText>());
+		Set(hive, "harvestBlockButton", SceneFile.Child(go, "Button").AddComponent<BlockButton_PickupItemText>());
 		Set(hive, "honeyLevels", new[] { new Beehive_HoneyLevel { minFlowerCount = 1, yield = ScriptableObject.CreateInstance<SO_ItemYield>() } });
 		go.SetActive(true);
 		go.AddComponent<Block>().OnFinishedPlacement();
 
-		GameObject plotGo = Root("Cropplot");
+		GameObject plotGo = SceneFile.Root("Cropplot");
 		plotGo.transform.position = new Vector3(3f, 0f, 0f);
 		Cropplot plot = plotGo.AddComponent<Cropplot>();
-		plot.plantationSlots.Add(new PlantationSlot { transform = Child(plotGo, "Slot").transform });
+		plot.plantationSlots.Add(new PlantationSlot { transform = SceneFile.Child(plotGo, "Slot").transform });
 		plotGo.SetActive(true);
 		plot.OnFinishedPlacement();
-		Plant flower = Root("Flower").AddComponent<Plant>();
+		Plant flower = SceneFile.Root("Flower").AddComponent<Plant>();
 		flower.item = ScriptableObject.CreateInstance<Item_Base>();
 		flower.item.UniqueIndex = 119;
 		flower.pickupComponent = flower.gameObject.AddComponent<PickupItem>();
@@ -297,13 +283,13 @@ public class BuildingRaft3Tests
 		Engine.Fresh();
 		HostPlayer();
 		GameObject raft = new GameObject("Raft");
-		GameObject go = Root("Scarecrow");
+		GameObject go = SceneFile.Root("Scarecrow");
 		go.transform.SetParent(raft.transform, false);
 		Scarecrow scarecrow = go.AddComponent<Scarecrow>();
 		Rigidbody[] parts = new Rigidbody[2];
 		for (int i = 0; i < parts.Length; i++)
 		{
-			GameObject part = Child(go, "Part" + i);
+			GameObject part = SceneFile.Child(go, "Part" + i);
 			parts[i] = part.AddComponent<Rigidbody>();
 			parts[i].isKinematic = true;
 			part.AddComponent<OnCollisionPlaySound>();

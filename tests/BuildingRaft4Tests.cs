@@ -9,7 +9,7 @@ public class BuildingRaft4Tests
 {
 	static Battery BatterySlot(GameObject parent, MonoBehaviour_ID_Network owner)
 	{
-		Battery battery = Child(parent, "Battery").AddComponent<Battery>();
+		Battery battery = SceneFile.Child(parent, "Battery").AddComponent<Battery>();
 		battery.itemEnabler = battery.gameObject.AddComponent<ItemObjectEnabler>();
 		Set(battery, "networkBehaviourID", owner);
 		return battery;
@@ -24,8 +24,8 @@ public class BuildingRaft4Tests
 		BuildingRaftTests.LoadItems(BuildingRaftTests.Item("Battery", 176));
 		Item_Base fish = BuildingRaftTests.Item("Raw_Mackerel", 10);
 		fish.settings_cookable.CookingTime = 1f;
-		GameObject go = Root("ElectricStove");
-		CookingSlot slot = Child(go, "Slot").AddComponent<CookingSlot>();
+		GameObject go = SceneFile.Root("ElectricStove");
+		CookingSlot slot = SceneFile.Child(go, "Slot").AddComponent<CookingSlot>();
 		Block_CookingStand_Electric stove = go.AddComponent<Block_CookingStand_Electric>();
 		CookingStand_Electric receiver = go.AddComponent<CookingStand_Electric>();
 		receiver.blockCookingStand = stove;
@@ -53,13 +53,13 @@ public class BuildingRaft4Tests
 		Engine.Fresh();
 		HostPlayer();
 		BuildingRaftTests.LoadItems(BuildingRaftTests.Item("Battery", 176));
-		GameObject go = Root("Purifier");
+		GameObject go = SceneFile.Root("Purifier");
 		Electric_Purifier purifier = go.AddComponent<Electric_Purifier>();
-		purifier.tank = Child(go, "Tank").AddComponent<Tank>();
+		purifier.tank = SceneFile.Child(go, "Tank").AddComponent<Tank>();
 		purifier.tank.maxCapacity = 5f;
 		Set(purifier.tank, "networkBehaviourID", purifier);
 		purifier.battery = BatterySlot(go, purifier);
-		purifier.waterGaugeFill = Child(go, "Gauge").AddComponent<ObjectScaler>();
+		purifier.waterGaugeFill = SceneFile.Child(go, "Gauge").AddComponent<ObjectScaler>();
 		purifier.pumpTimer = new TimerEventer(1f);
 		go.SetActive(true);
 		go.AddComponent<Block_ElectricPurifier>().OnFinishedPlacement();
@@ -81,9 +81,9 @@ public class BuildingRaft4Tests
 	{
 		Engine.Fresh();
 		HostPlayer();
-		ChunkManager chunks = Root("ChunkManager").AddComponent<ChunkManager>();
+		ChunkManager chunks = SceneFile.Root("ChunkManager").AddComponent<ChunkManager>();
 		ComponentManager<ChunkManager>.Value = chunks;
-		ComponentManager<NoteBook>.Value = Root("NoteBook").AddComponent<NoteBook>();
+		ComponentManager<NoteBook>.Value = SceneFile.Root("NoteBook").AddComponent<NoteBook>();
 		NoteBook.unlockedChunkPointType.Add(ChunkPointType.Landmark_Small);
 		SO_ChunkSpawnRuleAsset rule = ScriptableObject.CreateInstance<SO_ChunkSpawnRuleAsset>();
 		Set(rule, "chunkPointType", ChunkPointType.Landmark_Small);
@@ -91,10 +91,10 @@ public class BuildingRaft4Tests
 		{
 			chunks.AddChunkPoint(new ChunkPoint { rule = rule, worldPosition = new Vector3(i * 100f, 0f, 0f) });
 		}
-		GameObject go = Root("Reciever");
+		GameObject go = SceneFile.Root("Reciever");
 		Reciever reciever = go.AddComponent<Reciever>();
-		Set(reciever, "dotPrefab", Root("Dot").AddComponent<Reciever_Dot>());
-		Set(reciever, "dotParent", Child(go, "Radar").AddComponent<RectTransform>());
+		Set(reciever, "dotPrefab", SceneFile.Root("Dot").AddComponent<Reciever_Dot>());
+		Set(reciever, "dotParent", SceneFile.Child(go, "Radar").AddComponent<RectTransform>());
 		Set(reciever, "typesToDisplay", new System.Collections.Generic.List<ChunkPointType> { ChunkPointType.Landmark_Small });
 
 		reciever.UpdateRadarPointsFromChunkManager();
@@ -110,11 +110,11 @@ public class BuildingRaft4Tests
 	{
 		Engine.Fresh();
 		HostPlayer();
-		GameObject go = Root("TicTacToe");
+		GameObject go = SceneFile.Root("TicTacToe");
 		InteractableButton_Networked_TicTacToe[] squares = new InteractableButton_Networked_TicTacToe[3];
 		for (int i = 0; i < squares.Length; i++)
 		{
-			GameObject square = Child(go, "Square" + i);
+			GameObject square = SceneFile.Child(go, "Square" + i);
 			square.AddComponent<RaycastInteractable>();
 			squares[i] = square.AddComponent<InteractableButton_Networked_TicTacToe>();
 			squares[i].renderer = square.AddComponent<MeshRenderer>();
@@ -150,10 +150,10 @@ public class BuildingRaft4Tests
 	// A guest who can be seated: stats to watch for death and a controller to switch off.
 	static Network_Player Rider(Network_Player host, ulong id)
 	{
-		GameObject go = Root("Rider");
+		GameObject go = SceneFile.Root("Rider");
 		Network_Player player = go.AddComponent<Network_Player>();
 		player.steamID = new CSteamID(id);
-		player.playerPivot = Child(go, "Pivot").transform;
+		player.playerPivot = SceneFile.Child(go, "Pivot").transform;
 		host.Network.remoteUsers.Add(player.steamID, player);
 		Set(player, "stats", go.AddComponent<PlayerStats>());
 		PersonController controller = go.AddComponent<PersonController>();
@@ -168,12 +168,12 @@ public class BuildingRaft4Tests
 		Engine.Fresh();
 		Network_Player host = HostPlayer();
 		Network_Player[] riders = { Rider(host, 76561198000000011UL), Rider(host, 76561198000000012UL), Rider(host, 76561198000000013UL) };
-		GameObject go = Root("Snowmobile");
+		GameObject go = SceneFile.Root("Snowmobile");
 		Snowmobile snowmobile = go.AddComponent<Snowmobile>();
 		AttachPlayer[] seats = new AttachPlayer[2];
 		for (int i = 0; i < seats.Length; i++)
 		{
-			seats[i] = Child(go, "Seat" + i).AddComponent<AttachPlayer>();
+			seats[i] = SceneFile.Child(go, "Seat" + i).AddComponent<AttachPlayer>();
 			seats[i].firstPersonParent = seats[i].transform;
 		}
 		Set(snowmobile, "attachPlayerScripts", seats);

@@ -7,25 +7,11 @@ using static Engine;
 // Building, raft movement and the stations on the raft, run as the host.
 public class BuildingRaftTests
 {
-	static GameObject Root(string name)
-	{
-		GameObject go = new GameObject(name);
-		go.SetActive(false);
-		return go;
-	}
-
-	static GameObject Child(GameObject parent, string name)
-	{
-		GameObject go = new GameObject(name);
-		go.transform.SetParent(parent.transform, false);
-		return go;
-	}
-
 	// Prefabs sit under an inactive holder, so only their copies run.
 	static GameObject PrefabObject(string name)
 	{
 		GameObject go = new GameObject(name);
-		go.transform.SetParent(Root("Assets").transform, false);
+		go.transform.SetParent(SceneFile.Root("Assets").transform, false);
 		return go;
 	}
 
@@ -46,7 +32,7 @@ public class BuildingRaftTests
 		SetHost(true);
 		new GameObject("NetworkManagers").AddComponent<NetworkIDManager>();
 		Network_Player player = new GameObject("Player").AddComponent<Network_Player>();
-		player.Network = Root("Network").AddComponent<Raft_Network>();
+		player.Network = SceneFile.Root("Network").AddComponent<Raft_Network>();
 		ComponentManager<Network_Player>.Value = player;
 		return player;
 	}
@@ -64,9 +50,9 @@ public class BuildingRaftTests
 	static GameManager Scene()
 	{
 		new GameObject("InventoryParent").tag = "InventoryParent";
-		GameObject go = Root("GameManager");
+		GameObject go = SceneFile.Root("GameManager");
 		GameManager gameManager = go.AddComponent<GameManager>();
-		gameManager.lockedPivot = Child(go, "lockedPivot").transform;
+		gameManager.lockedPivot = SceneFile.Child(go, "lockedPivot").transform;
 		go.SetActive(true);
 		return gameManager;
 	}
@@ -81,7 +67,7 @@ public class BuildingRaftTests
 		Block prefab = PrefabObject("Foundation").AddComponent<Block>();
 		prefab.buildableItem = foundation;
 		foundation.settings_buildable.blockPrefabs = new[] { prefab };
-		BlockCreator creator = Root("BlockCreator").AddComponent<BlockCreator>();
+		BlockCreator creator = SceneFile.Root("BlockCreator").AddComponent<BlockCreator>();
 		int foundations = BlockCreator.FoundationCount;
 
 		Block block = creator.CreateBlock(foundation, new Vector3(0.8f, 0.1f, -2.1f), Vector3.zero, DPS.Default, -1, true, 0, 0, 0);
@@ -125,8 +111,8 @@ public class BuildingRaftTests
 		Engine.Fresh();
 		SetHost(true);
 		Scene();
-		ComponentManager<SoundManager>.Value = Root("Sound").AddComponent<SoundManager>();
-		BlockCreator creator = Root("BlockCreator").AddComponent<BlockCreator>();
+		ComponentManager<SoundManager>.Value = SceneFile.Root("Sound").AddComponent<SoundManager>();
+		BlockCreator creator = SceneFile.Root("BlockCreator").AddComponent<BlockCreator>();
 		Item_Base foundation = Item("Block_Foundation", 2);
 		Item_Base wall = Item("Block_Wall", 5);
 		foreach (Item_Base item in new[] { foundation, wall })
@@ -170,9 +156,9 @@ public class BuildingRaftTests
 		HostPlayer();
 		Item_Base fish = Item("Raw_Mackerel", 10);
 		fish.settings_cookable.CookingTime = 1f;
-		GameObject go = Root("Grill");
-		CookingSlot slot = Child(go, "Slot").AddComponent<CookingSlot>();
-		Fuel fuel = Child(go, "Fuel").AddComponent<Fuel>();
+		GameObject go = SceneFile.Root("Grill");
+		CookingSlot slot = SceneFile.Child(go, "Slot").AddComponent<CookingSlot>();
+		Fuel fuel = SceneFile.Child(go, "Fuel").AddComponent<Fuel>();
 		Block_CookingStand stand = go.AddComponent<Block_CookingStand>();
 		stand.fuel = fuel;
 		go.SetActive(true);
@@ -212,11 +198,11 @@ public class BuildingRaftTests
 		plantPrefab.pickupComponent = plantPrefab.gameObject.AddComponent<PickupItem>();
 		plantPrefab.pickupComponent.networkID = plantPrefab.gameObject.AddComponent<PickupItem_Networked>();
 		Set(plantPrefab, "growTime", 1f);
-		GameObject go = Root("Cropplot");
+		GameObject go = SceneFile.Root("Cropplot");
 		Cropplot plot = go.AddComponent<Cropplot>();
-		plot.plantationSlots.Add(new PlantationSlot { transform = Child(go, "Slot").transform });
+		plot.plantationSlots.Add(new PlantationSlot { transform = SceneFile.Child(go, "Slot").transform });
 		go.SetActive(true);
-		PlantManager plantManager = Child(player.gameObject, "PlantManager").AddComponent<PlantManager>();
+		PlantManager plantManager = SceneFile.Child(player.gameObject, "PlantManager").AddComponent<PlantManager>();
 		typeof(Network_Player).GetProperty("PlantManager").SetValue(player, plantManager);
 
 		Assert.True(plantManager.PlantSeed(plot, plantPrefab, 77, false, false));
@@ -244,25 +230,25 @@ public class BuildingRaftTests
 		Set(typeof(GameModeValueManager), "isSetup", false);
 		Host.RegisterAsset("GameModeSO/Normal", ScriptableObject.CreateInstance<SO_GameModeValue>());
 		Host.RegisterAsset("GameModeSO/Easy", ScriptableObject.CreateInstance<SO_GameModeValue>());
-		ComponentManager<Raft_Network>.Value = Root("Network").AddComponent<Raft_Network>();
+		ComponentManager<Raft_Network>.Value = SceneFile.Root("Network").AddComponent<Raft_Network>();
 		Sail.AllSails.Clear();
-		GameObject go = Root("Raft");
+		GameObject go = SceneFile.Root("Raft");
 		Raft raft = go.AddComponent<Raft>();
 		Rigidbody body = go.AddComponent<Rigidbody>();
 		go.AddComponent<RaftBounds>();
 		go.AddComponent<RaftWeightManager>();
 		Set(raft, "body", body);
-		Set(raft, "eventEmitter_idle", Child(go, "Idle").AddComponent<FMODUnity.StudioEventEmitter>());
+		Set(raft, "eventEmitter_idle", SceneFile.Child(go, "Idle").AddComponent<FMODUnity.StudioEventEmitter>());
 		go.SetActive(true);
 
 		Host.RunFrames(100);
 		Assert.True(body.velocity.z > 0f);
 		Assert.Equal(0f, body.velocity.x, 3);
 
-		GameObject sailGo = Root("Sail");
+		GameObject sailGo = SceneFile.Root("Sail");
 		Sail sail = sailGo.AddComponent<Sail>();
 		Set(sail, "animator", sailGo.AddComponent<Animator>());
-		Set(sail, "rotationTransform", Child(sailGo, "Mast").transform);
+		Set(sail, "rotationTransform", SceneFile.Child(sailGo, "Mast").transform);
 		Set(sail, "eventEmitter_sailFlap", sailGo.AddComponent<FMODUnity.StudioEventEmitter>());
 		sailGo.SetActive(true);
 		sailGo.AddComponent<Block>().OnFinishedPlacement();
@@ -290,7 +276,7 @@ public class BuildingRaftTests
 	public void DoorOpensAndClosesOnlyOncePlaced()
 	{
 		Engine.Fresh();
-		GameObject go = Root("Door");
+		GameObject go = SceneFile.Root("Door");
 		Door door = go.AddComponent<Door>();
 		BoxCollider collider = go.AddComponent<BoxCollider>();
 		Set(door, "animator", go.AddComponent<Animator>());
@@ -312,8 +298,8 @@ public class BuildingRaftTests
 	{
 		Engine.Fresh();
 		Network_Player host = HostPlayer();
-		StorageManager hostStorage = Child(host.gameObject, "StorageManager").AddComponent<StorageManager>();
-		StorageManager otherStorage = Child(new GameObject("Other").AddComponent<Network_Player>().gameObject, "StorageManager").AddComponent<StorageManager>();
+		StorageManager hostStorage = SceneFile.Child(host.gameObject, "StorageManager").AddComponent<StorageManager>();
+		StorageManager otherStorage = SceneFile.Child(new GameObject("Other").AddComponent<Network_Player>().gameObject, "StorageManager").AddComponent<StorageManager>();
 		Inventory.Parent = new GameObject("InventoryParent").transform;
 		Inventory inventoryPrefab = PrefabObject("StorageInventory").AddComponent<Inventory>();
 		Storage_Small[] chests = new Storage_Small[2];
@@ -346,7 +332,7 @@ public class BuildingRaftTests
 		Network_Player host = HostPlayer();
 		Item_Base batteryItem = Item("Battery", 176);
 		LoadItems(batteryItem);
-		GameObject go = Root("Receiver");
+		GameObject go = SceneFile.Root("Receiver");
 		Battery battery = go.AddComponent<Battery>();
 		battery.itemEnabler = go.AddComponent<ItemObjectEnabler>();
 		Set(battery, "networkBehaviourID", go.AddComponent<Chair>());
@@ -371,16 +357,16 @@ public class BuildingRaftTests
 	public void AnchorStandSwapsTheThrownAnchorForItsLandedModel()
 	{
 		Engine.Fresh();
-		Raft raft = Root("Raft").AddComponent<Raft>();
+		Raft raft = SceneFile.Root("Raft").AddComponent<Raft>();
 		ComponentManager<Raft>.Value = raft;
-		GameObject go = Root("AnchorStand");
+		GameObject go = SceneFile.Root("AnchorStand");
 		Anchor_Throwable_Stand stand = go.AddComponent<Anchor_Throwable_Stand>();
-		GameObject model = Child(go, "Model");
+		GameObject model = SceneFile.Child(go, "Model");
 		Set(stand, "pickupModel", model);
-		Set(stand, "rope", Child(go, "Rope").AddComponent<Rope>());
+		Set(stand, "rope", SceneFile.Child(go, "Rope").AddComponent<Rope>());
 		Set(stand, "ropeConnectionTransform", go.transform);
 		go.SetActive(true);
-		GameObject thrown = Root("ThrownAnchor");
+		GameObject thrown = SceneFile.Root("ThrownAnchor");
 		Set(stand, "thrownAnchor", thrown.AddComponent<Anchor>());
 		Transform landed = new GameObject("Landed").transform;
 		landed.position = new Vector3(3f, -20f, 8f);

@@ -37,41 +37,34 @@ public class ItemsPlayer2Tests : System.IDisposable
 		PlayerItemManager.IsBusy = false;
 	}
 
-	static GameObject Child(GameObject parent, string name)
-	{
-		GameObject go = new GameObject(name);
-		go.transform.SetParent(parent.transform, false);
-		return go;
-	}
-
 	// The game scene's canvas, locked pivot, hotbar and inventory, and a local player made like the
 	// start's player prefab and joined as Network_Player.OnPlayerCreated joins it.
 	internal static Network_Player LocalPlayer(bool local = true)
 	{
 		GameObject scene = new GameObject("Scene");
 		scene.SetActive(false);
-		Add<CanvasHelper>(Child(scene, "Canvas")).displayTextManager = Add<DisplayTextManager>(Child(scene, "DisplayTexts"));
-		GameManager gameManager = Add<GameManager>(Child(scene, "GameManager"));
-		gameManager.lockedPivot = Child(scene, "LockedPivot").transform;
+		Add<CanvasHelper>(SceneFile.Child(scene, "Canvas")).displayTextManager = Add<DisplayTextManager>(SceneFile.Child(scene, "DisplayTexts"));
+		GameManager gameManager = Add<GameManager>(SceneFile.Child(scene, "GameManager"));
+		gameManager.lockedPivot = SceneFile.Child(scene, "LockedPivot").transform;
 		Set(typeof(SingletonGeneric<GameManager>), "singleton", gameManager);
 		Set(typeof(SaveAndLoad), "initialized", false);
-		Add<SaveAndLoad>(Child(scene, "SaveAndLoad"));
-		Add<InventoryPickup>(Child(scene, "InventoryPickup"));
-		GameObject hotbar = Child(scene, "Hotbar");
-		Add<Hotbar>(hotbar).hotbarSelectionTransform = Add<RectTransform>(Child(hotbar, "Selection"));
+		Add<SaveAndLoad>(SceneFile.Child(scene, "SaveAndLoad"));
+		Add<InventoryPickup>(SceneFile.Child(scene, "InventoryPickup"));
+		GameObject hotbar = SceneFile.Child(scene, "Hotbar");
+		Add<Hotbar>(hotbar).hotbarSelectionTransform = Add<RectTransform>(SceneFile.Child(hotbar, "Selection"));
 		for (int i = 0; i < 10; i++)
 		{
-			Slot slot = Add<Slot>(Child(hotbar, "Slot" + i));
+			Slot slot = Add<Slot>(SceneFile.Child(hotbar, "Slot" + i));
 			Add<RectTransform>(slot.gameObject);
 			slot.slotType = SlotType.Hotbar;
 			slot.textComponent = Add<Text>(slot.gameObject);
 		}
-		GameObject inventory = Child(scene, "PlayerInventory");
-		Add<Slot>(Child(inventory, "Slot")).textComponent = Add<Text>(Child(inventory, "Amount"));
+		GameObject inventory = SceneFile.Child(scene, "PlayerInventory");
+		Add<Slot>(SceneFile.Child(inventory, "Slot")).textComponent = Add<Text>(SceneFile.Child(inventory, "Amount"));
 		PlayerInventory playerInventory = Add<PlayerInventory>(inventory);
-		playerInventory.itemNameText = Add<Text>(Child(inventory, "ItemName"));
-		playerInventory.itemDescriptionText = Add<Text>(Child(inventory, "ItemDescription"));
-		playerInventory.itemImage = Add<Image>(Child(inventory, "ItemImage"));
+		playerInventory.itemNameText = Add<Text>(SceneFile.Child(inventory, "ItemName"));
+		playerInventory.itemDescriptionText = Add<Text>(SceneFile.Child(inventory, "ItemDescription"));
+		playerInventory.itemImage = Add<Image>(SceneFile.Child(inventory, "ItemImage"));
 		playerInventory.gridLayoutGroup = Add<GridLayoutGroup>(inventory);
 
 		GameObject player = new GameObject("Player");
@@ -83,39 +76,39 @@ public class ItemsPlayer2Tests : System.IDisposable
 		playerScript.characterControllerCollider = player.GetComponent<CharacterController>();
 		Add<WaterFloatOxygenBounds>(player);
 		Add<PersonController>(player).enabled = false;
-		GameObject statsObject = Child(player, "Stats");
-		stats.stat_health = Add<Stat_Health>(Child(statsObject, "Health"));
-		stats.stat_BonusHealth = Add<Stat_Health>(Child(statsObject, "BonusHealth"));
+		GameObject statsObject = SceneFile.Child(player, "Stats");
+		stats.stat_health = Add<Stat_Health>(SceneFile.Child(statsObject, "Health"));
+		stats.stat_BonusHealth = Add<Stat_Health>(SceneFile.Child(statsObject, "BonusHealth"));
 		stats.stat_hunger = BonusStat(statsObject, "Hunger");
 		stats.stat_thirst = BonusStat(statsObject, "Thirst");
-		stats.stat_oxygen = Add<Stat_Oxygen>(Child(statsObject, "Oxygen"));
-		GameObject camera = Child(player, "Camera");
+		stats.stat_oxygen = Add<Stat_Oxygen>(SceneFile.Child(statsObject, "Oxygen"));
+		GameObject camera = SceneFile.Child(player, "Camera");
 		Add<Camera>(camera);
 		network.cameraBobAnimator = Add<Animator>(camera);
 		Add<FlightCamera>(camera);
-		GameObject animator = Child(player, "Animator");
+		GameObject animator = SceneFile.Child(player, "Animator");
 		Add<PlayerAnimator>(animator).anim = Add<Animator>(animator);
-		GameObject tools = Child(player, "Tools");
-		Add<PlayerItemManager>(Child(tools, "PlayerItemManager"));
-		Add<BlockCreator>(Child(tools, "BlockCreator"));
-		Add<PlayerNetworkManager>(Child(tools, "PlayerNetworkManager"));
-		Add<BedComponent>(Child(tools, "BedComponent"));
-		Add<CarryingComponent>(Child(tools, "CarryingComponent"));
-		Set(Add<RessurectComponent>(Child(tools, "RessurectComponent")), "playerNetwork", network);
-		PlayerBuffManager buffManager = Add<PlayerBuffManager>(Child(tools, "PlayerBuffManager"));
+		GameObject tools = SceneFile.Child(player, "Tools");
+		Add<PlayerItemManager>(SceneFile.Child(tools, "PlayerItemManager"));
+		Add<BlockCreator>(SceneFile.Child(tools, "BlockCreator"));
+		Add<PlayerNetworkManager>(SceneFile.Child(tools, "PlayerNetworkManager"));
+		Add<BedComponent>(SceneFile.Child(tools, "BedComponent"));
+		Add<CarryingComponent>(SceneFile.Child(tools, "CarryingComponent"));
+		Set(Add<RessurectComponent>(SceneFile.Child(tools, "RessurectComponent")), "playerNetwork", network);
+		PlayerBuffManager buffManager = Add<PlayerBuffManager>(SceneFile.Child(tools, "PlayerBuffManager"));
 		buffManager.player = network;
 		Set(buffManager, "entity", stats);
-		Set(Add<PlayerEquipment>(Child(tools, "PlayerEquipment")), "playerNetwork", network);
+		Set(Add<PlayerEquipment>(SceneFile.Child(tools, "PlayerEquipment")), "playerNetwork", network);
 		stats.buffManager = buffManager;
-		Set(Add<HazmatSuit>(Child(tools, "HazmatSuit")), "playerNetwork", network);
-		GameObject model = Child(animator, "CharacterModel");
+		Set(Add<HazmatSuit>(SceneFile.Child(tools, "HazmatSuit")), "playerNetwork", network);
+		GameObject model = SceneFile.Child(animator, "CharacterModel");
 		network.currentModel = Add<CharacterModelModifications>(model);
 		network.currentModel.thirdPersonSettings = new ThirdPerson();
 		network.currentModel.incapacitatedCollider = Add<BoxCollider>(model);
-		network.currentModel.fullBodyMesh = Add<SkinnedMeshRenderer>(Child(model, "Body"));
-		Set(network.currentModel, "armMesh", Add<SkinnedMeshRenderer>(Child(model, "Arms")));
-		Set(network.currentModel, "fullBodyMeshHazmat", Child(model, "BodyHazmat"));
-		Set(network.currentModel, "armMeshHazmat", Child(model, "ArmsHazmat"));
+		network.currentModel.fullBodyMesh = Add<SkinnedMeshRenderer>(SceneFile.Child(model, "Body"));
+		Set(network.currentModel, "armMesh", Add<SkinnedMeshRenderer>(SceneFile.Child(model, "Arms")));
+		Set(network.currentModel, "fullBodyMeshHazmat", SceneFile.Child(model, "BodyHazmat"));
+		Set(network.currentModel, "armMeshHazmat", SceneFile.Child(model, "ArmsHazmat"));
 
 		scene.SetActive(true);
 		Set(network, "isLocalPlayer", local);
@@ -131,10 +124,10 @@ public class ItemsPlayer2Tests : System.IDisposable
 
 	static Stat_Bonus_Consumable BonusStat(GameObject parent, string name)
 	{
-		GameObject go = Child(parent, name);
+		GameObject go = SceneFile.Child(parent, name);
 		Stat_Bonus_Consumable stat = Add<Stat_Bonus_Consumable>(go);
-		stat.Normal = Add<Stat_Consumable>(Child(go, "Normal"));
-		stat.Bonus = Add<Stat_Consumable>(Child(go, "Bonus"));
+		stat.Normal = Add<Stat_Consumable>(SceneFile.Child(go, "Normal"));
+		stat.Bonus = Add<Stat_Consumable>(SceneFile.Child(go, "Bonus"));
 		return stat;
 	}
 
@@ -149,8 +142,8 @@ public class ItemsPlayer2Tests : System.IDisposable
 		go.SetActive(false);
 		go.tag = tag;
 		Bed bed = go.AddComponent<Bed>();
-		Set(bed, "sleepPoint", Child(go, "Sleep").transform);
-		Set(bed, "respawnPoint", Child(go, "Respawn").transform);
+		Set(bed, "sleepPoint", SceneFile.Child(go, "Sleep").transform);
+		Set(bed, "respawnPoint", SceneFile.Child(go, "Respawn").transform);
 		bed.RespawnPoint.position = new Vector3(0f, 2f, 0f);
 		Set(bed, "healthPercentage", 50f);
 		Set(bed, "hungerPercentage", 40f);

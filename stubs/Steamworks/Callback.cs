@@ -1,6 +1,7 @@
 // Stand-in for Steamworks.NET's Callback<T> and its dispatcher: callbacks posted by the stand-ins
 // are queued and handed to every registered Callback<T> of that type by SteamAPI.RunCallbacks,
 // on the thread that calls it. An exception in a handler is logged and the others still run.
+// SteamAPI.Shutdown unregisters them all and drops what is queued.
 using System;
 using System.Collections.Generic;
 
@@ -13,6 +14,17 @@ namespace Steamworks
 		static readonly List<Callback<T>> registered = new List<Callback<T>>();
 
 		DispatchDelegate func;
+
+		static Callback()
+		{
+			CallbackDispatcher.OnShutdown(() =>
+			{
+				lock (registered)
+				{
+					registered.Clear();
+				}
+			});
+		}
 
 		public Callback(DispatchDelegate func)
 		{
@@ -60,6 +72,27 @@ namespace Steamworks
 	internal static class CallbackDispatcher
 	{
 		static readonly Queue<Action> pending = new Queue<Action>();
+		static readonly List<Action> unregisterAll = new List<Action>();
+
+		public static void OnShutdown(Action unregister)
+		{
+			lock (unregisterAll)
+			{
+				unregisterAll.Add(unregister);
+			}
+		}
+
+		public static void Shutdown()
+		{
+			lock (pending)
+			{
+				pending.Clear();
+			}
+			lock (unregisterAll)
+			{
+				unregisterAll.ForEach(unregister => unregister());
+			}
+		}
 
 		public static void Post<T>(T param)
 		{

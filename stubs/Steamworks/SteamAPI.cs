@@ -1,7 +1,7 @@
 // Stand-in for Steamworks.NET's SteamAPI: Init starts the local user's P2P port and publishes the
 // user's name (with empty rich presence, as a game start does), RunCallbacks raises every queued
 // callback on the calling thread (the host calls it once a frame, as Unity's SteamManager does),
-// and Shutdown clears the user's rich presence and closes the P2P sockets.
+// and Shutdown clears the user's rich presence, closes the P2P sockets and unregisters the callbacks.
 
 namespace Steamworks
 {
@@ -36,6 +36,7 @@ namespace Steamworks
 				SteamFriends.ClearRichPresence();
 				SteamNetworking.Stop();
 			}
+			CallbackDispatcher.Shutdown();
 		}
 	}
 }
