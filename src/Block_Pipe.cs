@@ -136,6 +136,7 @@ public class Block_Pipe : Block
 				{
 					UnityEngine.Object.Destroy(this.onoffColliders[0].gameObject);
 					this.onoffColliders = null;
+					break;
 				}
 			}
 		}

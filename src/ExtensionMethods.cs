@@ -232,11 +232,11 @@ public static class ExtensionMethods
 	}
 
 	/// <summary>
-	/// Adds the item unless the list has it already; true when it was added.
+	/// Adds the item unless it is null or the list has it already; true when it was added.
 	/// </summary>
 	public static bool AddUniqueOnly<T>(this List<T> list, T item)
 	{
-		if (list.Contains(item))
+		if (item == null || list.Contains(item))
 		{
 			return false;
 		}

@@ -102,7 +102,7 @@ public class TapeChallenge : MonoBehaviour
 		{
 			if (this.player != null && Mathf.Abs(this.player.transform.position.y - this.emitter_ElectricityWater.transform.position.y) < this.playSoundMaxPlayerYDistance)
 			{
-				if (this.particle_electricity != null)
+				if (this.emitter_ElectricityWater != null)
 				{
 					StudioEventEmitter studioEventEmitter2 = this.emitter_ElectricityWater;
 					if (studioEventEmitter2 != null)

@@ -363,8 +363,8 @@ public class ZiplinePlayer : MonoBehaviour
 		if (player != null)
 		{
 			bool attached = player.Animator.IsInFullBodyAnimation(PlayerFullBodyAnimation.Ziplining_4);
-			ziplineTool.SetActiveSafe(attached);
-			ziplineToolEletric.SetActiveSafe(attached);
+			ziplineTool.SetActiveSafe(attached && !ViableForMotorUsage);
+			ziplineToolEletric.SetActiveSafe(attached && ViableForMotorUsage);
 
 			if (attached)
 			{
@@ -566,7 +566,7 @@ public class ZiplinePlayer : MonoBehaviour
 				ziplinePath = null;
 
 				eventEmitter_Zipline?.Stop();
-				particles_TP?.Play();
+				particles_TP?.Stop();
 			}
 		}
 	}

@@ -20,7 +20,7 @@ public class ItemsPlayer2Tests : System.IDisposable
 		return item;
 	}
 
-	static SO_GameModeValue GameMode()
+	internal static SO_GameModeValue GameMode()
 	{
 		SO_GameModeValue mode = ScriptableObject.CreateInstance<SO_GameModeValue>();
 		Set(typeof(GameModeValueManager), "isSetup", true);

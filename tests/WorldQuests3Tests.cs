@@ -16,7 +16,7 @@ public class WorldQuests3Tests : System.IDisposable
 	}
 
 	// The host's local player (ItemsPlayer2Tests.LocalPlayer), known to the session by its id.
-	static Network_Player Player()
+	internal static Network_Player Player()
 	{
 		Engine.Fresh();
 		SetHost(true);
@@ -45,7 +45,7 @@ public class WorldQuests3Tests : System.IDisposable
 	}
 
 	// The quests loaded from Resources/QuestData, as the game's tracker does at start.
-	static void Quests(params QuestType[] types)
+	internal static void Quests(params QuestType[] types)
 	{
 		foreach (QuestType type in types)
 		{
@@ -200,12 +200,12 @@ public class WorldQuests3Tests : System.IDisposable
 		Assert.Equal(-1, machine.LatestPurchaseButtonIndex);
 	}
 
-	static Message_InteractableButtonPress Press(MonoBehaviour_ID_Network device, int button, Network_Player player)
+	internal static Message_InteractableButtonPress Press(MonoBehaviour_ID_Network device, int button, Network_Player player)
 	{
 		return new Message_InteractableButtonPress(player.Network.NetworkIDManager, device.ObjectIndex, button, player) { success = true };
 	}
 
-	static QuestInteractable Slot(string name, int maxState)
+	internal static QuestInteractable Slot(string name, int maxState)
 	{
 		GameObject go = new GameObject(name);
 		go.SetActive(false);

@@ -1,5 +1,6 @@
 // Stand-in for UnityEngine.Physics and its query types: no physics world is simulated here, so every
-// cast and overlap finds nothing; settings and ignore pairs are kept so the game can read them back.
+// cast finds nothing, and OverlapSphere and OverlapBox find the enabled colliders whose bounds reach
+// into the shape; settings and ignore pairs are kept so the game can read them back.
 using System;
 using System.Collections.Generic;
 
@@ -264,9 +265,10 @@ namespace UnityEngine
 		}
 
 		// Overlaps and checks
+		// The enabled colliders of active objects on the mask whose bounds reach into the sphere.
 		public static Collider[] OverlapSphere(Vector3 position, float radius, int layerMask = AllLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
 		{
-			return new Collider[0];
+			return Overlapping(layerMask, queryTriggerInteraction, bounds => Vector3.Distance(bounds.ClosestPoint(position), position) <= radius);
 		}
 
 		public static int OverlapSphereNonAlloc(Vector3 position, float radius, Collider[] results, int layerMask = AllLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
@@ -274,9 +276,25 @@ namespace UnityEngine
 			return 0;
 		}
 
+		// The same for a box, taken axis-aligned.
 		public static Collider[] OverlapBox(Vector3 center, Vector3 halfExtents, Quaternion orientation = default, int layerMask = AllLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
 		{
-			return new Collider[0];
+			Bounds box = new Bounds(center, halfExtents * 2f);
+			return Overlapping(layerMask, queryTriggerInteraction, bounds => bounds.Intersects(box));
+		}
+
+		static Collider[] Overlapping(int layerMask, QueryTriggerInteraction queryTriggerInteraction, Func<Bounds, bool> reaches)
+		{
+			bool triggers = queryTriggerInteraction == QueryTriggerInteraction.Collide || (queryTriggerInteraction == QueryTriggerInteraction.UseGlobal && queriesHitTriggers);
+			List<Collider> found = new List<Collider>();
+			foreach (Collider collider in Object.FindObjectsOfType<Collider>())
+			{
+				if (collider.enabled && (triggers || !collider.isTrigger) && (layerMask & (1 << collider.gameObject.layer)) != 0 && reaches(collider.bounds))
+				{
+					found.Add(collider);
+				}
+			}
+			return found.ToArray();
 		}
 
 		public static int OverlapBoxNonAlloc(Vector3 center, Vector3 halfExtents, Collider[] results, Quaternion orientation = default, int mask = AllLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)

@@ -110,66 +110,6 @@ namespace UnityEngine
 			globals.floats[nameID] = value;
 		}
 
-		public static float GetGlobalFloat(string name)
-		{
-			return ShaderPropertyStore.Get(globals.floats, PropertyToID(name), 0f);
-		}
-
-		public static void SetGlobalInt(string name, int value)
-		{
-			globals.ints[PropertyToID(name)] = value;
-		}
-
-		public static int GetGlobalInt(string name)
-		{
-			return ShaderPropertyStore.Get(globals.ints, PropertyToID(name), 0);
-		}
-
-		public static void SetGlobalColor(string name, Color value)
-		{
-			SetGlobalColor(PropertyToID(name), value);
-		}
-
-		public static void SetGlobalColor(int nameID, Color value)
-		{
-			globals.colors[nameID] = value;
-		}
-
-		public static Color GetGlobalColor(string name)
-		{
-			return ShaderPropertyStore.Get(globals.colors, PropertyToID(name), new Color(0f, 0f, 0f, 0f));
-		}
-
-		public static void SetGlobalVector(string name, Vector4 value)
-		{
-			SetGlobalVector(PropertyToID(name), value);
-		}
-
-		public static void SetGlobalVector(int nameID, Vector4 value)
-		{
-			globals.vectors[nameID] = value;
-		}
-
-		public static Vector4 GetGlobalVector(string name)
-		{
-			return ShaderPropertyStore.Get(globals.vectors, PropertyToID(name), Vector4.zero);
-		}
-
-		public static void SetGlobalTexture(string name, Texture value)
-		{
-			SetGlobalTexture(PropertyToID(name), value);
-		}
-
-		public static void SetGlobalTexture(int nameID, Texture value)
-		{
-			globals.textures[nameID] = value;
-		}
-
-		public static Texture GetGlobalTexture(string name)
-		{
-			return ShaderPropertyStore.Get(globals.textures, PropertyToID(name), null);
-		}
-
 	}
 
 	public class Material : Object
@@ -199,12 +139,6 @@ namespace UnityEngine
 		public Shader shader { get; set; }
 		public bool enableInstancing { get; set; }
 
-		public int renderQueue
-		{
-			get { return renderQueueField >= 0 ? renderQueueField : 2000; }
-			set { renderQueueField = value; }
-		}
-
 		public Color color
 		{
 			get { return GetColor("_Color"); }
@@ -215,16 +149,6 @@ namespace UnityEngine
 		{
 			get { return GetTexture("_MainTex"); }
 			set { SetTexture("_MainTex", value); }
-		}
-
-		public bool HasProperty(string name)
-		{
-			return HasProperty(Shader.PropertyToID(name));
-		}
-
-		public bool HasProperty(int nameID)
-		{
-			return store.Has(nameID);
 		}
 
 		public void EnableKeyword(string keyword)
@@ -320,16 +244,6 @@ namespace UnityEngine
 			store.vectors[nameID] = value;
 		}
 
-		public Vector4 GetVector(string name)
-		{
-			return GetVector(Shader.PropertyToID(name));
-		}
-
-		public Vector4 GetVector(int nameID)
-		{
-			return ShaderPropertyStore.Get(store.vectors, nameID, Vector4.zero);
-		}
-
 		public void SetTexture(string name, Texture value)
 		{
 			SetTexture(Shader.PropertyToID(name), value);
@@ -364,11 +278,6 @@ namespace UnityEngine
 		public void Clear()
 		{
 			store.Clear();
-		}
-
-		public bool HasProperty(string name)
-		{
-			return store.Has(Shader.PropertyToID(name));
 		}
 
 		public void SetColor(string name, Color value)
@@ -429,16 +338,6 @@ namespace UnityEngine
 		public void SetVector(int nameID, Vector4 value)
 		{
 			store.vectors[nameID] = value;
-		}
-
-		public Vector4 GetVector(string name)
-		{
-			return GetVector(Shader.PropertyToID(name));
-		}
-
-		public Vector4 GetVector(int nameID)
-		{
-			return ShaderPropertyStore.Get(store.vectors, nameID, Vector4.zero);
 		}
 
 		public void SetTexture(string name, Texture value)
