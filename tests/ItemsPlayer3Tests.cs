@@ -4,33 +4,18 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 using static Engine;
+using static ItemsPlayer4Tests;
 
 // Dropping, picking up, wearables, tools, throwing, research, carrying and water (notes/player-items-tools.md J15, J25, J37, J38, J41, J44, J45, J51, J55, J57, J58).
 public class ItemsPlayer3Tests : System.IDisposable
 {
-	static Item_Base Item(string name, int index, int stackSize = 1)
-	{
-		Item_Base item = ScriptableObject.CreateInstance<Item_Base>();
-		item.UniqueName = name;
-		item.UniqueIndex = index;
-		item.MaxUses = 1;
-		item.settings_Inventory.Stackable = stackSize > 1;
-		item.settings_Inventory.StackSize = stackSize;
-		Host.RegisterAsset("IItems/" + name, item);
-		Set(typeof(ItemManager), "allAvailableItems", null);
-		return item;
-	}
-
 	// A host session with a local player (ItemsPlayer2Tests.LocalPlayer) known to the network by its id.
 	static Network_Player HostPlayer()
 	{
 		Engine.Fresh();
 		SetHost(true);
 		GameManager.IsQuittingGame = false;
-		SO_GameModeValue mode = ScriptableObject.CreateInstance<SO_GameModeValue>();
-		Set(typeof(GameModeValueManager), "isSetup", true);
-		Set(typeof(GameModeValueManager), "gameModeValues", new[] { mode, mode });
-		Set(typeof(GameModeValueManager), "currentDifficulty", mode);
+		ItemsPlayer2Tests.GameMode();
 		Network_Player player = ItemsPlayer2Tests.LocalPlayer();
 		player.steamID = new CSteamID(76561198000000001UL);
 		player.Network.remoteUsers.Add(player.steamID, player);

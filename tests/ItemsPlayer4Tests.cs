@@ -9,7 +9,7 @@ using static Engine;
 // paint cost, fireworks, notifications, and slips S10/S11 (notes/player-items-tools.md).
 public class ItemsPlayer4Tests : System.IDisposable
 {
-	static Item_Base Item(string name, int index, int stackSize = 1, int maxUses = 1)
+	internal static Item_Base Item(string name, int index, int stackSize = 1, int maxUses = 1)
 	{
 		Item_Base item = ScriptableObject.CreateInstance<Item_Base>();
 		item.UniqueName = name;
@@ -26,10 +26,7 @@ public class ItemsPlayer4Tests : System.IDisposable
 	{
 		Engine.Fresh();
 		SetHost(true);
-		SO_GameModeValue mode = ScriptableObject.CreateInstance<SO_GameModeValue>();
-		Set(typeof(GameModeValueManager), "isSetup", true);
-		Set(typeof(GameModeValueManager), "gameModeValues", new[] { mode, mode });
-		Set(typeof(GameModeValueManager), "currentDifficulty", mode);
+		ItemsPlayer2Tests.GameMode();
 		return ItemsPlayer2Tests.LocalPlayer();
 	}
 

@@ -19,15 +19,6 @@ public class ItemsPlayer5Tests : System.IDisposable
 		return item;
 	}
 
-	static SO_GameModeValue GameMode()
-	{
-		SO_GameModeValue mode = ScriptableObject.CreateInstance<SO_GameModeValue>();
-		Set(typeof(GameModeValueManager), "isSetup", true);
-		Set(typeof(GameModeValueManager), "gameModeValues", new[] { mode, mode });
-		Set(typeof(GameModeValueManager), "currentDifficulty", mode);
-		return mode;
-	}
-
 	public void Dispose()
 	{
 		Set(typeof(GameModeValueManager), "isSetup", false);
@@ -46,7 +37,7 @@ public class ItemsPlayer5Tests : System.IDisposable
 	{
 		Engine.Fresh();
 		SetHost(true);
-		GameMode();
+		ItemsPlayer2Tests.GameMode();
 		Network_Player player = ItemsPlayer2Tests.LocalPlayer();
 		player.playerPivot = SceneFile.Child(player.gameObject, "Pivot").transform;
 		PersonController controller = player.PersonController;
@@ -95,7 +86,7 @@ public class ItemsPlayer5Tests : System.IDisposable
 	{
 		Engine.Fresh();
 		SetHost(true);
-		GameMode();
+		ItemsPlayer2Tests.GameMode();
 		Network_Player player = ItemsPlayer2Tests.LocalPlayer();
 		Set(player, "storageManager", SceneFile.Child(player.gameObject, "StorageManager").AddComponent<StorageManager>());
 		Bind("Inventory", KeyCode.Tab);
@@ -128,7 +119,7 @@ public class ItemsPlayer5Tests : System.IDisposable
 	{
 		Engine.Fresh();
 		SetHost(true);
-		GameMode();
+		ItemsPlayer2Tests.GameMode();
 		Item_Base axe = Item("Axe", 1);
 		axe.settings_Inventory.DisplayName = "Axe";
 		axe.settings_Inventory.Description = "Chops";
@@ -147,7 +138,7 @@ public class ItemsPlayer5Tests : System.IDisposable
 	{
 		Engine.Fresh();
 		SetHost(true);
-		GameMode();
+		ItemsPlayer2Tests.GameMode();
 		Network_Player player = ItemsPlayer2Tests.LocalPlayer();
 		ControlsSettingsBox controls = Controls();
 		controls.MouseSensitivity = 1f;
@@ -184,7 +175,7 @@ public class ItemsPlayer5Tests : System.IDisposable
 	{
 		Engine.Fresh();
 		SetHost(true);
-		SO_GameModeValue mode = GameMode();
+		SO_GameModeValue mode = ItemsPlayer2Tests.GameMode();
 		mode.playerSpecificVariables.outgoingDamageMultiplierPVE = 0.5f;
 		mode.toolVariables.toolDurabilityLossMultiplier = 1f;
 		Item("Spear", 1);
@@ -217,7 +208,7 @@ public class ItemsPlayer5Tests : System.IDisposable
 	{
 		Engine.Fresh();
 		SetHost(true);
-		GameMode();
+		ItemsPlayer2Tests.GameMode();
 		ComponentManager<Network_Player>.Value = ItemsPlayer2Tests.LocalPlayer();
 		GameObject go = SceneFile.Root("Radio");
 		HandHeld_Radio radio = go.AddComponent<HandHeld_Radio>();
@@ -274,7 +265,7 @@ public class ItemsPlayer5Tests : System.IDisposable
 	{
 		Engine.Fresh();
 		SetHost(true);
-		GameMode();
+		ItemsPlayer2Tests.GameMode();
 		Item_Base plank = Item("Plank", 1);
 		plank.settings_Inventory.Stackable = true;
 		plank.settings_Inventory.StackSize = 20;
