@@ -26,9 +26,11 @@ public static class Engine
 		Set(typeof(SaveAndLoad), "localPlayer", null);
 		Set(typeof(ItemManager), "allAvailableItems", null);
 		Set(typeof(GameModeValueManager), "isSetup", false);
+		Set(typeof(GameModeValueManager), "currentDifficulty", null);
 		BlockCreator.GetPlacedBlocks().Clear();
 		StorageManager.allStorages.Clear();
 		GameManager.IsQuittingGame = false;
+		Raft_Network.InMenuScene = false;
 		Set(typeof(NetworkIDManager), "networkIDs", new Dictionary<Type, Dictionary<NetworkIDTag, HashSet<MonoBehaviour_ID_Network>>>());
 		string folder = Path.Combine(Path.GetTempPath(), "game-" + Guid.NewGuid().ToString("N"));
 		Directory.CreateDirectory(folder);
