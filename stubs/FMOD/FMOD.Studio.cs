@@ -1,4 +1,4 @@
-// Stand-in for the FMOD Studio C# wrapper (namespace FMOD.Studio): EventInstance, Bus, VCA, the
+// Stand-in for the FMOD Studio C# wrapper (namespace FMOD.Studio): EventInstance, VCA, the
 // Studio System and the enums, structs and callback src/ names. No sound is made. An EventInstance
 // is a handle; its playback state, parameters, 3D attributes, volume, pause, callback, user data
 // and timeline position live in a store keyed by that handle, so copies of the struct share them.
@@ -394,12 +394,10 @@ namespace FMOD.Studio
 		}
 	}
 
-	// Mixer state of buses and VCAs: volume, pause and mute, keyed by handle.
+	// Mixer state of VCAs: their volume, keyed by handle.
 	internal sealed class MixerData
 	{
 		public float volume = 1f;
-		public bool paused;
-		public bool mute;
 
 		public static readonly Dictionary<global::System.IntPtr, MixerData> live = new Dictionary<global::System.IntPtr, MixerData>();
 		public static readonly Dictionary<string, global::System.IntPtr> byPath = new Dictionary<string, global::System.IntPtr>();
@@ -420,75 +418,6 @@ namespace FMOD.Studio
 		{
 			MixerData data;
 			return live.TryGetValue(handle, out data) ? data : null;
-		}
-	}
-
-	public struct Bus
-	{
-		public global::System.IntPtr handle;
-
-		public Bus(global::System.IntPtr ptr)
-		{
-			handle = ptr;
-		}
-
-		public bool isValid()
-		{
-			return MixerData.Get(handle) != null;
-		}
-
-		public RESULT setVolume(float volume)
-		{
-			MixerData data = MixerData.Get(handle);
-			if (data == null)
-			{
-				return RESULT.ERR_INVALID_HANDLE;
-			}
-			data.volume = volume;
-			return RESULT.OK;
-		}
-
-		public RESULT getVolume(out float volume)
-		{
-			MixerData data = MixerData.Get(handle);
-			volume = data == null ? 0f : data.volume;
-			return data == null ? RESULT.ERR_INVALID_HANDLE : RESULT.OK;
-		}
-
-		public RESULT setPaused(bool paused)
-		{
-			MixerData data = MixerData.Get(handle);
-			if (data == null)
-			{
-				return RESULT.ERR_INVALID_HANDLE;
-			}
-			data.paused = paused;
-			return RESULT.OK;
-		}
-
-		public RESULT getPaused(out bool paused)
-		{
-			MixerData data = MixerData.Get(handle);
-			paused = data != null && data.paused;
-			return data == null ? RESULT.ERR_INVALID_HANDLE : RESULT.OK;
-		}
-
-		public RESULT setMute(bool mute)
-		{
-			MixerData data = MixerData.Get(handle);
-			if (data == null)
-			{
-				return RESULT.ERR_INVALID_HANDLE;
-			}
-			data.mute = mute;
-			return RESULT.OK;
-		}
-
-		public RESULT getMute(out bool mute)
-		{
-			MixerData data = MixerData.Get(handle);
-			mute = data != null && data.mute;
-			return data == null ? RESULT.ERR_INVALID_HANDLE : RESULT.OK;
 		}
 	}
 
@@ -517,12 +446,6 @@ namespace FMOD.Studio
 			return RESULT.OK;
 		}
 
-		public RESULT getVolume(out float volume)
-		{
-			MixerData data = MixerData.Get(handle);
-			volume = data == null ? 0f : data.volume;
-			return data == null ? RESULT.ERR_INVALID_HANDLE : RESULT.OK;
-		}
 	}
 
 	// The Studio System. No banks are loaded: every event path makes an instance, and no audio
@@ -559,12 +482,6 @@ namespace FMOD.Studio
 		public RESULT getParameterByName(string name, out float value)
 		{
 			globalParameters.TryGetValue(name, out value);
-			return RESULT.OK;
-		}
-
-		public RESULT getBus(string path, out Bus bus)
-		{
-			bus = new Bus(MixerData.ForPath(path));
 			return RESULT.OK;
 		}
 

@@ -74,13 +74,6 @@ namespace FMODUnity
 			instance.setFollow(null);
 		}
 
-		public static Bus GetBus(string path)
-		{
-			Bus bus;
-			studioSystem.getBus(path, out bus);
-			return bus;
-		}
-
 		public static VCA GetVCA(string path)
 		{
 			VCA vca;

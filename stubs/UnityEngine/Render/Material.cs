@@ -290,16 +290,6 @@ namespace UnityEngine
 			store.colors[nameID] = value;
 		}
 
-		public Color GetColor(string name)
-		{
-			return GetColor(Shader.PropertyToID(name));
-		}
-
-		public Color GetColor(int nameID)
-		{
-			return ShaderPropertyStore.Get(store.colors, nameID, new Color(0f, 0f, 0f, 0f));
-		}
-
 		public void SetFloat(string name, float value)
 		{
 			SetFloat(Shader.PropertyToID(name), value);
@@ -325,11 +315,6 @@ namespace UnityEngine
 			store.ints[Shader.PropertyToID(name)] = value;
 		}
 
-		public int GetInt(string name)
-		{
-			return ShaderPropertyStore.Get(store.ints, Shader.PropertyToID(name), 0);
-		}
-
 		public void SetVector(string name, Vector4 value)
 		{
 			SetVector(Shader.PropertyToID(name), value);
@@ -338,21 +323,6 @@ namespace UnityEngine
 		public void SetVector(int nameID, Vector4 value)
 		{
 			store.vectors[nameID] = value;
-		}
-
-		public void SetTexture(string name, Texture value)
-		{
-			SetTexture(Shader.PropertyToID(name), value);
-		}
-
-		public void SetTexture(int nameID, Texture value)
-		{
-			store.textures[nameID] = value;
-		}
-
-		public Texture GetTexture(string name)
-		{
-			return ShaderPropertyStore.Get(store.textures, Shader.PropertyToID(name), null);
 		}
 	}
 }
