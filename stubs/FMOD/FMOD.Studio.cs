@@ -107,11 +107,6 @@ namespace FMOD.Studio
 			return instance;
 		}
 
-		public bool hasHandle()
-		{
-			return handle != global::System.IntPtr.Zero;
-		}
-
 		public void clearHandle()
 		{
 			handle = global::System.IntPtr.Zero;
@@ -320,30 +315,6 @@ namespace FMOD.Studio
 			return data == null ? RESULT.ERR_INVALID_HANDLE : RESULT.OK;
 		}
 
-		public RESULT setPaused(bool paused)
-		{
-			InstanceData data = InstanceData.Get(handle);
-			if (data == null)
-			{
-				return RESULT.ERR_INVALID_HANDLE;
-			}
-			if (paused != data.paused)
-			{
-				int position = data.Timeline();
-				data.paused = paused;
-				data.timelineAtStart = position;
-				data.startTime = UnityEngine.Time.time;
-			}
-			return RESULT.OK;
-		}
-
-		public RESULT getPaused(out bool paused)
-		{
-			InstanceData data = InstanceData.Get(handle);
-			paused = data != null && data.paused;
-			return data == null ? RESULT.ERR_INVALID_HANDLE : RESULT.OK;
-		}
-
 		public RESULT setTimelinePosition(int position)
 		{
 			InstanceData data = InstanceData.Get(handle);
@@ -445,7 +416,6 @@ namespace FMOD.Studio
 			data.volume = volume;
 			return RESULT.OK;
 		}
-
 	}
 
 	// The Studio System. No banks are loaded: every event path makes an instance, and no audio

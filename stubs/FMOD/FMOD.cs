@@ -94,11 +94,6 @@ namespace FMOD
 			handle = ptr;
 		}
 
-		public bool hasHandle()
-		{
-			return handle != global::System.IntPtr.Zero;
-		}
-
 		public void clearHandle()
 		{
 			handle = global::System.IntPtr.Zero;

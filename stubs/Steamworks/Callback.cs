@@ -40,14 +40,6 @@ namespace Steamworks
 			return new Callback<T>(func);
 		}
 
-		public void Unregister()
-		{
-			lock (registered)
-			{
-				registered.Remove(this);
-			}
-		}
-
 		internal static void Dispatch(T param)
 		{
 			Callback<T>[] targets;

@@ -151,10 +151,6 @@ namespace UnityEngine.AI
 		public LayerMask layerMask { get; set; } = -1;
 		public Vector3 center { get; set; }
 		public Vector3 size { get; set; } = new Vector3(10f, 10f, 10f);
-
-		public void BuildNavMesh()
-		{
-		}
 	}
 
 	public class NavMeshLink : Behaviour

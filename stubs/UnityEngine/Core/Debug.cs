@@ -43,11 +43,6 @@ namespace UnityEngine
 			Log(message);
 		}
 
-		public static void LogFormat(string format, params object[] args)
-		{
-			Log(string.Format(format, args));
-		}
-
 		public static void LogWarning(object message)
 		{
 			Write(LogType.Warning, message?.ToString() ?? "Null", "");
@@ -58,11 +53,6 @@ namespace UnityEngine
 			LogWarning(message);
 		}
 
-		public static void LogWarningFormat(string format, params object[] args)
-		{
-			LogWarning(string.Format(format, args));
-		}
-
 		public static void LogError(object message)
 		{
 			Write(LogType.Error, message?.ToString() ?? "Null", Environment.StackTrace);
@@ -71,11 +61,6 @@ namespace UnityEngine
 		public static void LogError(object message, Object context)
 		{
 			LogError(message);
-		}
-
-		public static void LogErrorFormat(string format, params object[] args)
-		{
-			LogError(string.Format(format, args));
 		}
 
 		public static void LogException(Exception exception)

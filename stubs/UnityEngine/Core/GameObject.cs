@@ -504,18 +504,5 @@ namespace UnityEngine
 			}
 			return null;
 		}
-
-		public static GameObject[] FindGameObjectsWithTag(string tag)
-		{
-			List<GameObject> result = new List<GameObject>();
-			foreach (GameObject go in EngineLoop.LiveGameObjects())
-			{
-				if (go.tag == tag && go.activeInHierarchy)
-				{
-					result.Add(go);
-				}
-			}
-			return result.ToArray();
-		}
 	}
 }

@@ -61,21 +61,6 @@ namespace UnityEngine
 			Input.axes[name] = value;
 		}
 
-		public static void SetMouseButton(int button, bool pressed)
-		{
-			Input.SetKey(KeyCode.Mouse0 + button, pressed);
-		}
-
-		public static void SetMousePosition(Vector3 position)
-		{
-			Input.mousePosition = position;
-		}
-
-		public static void SetMouseScroll(Vector2 delta)
-		{
-			Input.mouseScrollDelta = delta;
-		}
-
 		// True once the game called Application.Quit.
 		public static bool QuitRequested
 		{

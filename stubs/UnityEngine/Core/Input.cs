@@ -205,27 +205,11 @@ namespace UnityEngine
 			return axes.TryGetValue(axisName, out float value) ? value : 0f;
 		}
 
-		public static float GetAxisRaw(string axisName)
-		{
-			float value = GetAxis(axisName);
-			return value > 0f ? 1f : value < 0f ? -1f : 0f;
-		}
-
 		// ----- mouse -----
-
-		public static bool GetMouseButton(int button)
-		{
-			return GetKey(KeyCode.Mouse0 + button);
-		}
 
 		public static bool GetMouseButtonDown(int button)
 		{
 			return GetKeyDown(KeyCode.Mouse0 + button);
-		}
-
-		public static bool GetMouseButtonUp(int button)
-		{
-			return GetKeyUp(KeyCode.Mouse0 + button);
 		}
 	}
 }

@@ -30,17 +30,6 @@ namespace UnityEngine.Profiling
 {
 	public static class Profiler
 	{
-		public static void BeginSample(string name)
-		{
-		}
-
-		public static void BeginSample(string name, Object targetObject)
-		{
-		}
-
-		public static void EndSample()
-		{
-		}
 	}
 }
 
@@ -54,11 +43,6 @@ namespace UnityEngine.Assertions
 			{
 				Debug.LogError(message ?? "Assertion failure. Value was False");
 			}
-		}
-
-		public static void IsFalse(bool condition, string message = null)
-		{
-			IsTrue(!condition, message ?? "Assertion failure. Value was True");
 		}
 	}
 }

@@ -14,11 +14,6 @@ namespace UnityEngine
 
 		public bool useGUILayout { get; set; } = true;
 
-		public static void print(object message)
-		{
-			Debug.Log(message);
-		}
-
 		// ----- lifecycle (called by GameObject and EngineLoop) -----
 
 		internal void Activate()

@@ -69,20 +69,6 @@ namespace UnityEngine
 			}
 		}
 
-		public void SetSizeWithCurrentAnchors(Axis axis, float size)
-		{
-			Vector2 size2 = sizeDelta;
-			if (axis == Axis.Horizontal)
-			{
-				size2.x = size;
-			}
-			else
-			{
-				size2.y = size;
-			}
-			sizeDelta = size2;
-		}
-
 		public void GetLocalCorners(Vector3[] fourCornersArray)
 		{
 			Rect r = rect;
@@ -90,19 +76,6 @@ namespace UnityEngine
 			fourCornersArray[1] = new Vector3(r.xMin, r.yMax, 0f);
 			fourCornersArray[2] = new Vector3(r.xMax, r.yMax, 0f);
 			fourCornersArray[3] = new Vector3(r.xMax, r.yMin, 0f);
-		}
-
-		public void GetWorldCorners(Vector3[] fourCornersArray)
-		{
-			GetLocalCorners(fourCornersArray);
-			for (int i = 0; i < 4; i++)
-			{
-				fourCornersArray[i] = TransformPoint(fourCornersArray[i]);
-			}
-		}
-
-		public void ForceUpdateRectTransforms()
-		{
 		}
 	}
 }

@@ -103,10 +103,6 @@ namespace UnityEngine
 			return request;
 		}
 
-		public static void UnloadAsset(Object assetToUnload)
-		{
-		}
-
 		public static AsyncOperation UnloadUnusedAssets()
 		{
 			AsyncOperation operation = new AsyncOperation();

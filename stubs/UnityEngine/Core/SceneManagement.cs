@@ -214,11 +214,6 @@ namespace UnityEngine.SceneManagement
 			return new Scene(info?.handle ?? 0);
 		}
 
-		public static Scene GetSceneByPath(string scenePath)
-		{
-			return GetSceneByName(scenePath);
-		}
-
 		public static Scene GetSceneByBuildIndex(int buildIndex)
 		{
 			SceneInfo info = scenes.Find(s => s.loaded && s.buildIndex == buildIndex && s.handle != dontDestroyScene);
@@ -297,11 +292,6 @@ namespace UnityEngine.SceneManagement
 				return;
 			}
 			go.MoveToScene(scene.handle);
-		}
-
-		public static Scene CreateScene(string sceneName)
-		{
-			return new Scene(AddScene(sceneName, "", -1).handle);
 		}
 
 		static void Unload(SceneInfo info)

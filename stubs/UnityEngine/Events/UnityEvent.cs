@@ -15,16 +15,6 @@ namespace UnityEngine.Events
 	{
 		protected readonly List<Delegate> listeners = new List<Delegate>();
 
-		public int GetPersistentEventCount()
-		{
-			return 0;
-		}
-
-		public void RemoveAllListeners()
-		{
-			listeners.Clear();
-		}
-
 		protected void Add(Delegate call)
 		{
 			if (call != null)
@@ -58,11 +48,6 @@ namespace UnityEngine.Events
 			Add(call);
 		}
 
-		public void RemoveListener(UnityAction call)
-		{
-			Remove(call);
-		}
-
 		public void Invoke()
 		{
 			foreach (Delegate call in Calls())
@@ -78,11 +63,6 @@ namespace UnityEngine.Events
 		public void AddListener(UnityAction<T0> call)
 		{
 			Add(call);
-		}
-
-		public void RemoveListener(UnityAction<T0> call)
-		{
-			Remove(call);
 		}
 
 		public void Invoke(T0 arg0)
@@ -102,11 +82,6 @@ namespace UnityEngine.Events
 			Add(call);
 		}
 
-		public void RemoveListener(UnityAction<T0, T1> call)
-		{
-			Remove(call);
-		}
-
 		public void Invoke(T0 arg0, T1 arg1)
 		{
 			foreach (Delegate call in Calls())
@@ -122,11 +97,6 @@ namespace UnityEngine.Events
 		public void AddListener(UnityAction<T0, T1, T2> call)
 		{
 			Add(call);
-		}
-
-		public void RemoveListener(UnityAction<T0, T1, T2> call)
-		{
-			Remove(call);
 		}
 
 		public void Invoke(T0 arg0, T1 arg1, T2 arg2)

@@ -27,7 +27,6 @@ namespace UnityEngine
 		public static float Log(float f, float p) => (float)Math.Log(f, p);
 		public static float Log(float f) => (float)Math.Log(f);
 		public static float Log10(float f) => (float)Math.Log10(f);
-		public static float Ceil(float f) => (float)Math.Ceiling(f);
 		public static float Floor(float f) => (float)Math.Floor(f);
 		public static float Round(float f) => (float)Math.Round(f);
 		public static int CeilToInt(float f) => (int)Math.Ceiling(f);
@@ -270,8 +269,6 @@ namespace UnityEngine
 			return delta;
 		}
 
-		public static bool IsPowerOfTwo(int value) => value > 0 && (value & (value - 1)) == 0;
-
 		public static int NextPowerOfTwo(int value)
 		{
 			int p = 1;
@@ -280,13 +277,6 @@ namespace UnityEngine
 				p <<= 1;
 			}
 			return p;
-		}
-
-		public static int ClosestPowerOfTwo(int value)
-		{
-			int next = NextPowerOfTwo(value);
-			int prev = next >> 1;
-			return value - prev < next - value ? prev : next;
 		}
 
 		// Classic gradient noise on the integer lattice, scaled into about 0..1 like Unity's.

@@ -7,11 +7,6 @@ namespace UnityEngine
 	{
 		private static System.Random rng = new System.Random();
 
-		public static void InitState(int seed)
-		{
-			rng = new System.Random(seed);
-		}
-
 		// A float in [0, 1], both ends included like Unity's.
 		public static float value => (float)(rng.Next(0, 16777217) / 16777216.0);
 

@@ -47,13 +47,6 @@ namespace UnityEngine
 			m_CollisionFlags = CollisionFlags.None;
 			return m_CollisionFlags;
 		}
-
-		public bool SimpleMove(Vector3 speed)
-		{
-			Vector3 motion = new Vector3(speed.x, 0f, speed.z) + Physics.gravity * Time.deltaTime;
-			Move(motion * Time.deltaTime);
-			return isGrounded;
-		}
 	}
 
 	public class ControllerColliderHit

@@ -53,11 +53,6 @@ namespace UnityEngine
 			return Physics.ClosestPoint(position, this, transform.position, transform.rotation);
 		}
 
-		public Vector3 ClosestPointOnBounds(Vector3 position)
-		{
-			return bounds.ClosestPoint(position);
-		}
-
 		public bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance)
 		{
 			hitInfo = default;

@@ -31,11 +31,6 @@ namespace UnityEngine
 		{
 		}
 
-		public int GetPathPointCount(int index)
-		{
-			return 0;
-		}
-
 		public int GetPath(int index, Vector2[] points)
 		{
 			return 0;

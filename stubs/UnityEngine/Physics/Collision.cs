@@ -36,12 +36,5 @@ namespace UnityEngine
 		{
 			return m_Contacts[index];
 		}
-
-		public int GetContacts(ContactPoint[] contacts)
-		{
-			int n = Math.Min(contacts.Length, m_Contacts.Length);
-			Array.Copy(m_Contacts, contacts, n);
-			return n;
-		}
 	}
 }

@@ -63,11 +63,6 @@ namespace UnityEngine
 
 		public Vector3 worldCenterOfMass => transform.TransformPoint(centerOfMass);
 
-		public void ResetCenterOfMass()
-		{
-			centerOfMass = Vector3.zero;
-		}
-
 		public void MovePosition(Vector3 position)
 		{
 			transform.position = position;
@@ -88,11 +83,6 @@ namespace UnityEngine
 		public void WakeUp()
 		{
 			m_Sleeping = false;
-		}
-
-		public bool IsSleeping()
-		{
-			return m_Sleeping;
 		}
 
 		// The change of velocity a force gives in one fixed step, by mode.
@@ -126,11 +116,6 @@ namespace UnityEngine
 			AddForce(new Vector3(x, y, z), mode);
 		}
 
-		public void AddRelativeForce(Vector3 force, ForceMode mode = ForceMode.Force)
-		{
-			AddForce(transform.TransformDirection(force), mode);
-		}
-
 		public void AddTorque(Vector3 torque, ForceMode mode = ForceMode.Force)
 		{
 			if (isKinematic)
@@ -145,46 +130,9 @@ namespace UnityEngine
 			AddTorque(new Vector3(x, y, z), mode);
 		}
 
-		public void AddRelativeTorque(Vector3 torque, ForceMode mode = ForceMode.Force)
-		{
-			AddTorque(transform.TransformDirection(torque), mode);
-		}
-
-		public void AddForceAtPosition(Vector3 force, Vector3 position, ForceMode mode = ForceMode.Force)
-		{
-			AddForce(force, mode);
-			AddTorque(Vector3.Cross(position - worldCenterOfMass, force), mode);
-		}
-
-		public void AddExplosionForce(float explosionForce, Vector3 explosionPosition, float explosionRadius, float upwardsModifier = 0f, ForceMode mode = ForceMode.Force)
-		{
-			Vector3 center = worldCenterOfMass;
-			Vector3 origin = explosionPosition - Vector3.up * upwardsModifier;
-			Vector3 offset = center - origin;
-			float distance = offset.magnitude;
-			if (explosionRadius > 0f && Vector3.Distance(center, explosionPosition) > explosionRadius)
-			{
-				return;
-			}
-			float falloff = explosionRadius > 0f ? 1f - Mathf.Clamp01(distance / explosionRadius) : 1f;
-			Vector3 direction = distance > 1E-05f ? offset / distance : Vector3.up;
-			AddForce(direction * explosionForce * falloff, mode);
-		}
-
 		public Vector3 GetPointVelocity(Vector3 worldPoint)
 		{
 			return m_Velocity + Vector3.Cross(m_AngularVelocity, worldPoint - worldCenterOfMass);
-		}
-
-		public Vector3 GetRelativePointVelocity(Vector3 relativePoint)
-		{
-			return GetPointVelocity(transform.TransformPoint(relativePoint));
-		}
-
-		public bool SweepTest(Vector3 direction, out RaycastHit hitInfo, float maxDistance = Mathf.Infinity, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
-		{
-			hitInfo = default;
-			return false;
 		}
 	}
 }

@@ -92,19 +92,6 @@ namespace UnityEngine
 		{
 			get { return false; }
 		}
-
-		// A name matches by its short name or by its full path ("Base Layer.Name").
-		public bool IsName(string name)
-		{
-			int hash = Animator.StringToHash(name);
-			return hash == shortHash || hash == fullHash;
-		}
-
-		// Controllers (and so state tags) are not loaded; no state carries a tag.
-		public bool IsTag(string tag)
-		{
-			return string.IsNullOrEmpty(tag);
-		}
 	}
 
 	public class RuntimeAnimatorController : Object
@@ -387,17 +374,6 @@ namespace UnityEngine
 			GetParameter(id, AnimatorControllerParameterType.Trigger).boolValue = false;
 		}
 
-		public float GetLayerWeight(int layerIndex)
-		{
-			float weight;
-			return layerWeights.TryGetValue(layerIndex, out weight) ? weight : layerIndex == 0 ? 1f : 0f;
-		}
-
-		public void SetLayerWeight(int layerIndex, float weight)
-		{
-			layerWeights[layerIndex] = weight;
-		}
-
 		public string GetLayerName(int layerIndex)
 		{
 			return layerIndex == 0 ? "Base Layer" : "Layer " + layerIndex;
@@ -420,11 +396,6 @@ namespace UnityEngine
 				info.normalized = Time.time * speed / StateLength;
 			}
 			return info;
-		}
-
-		public bool IsInTransition(int layerIndex)
-		{
-			return false;
 		}
 
 		public void Play(string stateName)
@@ -488,36 +459,6 @@ namespace UnityEngine
 				}
 			}
 			EnterState(layerIndex, shortHash, fullHash, normalizedTime);
-		}
-
-		public void CrossFade(string stateName, float normalizedTransitionDuration)
-		{
-			Play(stateName, -1, float.NegativeInfinity);
-		}
-
-		public void CrossFade(string stateName, float normalizedTransitionDuration, int layer)
-		{
-			Play(stateName, layer, float.NegativeInfinity);
-		}
-
-		public void CrossFade(string stateName, float normalizedTransitionDuration, int layer, float normalizedTimeOffset)
-		{
-			Play(stateName, layer, normalizedTimeOffset);
-		}
-
-		public void CrossFade(int stateHashName, float normalizedTransitionDuration, int layer, float normalizedTimeOffset)
-		{
-			Play(stateHashName, layer, normalizedTimeOffset);
-		}
-
-		public void CrossFadeInFixedTime(string stateName, float fixedTransitionDuration)
-		{
-			Play(stateName, -1, float.NegativeInfinity);
-		}
-
-		public void CrossFadeInFixedTime(string stateName, float fixedTransitionDuration, int layer)
-		{
-			Play(stateName, layer, float.NegativeInfinity);
 		}
 
 		// A normalized time of -infinity (the default) starts the state from its beginning.

@@ -92,11 +92,6 @@ namespace UnityEngine
 			get { return lods.Length; }
 		}
 
-		public LOD[] GetLODs()
-		{
-			return (LOD[])lods.Clone();
-		}
-
 		public void SetLODs(LOD[] newLods)
 		{
 			lods = (LOD[])newLods.Clone();

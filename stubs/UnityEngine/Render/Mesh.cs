@@ -116,10 +116,6 @@ namespace UnityEngine
 			bounds = new Bounds();
 		}
 
-		public void MarkDynamic()
-		{
-		}
-
 		public void SetVertices(List<Vector3> inVertices)
 		{
 			verticesField = inVertices.ToArray();
@@ -166,11 +162,6 @@ namespace UnityEngine
 		public void SetTriangles(List<int> inTriangles, int subMesh, bool calculateBounds)
 		{
 			SetTriangles(inTriangles.ToArray(), subMesh, calculateBounds);
-		}
-
-		public int[] GetTriangles(int subMesh)
-		{
-			return (int[])subMeshes[subMesh].Clone();
 		}
 
 		public void RecalculateBounds()

@@ -118,11 +118,6 @@ namespace UnityEngine
 		{
 			SetPropertyBlock(properties);
 		}
-
-		public bool HasPropertyBlock()
-		{
-			return !propertyBlock.isEmpty;
-		}
 	}
 
 	public class MeshRenderer : Renderer
@@ -139,12 +134,6 @@ namespace UnityEngine
 		public Transform rootBone { get; set; }
 		public bool updateWhenOffscreen { get; set; }
 		public Bounds localBounds { get; set; }
-
-		public float GetBlendShapeWeight(int index)
-		{
-			float weight;
-			return blendShapeWeights.TryGetValue(index, out weight) ? weight : 0f;
-		}
 
 		public void SetBlendShapeWeight(int index, float value)
 		{
@@ -207,13 +196,6 @@ namespace UnityEngine
 		public void SetPositions(Vector3[] newPositions)
 		{
 			System.Array.Copy(newPositions, positions, Mathf.Min(newPositions.Length, positions.Length));
-		}
-
-		public int GetPositions(Vector3[] result)
-		{
-			int count = Mathf.Min(result.Length, positions.Length);
-			System.Array.Copy(positions, result, count);
-			return count;
 		}
 	}
 

@@ -107,29 +107,6 @@ namespace UnityEngine
 			return y * width + x;
 		}
 
-		public Color GetPixel(int x, int y)
-		{
-			return pixels[Index(x, y)];
-		}
-
-		public void SetPixel(int x, int y, Color color)
-		{
-			if (x >= 0 && y >= 0 && x < width && y < height)
-			{
-				pixels[y * width + x] = color;
-			}
-		}
-
-		public Color[] GetPixels()
-		{
-			return (Color[])pixels.Clone();
-		}
-
-		public void SetPixels(Color[] colors)
-		{
-			System.Array.Copy(colors, pixels, Mathf.Min(colors.Length, pixels.Length));
-		}
-
 		// Reads 8-bit RGBA data (the format src/ loads) into the pixel array; other formats are not decoded.
 		public void LoadRawTextureData(byte[] data)
 		{
@@ -199,11 +176,6 @@ namespace UnityEngine
 		{
 			isCreated = true;
 			return true;
-		}
-
-		public void Release()
-		{
-			isCreated = false;
 		}
 	}
 

@@ -149,12 +149,5 @@ namespace UnityEngine.UI
 			}
 			RefreshShownValue();
 		}
-
-		public void ClearOptions()
-		{
-			m_Options.Clear();
-			m_Value = 0;
-			RefreshShownValue();
-		}
 	}
 }

@@ -121,11 +121,6 @@ namespace UnityEngine.UI
 
 		public bool isFocused => m_AllowInput;
 
-		public void SetTextWithoutNotify(string input)
-		{
-			SetText(input, false);
-		}
-
 		private void SetText(string value, bool sendCallback)
 		{
 			if (value == null)

@@ -9,10 +9,6 @@ namespace UnityEngine.UI
 		public static void ForceRebuildLayoutImmediate(RectTransform layoutRoot)
 		{
 		}
-
-		public static void MarkLayoutForRebuild(RectTransform rect)
-		{
-		}
 	}
 
 	public abstract class LayoutGroup : UIBehaviour

@@ -144,28 +144,5 @@ namespace UnityEngine.UI
 		{
 			return m_Toggles.Exists(t => t != null && t.isOn);
 		}
-
-		public IEnumerable<Toggle> ActiveToggles()
-		{
-			return m_Toggles.FindAll(t => t != null && t.isOn);
-		}
-
-		public void SetAllTogglesOff(bool sendCallback = true)
-		{
-			bool oldAllowSwitchOff = m_AllowSwitchOff;
-			m_AllowSwitchOff = true;
-			foreach (Toggle toggle in m_Toggles.ToArray())
-			{
-				if (sendCallback)
-				{
-					toggle.isOn = false;
-				}
-				else
-				{
-					toggle.SetIsOnWithoutNotify(false);
-				}
-			}
-			m_AllowSwitchOff = oldAllowSwitchOff;
-		}
 	}
 }
