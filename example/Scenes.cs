@@ -124,14 +124,78 @@ public static class Scenes
 
 		GameObject settings = Root("Settings");
 		Settings settingsScript = Add<Settings>(settings);
-		GameObject options = Child(settings, "OptionsCanvas", false);
+		// Shown as the scene starts: Settings.Start loads the boxes then, and the controls box finds its
+		// keybind rows only on shown objects. The menu's boxes and Esc close it through Settings.Close.
+		GameObject options = Child(settings, "OptionsCanvas");
 		Set(settingsScript, "optionsCanvas", options);
 		settingsScript.graphicsBox = Add<GraphicsSettingsBox>(Child(options, "Graphics"));
 		Controls(settingsScript.graphicsBox);
 		settingsScript.graphicsBox.postEffects = ScriptableObject.CreateInstance<PostProcessingProfile>();
 		settingsScript.controls = Add<ControlsSettingsBox>(Child(options, "Controls"));
 		Controls(settingsScript.controls);
+		OptionsBoxes(settingsScript, options);
 		return new List<GameObject> { network, saveAndLoad, settings };
+	}
+
+	// The options window's panel and its places in the menu and the game, the general and audio boxes,
+	// the field-of-view range, and one keybind row a key the game reads, each with its default keys.
+	static void OptionsBoxes(Settings settings, GameObject options)
+	{
+		foreach (string field in new string[] { "panel", "mainMenuPos", "inGamePos" })
+		{
+			Set(settings, field, Add<RectTransform>(Child(options, field)));
+		}
+		Controls(Add<GeneralSettingsBox>(Child(options, "General")));
+		AudioSettingsBox audio = Add<AudioSettingsBox>(Child(options, "Audio"));
+		foreach (string volume in new string[] { "master", "music", "ambience", "sfx", "ui", "notebook" })
+		{
+			GameObject go = Child(audio.gameObject, volume);
+			Set(Add<UISlider>(go), "sliderComponent", Add<Slider>(go));
+			Set(audio, volume + "VolumeSlider", go.GetComponent<UISlider>());
+		}
+		Controls(audio);
+		Dropdown musicRate = audio.GetComponentInChildren<Dropdown>(true);
+		musicRate.AddOptions(new List<string> { "0", "0.5", "4", "16", "32" });
+		musicRate.onValueChanged.AddListener(index => audio.OnMusicRateDropdownChanged());
+		Slider fov = settings.graphicsBox.FOVSlider;
+		fov.minValue = 40f;
+		fov.maxValue = 90f;
+		fov.wholeNumbers = true;
+
+		List<(string, KeyCode, KeyCode)> keys = new List<(string, KeyCode, KeyCode)>
+		{
+			("Interact", KeyCode.E, KeyCode.None), ("LMB", KeyCode.Mouse0, KeyCode.None), ("RMB", KeyCode.Mouse1, KeyCode.None),
+			("MMB", KeyCode.Mouse2, KeyCode.None), ("Rotate", KeyCode.R, KeyCode.None), ("Cancel", KeyCode.Escape, KeyCode.None),
+			("Remove", KeyCode.X, KeyCode.None), ("Jump", KeyCode.Space, KeyCode.None), ("Inventory", KeyCode.Tab, KeyCode.None),
+			("Sprint", KeyCode.LeftShift, KeyCode.None), ("Crouch", KeyCode.C, KeyCode.None), ("Drop", KeyCode.Q, KeyCode.None),
+			("Thirdperson", KeyCode.V, KeyCode.None), ("SortStorage", KeyCode.F, KeyCode.None), ("Chat", KeyCode.Return, KeyCode.None),
+			("PreviousChatMessageIDUp", KeyCode.UpArrow, KeyCode.None), ("PreviousChatMessageIDDown", KeyCode.DownArrow, KeyCode.None),
+			("PaintOneSide", KeyCode.LeftAlt, KeyCode.None), ("ColorPick", KeyCode.Mouse2, KeyCode.None), ("BlockPick", KeyCode.G, KeyCode.None),
+			("Mirror", KeyCode.Z, KeyCode.None), ("NoteBookToggle", KeyCode.N, KeyCode.None), ("NoteBookStop", KeyCode.B, KeyCode.None),
+			("Noclip", KeyCode.F10, KeyCode.None), ("LeftControl", KeyCode.LeftControl, KeyCode.None), ("AutoRun", KeyCode.Y, KeyCode.None),
+			("Walk", KeyCode.W, KeyCode.S), ("Strafe", KeyCode.D, KeyCode.A)
+		};
+		for (int i = 0; i < 10; i++)
+		{
+			keys.Add(("Hotbar" + i, KeyCode.Alpha0 + (i + 1) % 10, KeyCode.None));
+		}
+		foreach ((string identifier, KeyCode main, KeyCode alt) in keys)
+		{
+			KeybindInterface row = Add<KeybindInterface>(Child(settings.controls.gameObject, identifier));
+			Set(row, "identifier", identifier);
+			Set(row, "mainKeyDefault", main);
+			Set(row, "altKeyDefault", alt);
+			Set(row, "mainKey", KeyButton(row.gameObject, "MainKey", row.StartAssignMainKey));
+			Set(row, "altKey", KeyButton(row.gameObject, "AltKey", row.StartAssignAltKey));
+		}
+	}
+
+	// A key of a keybind row: clicked, it waits for the next key; its text shows the key.
+	static KeyConnection KeyButton(GameObject row, string name, UnityEngine.Events.UnityAction assign)
+	{
+		Button button = Button(row, name, assign);
+		Add<UnityEngine.EventSystems.EventTrigger>(button.gameObject);
+		return new KeyConnection { button = button, text = Add<Text>(Child(button.gameObject, "Text")) };
 	}
 
 	static GameObject MenuCanvas()
@@ -191,8 +255,37 @@ public static class Scenes
 		Set(startMenu, "characterBox", characterBox);
 
 		NewGameButton = Button(canvas, "NewGame", () => startMenu.ShowBox(newGameBox));
+		LoadGameBox loadGameBox = LoadBox(canvas);
+		Button(canvas, "LoadGame", () => startMenu.ShowBox(loadGameBox));
 		ExitMenuButton = Button(canvas, "Exit", startMenu.ExitApplication);
 		return canvas;
+	}
+
+	// The saved worlds, one entry each, and their backups; its Load button hosts the one chosen.
+	static LoadGameBox LoadBox(GameObject canvas)
+	{
+		GameObject go = Child(canvas, "LoadGameBox", false);
+		LoadGameBox box = Add<LoadGameBox>(go);
+		LoadGameVersionControlBox versions = Add<LoadGameVersionControlBox>(Child(go, "VersionControl", false));
+		Set(versions, "loadGameBox", box);
+		Controls(versions);
+		Set(box, "versionControlBox", versions);
+		DeleteGameBox delete = Add<DeleteGameBox>(Child(go, "Delete", false));
+		Set(delete, "loadGameBox", box);
+		Controls(delete);
+		Set(box, "deleteGameBox", delete);
+		ScrollRect games = Add<ScrollRect>(Child(go, "Games"));
+		games.content = Add<RectTransform>(Child(games.gameObject, "Content"));
+		Set(box, "scrollRect", games);
+		GameObject selection = Prefab("LoadGame_Selection");
+		LoadGame_Selection selectionScript = Add<LoadGame_Selection>(selection);
+		Controls(selectionScript);
+		selectionScript.image_selection = Add<Image>(Child(selection, "Selected", false));
+		selectionScript.image_error = Add<Image>(Child(selection, "Error", false));
+		Set(box, "loadGameSelectionPrefab", selectionScript);
+		Set(box, "loadButton", Button(go, "Load", box.Button_LoadGame));
+		Controls(box);
+		return box;
 	}
 
 	static List<GameObject> GameScene()
@@ -264,6 +357,7 @@ public static class Scenes
 		YesExitButton = Button(yesNo, "Yes", pauseMenu.Button_YesExit);
 		SaveAndExitButton = Button(savePanel, "SaveAndExit", pauseMenu.Button_Exit_WithSave);
 		Set(canvasHelper, "menus", new List<GameMenu> { new GameMenu { menuType = MenuType.PauseMenu, menuObjects = new List<GameObject> { pausePanel } } });
+		ChatPanel(canvas);
 
 		GameObject gameManager = Root("GameManager");
 		GameManager gameManagerScript = Add<GameManager>(gameManager);
@@ -342,6 +436,35 @@ public static class Scenes
 		Add<SceneLoader>(sceneLoader);
 		// Awake order: what an Awake finds (FindObjectOfType, tags) wakes first.
 		return new List<GameObject> { canvas, world, raft, inventoryParent, respawn, gameManager, network, pools, sceneLoader };
+	}
+
+	// The chat: its text field, the messages' list with their pooled panels, and the manager that
+	// sends and receives the lines.
+	static void ChatPanel(GameObject canvas)
+	{
+		GameObject chat = Child(canvas, "Chat");
+		Add<CanvasGroup>(chat);
+		ChatTextFieldController field = Add<ChatTextFieldController>(chat);
+		Add<ChatManager>(chat);
+		Add<ChatVisibilityController>(chat);
+		field.chatInputField = Add<InputField>(Child(chat, "InputField"));
+		field.scrollBarChatContentBar = Add<Scrollbar>(Child(chat, "Scrollbar"));
+		field.chatMessagePoolParent = chat.transform;
+		Set(field, "chatMessageParent", Add<RectTransform>(Child(chat, "Messages")));
+		GameObject message = Prefab("ChatMessage");
+		Add<RectTransform>(message);
+		ChatMessagePanel panel = Add<ChatMessagePanel>(message);
+		panel.chatText = Add<TMPro.TextMeshProUGUI>(Child(message, "Text"));
+		panel.usernameText = Add<Text>(Child(message, "Name"));
+		panel.uiImage = Add<Image>(Child(message, "Avatar"));
+		foreach (Component part in new Component[] { panel.chatText, panel.usernameText, panel.uiImage })
+		{
+			Add<RectTransform>(part.gameObject);
+		}
+		ObjectPool pool = new ObjectPool { name = "ChatMessage" };
+		Set(pool, "objectPrefab", message);
+		Set(pool, "initialPoolSize", 10);
+		Set(field, "chatMessagePool", pool);
 	}
 
 	static UISlider_Stat StatSlider(GameObject parent, string name)

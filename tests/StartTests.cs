@@ -54,11 +54,11 @@ public class StartTests
 		Frames(30);
 		Assert.Equal(Raft_Network.MenuSceneName, SceneManager.GetActiveScene().name);
 
-		LoadGameBox box = LoadBox(out Button load);
-		UnityEngine.Object.FindObjectOfType<StartMenuScreen>().ShowBox(box);
-		box.GetComponentInChildren<LoadGame_Selection>().OnSelected();
+		Transform menu = UnityEngine.Object.FindObjectOfType<StartMenuScreen>().transform;
+		SceneFile.Click(menu.Find("LoadGame").GetComponent<Button>());
+		menu.GetComponentInChildren<LoadGame_Selection>().OnSelected();
 		Frames(1);
-		SceneFile.Click(load);
+		SceneFile.Click(menu.Find("LoadGameBox/Load").GetComponent<Button>());
 		Frames(60);
 		SteamAPI.Shutdown();
 
@@ -75,28 +75,6 @@ public class StartTests
 		SteamAPI.Init();
 		SceneManager.LoadScene(scene);
 		Frames(60);
-	}
-
-	// The menu's load box as the scene holds it, with its world entry prefab; returns its Load button.
-	static LoadGameBox LoadBox(out Button load)
-	{
-		GameObject go = SceneFile.Child(UnityEngine.Object.FindObjectOfType<StartMenuScreen>().gameObject, "LoadGameBox", false);
-		LoadGameBox box = SceneFile.Add<LoadGameBox>(go);
-		SceneFile.Set(box, "versionControlBox", SceneFile.Add<LoadGameVersionControlBox>(SceneFile.Child(go, "VersionControl", false)));
-		SceneFile.Set(box, "deleteGameBox", SceneFile.Add<DeleteGameBox>(SceneFile.Child(go, "Delete", false)));
-		ScrollRect games = SceneFile.Add<ScrollRect>(SceneFile.Child(go, "Games"));
-		games.content = SceneFile.Add<RectTransform>(SceneFile.Child(games.gameObject, "Content"));
-		SceneFile.Set(box, "scrollRect", games);
-		GameObject selection = SceneFile.Prefab("LoadGame_Selection");
-		LoadGame_Selection selectionScript = SceneFile.Add<LoadGame_Selection>(selection);
-		SceneFile.Controls(selectionScript);
-		selectionScript.image_selection = SceneFile.Add<Image>(SceneFile.Child(selection, "Selected", false));
-		selectionScript.image_error = SceneFile.Add<Image>(SceneFile.Child(selection, "Error", false));
-		SceneFile.Set(box, "loadGameSelectionPrefab", selectionScript);
-		load = SceneFile.Button(go, "Load", box.Button_LoadGame);
-		SceneFile.Set(box, "loadButton", load);
-		SceneFile.Controls(box);
-		return box;
 	}
 
 	static void Frames(int n)
