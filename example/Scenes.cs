@@ -138,7 +138,7 @@ public static class Scenes
 	}
 
 	// The options window's panel and its places in the menu and the game, the general and audio boxes,
-	// the field-of-view range, and one keybind row a key the game reads, each with its default keys.
+	// the field-of-view range, and one keybind row for each key the game reads, with its default keys.
 	static void OptionsBoxes(Settings settings, GameObject options)
 	{
 		foreach (string field in new string[] { "panel", "mainMenuPos", "inGamePos" })
