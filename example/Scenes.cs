@@ -307,6 +307,8 @@ public static class Scenes
 		gameManagerScript.raftFollowParent = Child(raft, "FollowParent").transform;
 		gameManagerScript.raftColliderParent = Child(lockedPivot, "Colliders").transform;
 
+		Creatures(network, gameManagerScript.raftFollowParent.gameObject);
+
 		GameObject world = Root("WorldManagers");
 		host.worldManager = Add<WorldManager>(world);
 		Add<ObjectSpawnerManager>(world);
@@ -328,20 +330,206 @@ public static class Scenes
 		Randomizer weathers = new Randomizer { items = new RandomItem[] { new RandomItem { obj = calm } } };
 		Set(weatherManager, "weatherPools", new List<WeatherPool> { new WeatherPool { poolType = WeatherPoolType.Default, randomizer = weathers } });
 
-		// The pooled particle systems other players' splashes play from.
+		// The pooled particle systems the game's code plays by name.
 		GameObject pools = Root("Pools");
 		Add<ParticleManager>(pools);
-		ObjectPool splashes = new ObjectPool { name = "WaterSplash_Player" };
-		GameObject splash = Prefab("WaterSplash_Player");
-		Add<ParticleSystem>(splash);
-		Set(splashes, "objectPrefab", splash);
-		Set(splashes, "initialPoolSize", 4);
-		Add<PoolManager>(pools).objectPools.Add(splashes);
+		foreach (string particles in new string[] { "WaterSplash_Player", "WaterSplash_Hook", "WaterSplash_Paddle", "Blood_Spear", "Particle_DamageDeflect", "Particle_ProjectileHit", "PufferFish_Explode", "Vulture_Land", "Vulture_PullStone", "Vulture_StoneBreak", "Vulture_StoneBreakHead", "WaterPlant" })
+		{
+			ObjectPool splashes = new ObjectPool { name = particles };
+			GameObject splash = Prefab(particles);
+			Add<ParticleSystem>(splash);
+			Set(splashes, "objectPrefab", splash);
+			Set(splashes, "initialPoolSize", 4);
+			Add<PoolManager>(pools).objectPools.Add(splashes);
+		}
 
 		GameObject sceneLoader = Root("SceneLoader");
 		Add<SceneLoader>(sceneLoader);
 		// Awake order: what an Awake finds (FindObjectOfType, tags) wakes first.
 		return new List<GameObject> { canvas, world, raft, inventoryParent, respawn, gameManager, network, pools, sceneLoader };
+	}
+
+	// The creatures the entity host spawns: the shark from its prefab list, and the seagulls of the seagull
+	// parent, which follows the raft and hangs the points the gulls hover at below it.
+	static void Creatures(GameObject network, GameObject raftFollowParent)
+	{
+		Network_Host_Entities entities = Add<Network_Host_Entities>(network);
+		Set(entities, "AINetworkBehaviourPrefabs", new AI_NetworkBehaviour[] { SharkPrefab() });
+
+		GameObject gull = Prefab("Seagull");
+		Seagull seagull = Add<Seagull>(gull);
+		seagull.entityComponent = Add<Network_Entity>(gull);
+		seagull.entityComponent.entityType = EntityType.Enemy;
+		seagull.entityComponent.stat_health = Add<Stat_Health>(gull);
+		seagull.anim = Add<Animator>(gull);
+		Rigidbody gullBody = Add<Rigidbody>(gull);
+		gullBody.isKinematic = true;
+		Set(seagull, "rigidBody", gullBody);
+		Set(seagull, "deadColliders", new Collider[] { Add<SphereCollider>(gull) });
+		seagull.pickupItem = Add<PickupItem>(gull);
+		seagull.pickupItem.networkID = Add<PickupItem_Networked>(gull);
+		seagull.pickupItemChanneling = Carcass(gull, seagull.pickupItem, seagull);
+		seagull.waterFloat = Add<WaterFloatDravelin_Rigidbody>(gull);
+		seagull.waterFloat.enabled = false;
+		Set(seagull.waterFloat, "body", gullBody);
+		Set(seagull, "searchPlayerTimer", new TimerEventer(1f));
+		Set(seagull, "flyAwayTimeInterval", new Interval_Float(30f, 60f));
+		Set(seagull, "screamInterval", new Interval_Float(10f, 30f));
+		Set(seagull, "netPosLerpSpeed", 5f);
+		Set(seagull, "netRotLerpSpeed", 5f);
+		Set(seagull, "itemSearchMask", LayerMasks.MASK_Obstruction);
+		Set(seagull, "playerSearchMask", LayerMasks.MASK_Players);
+		Set(seagull, "hookSearchMask", LayerMasks.MASK_Default);
+		foreach (string emitter in new string[] { "Damaged", "Wingflap", "Peck", "Scream" })
+		{
+			Set(seagull, "eventEmitter_" + emitter, Add<StudioEventEmitter>(Child(gull, emitter)));
+		}
+		Set(entities, "seagullPrefab", seagull);
+
+		SeagullParent seagullParent = Add<SeagullParent>(Child(raftFollowParent, "SeagullParent"));
+		Set(seagullParent, "networkEntities", entities);
+		Set(seagullParent, "hoverHeightCenter", 10f);
+		Set(seagullParent, "hoverHeightAboveTop", new Interval_Float(0f, 5f));
+		Set(seagullParent, "hoverCircleRadius", new Interval_Float(10f, 20f));
+		Set(seagullParent, "spawnSeagullInterval", new Interval_Float(5f, 10f));
+		SeagullPoint point = Add<SeagullPoint>(Prefab("SeagullPoint"));
+		Set(point, "rotationSpeedInterval", new Interval_Float(10f, 20f));
+		Set(seagullParent, "seagullPointPrefab", point);
+	}
+
+	// The shark: its state machine, movement, animator, health and network behaviour on the body, its states,
+	// sounds, particles, bite box and the carcass that is harvested once it is dead below it.
+	static AI_NetworkBehaviour SharkPrefab()
+	{
+		GameObject root = Prefab("Shark");
+		Add<Rigidbody>(root).useGravity = false;
+		AI_Movement movement = Add<AI_Movement>(root);
+		Set(movement, "movementType", MovementType.GoldenRule);
+		Set(movement, "_movementSpeed", 3f);
+		movement.defaultMovementSpeed = 3f;
+		movement.obstructionLayer = LayerMasks.MASK_Obstruction;
+		Set(movement, "settings", new BoidSettings { rotationSpeed = 90f, obstacleMask = LayerMasks.MASK_Obstruction });
+		Add<WaterPointGetter>(root);
+		AI_StateMachine_Shark shark = Add<AI_StateMachine_Shark>(root);
+		shark.obstructionMask = LayerMasks.MASK_Obstruction;
+		shark.animController = Add<AnimatorController>(root);
+		shark.animController.animator = Add<Animator>(root);
+		GameObject model = Child(root, "Model");
+		Renderer renderer = Add<MeshRenderer>(model);
+		Set(shark, "sharkRenderer", renderer);
+		shark.trackedRotational = model;
+		MeasureRotationDelta rotationDelta = Add<MeasureRotationDelta>(root);
+		SharkAnimationFromRotationDelta turning = Add<SharkAnimationFromRotationDelta>(root);
+		Set(turning, "rotationDeltaScript", rotationDelta);
+		Set(turning, "animatorController", shark.animController);
+		Set(turning, "lerpAnimatorSpeed", 2f);
+
+		Network_Entity entity = Add<Network_Entity>(root);
+		entity.entityType = EntityType.Enemy;
+		entity.stat_health = Add<Stat_Health>(root);
+		entity.renderer = renderer;
+		AI_NetworkBehavior_Shark behaviour = Add<AI_NetworkBehavior_Shark>(root);
+		behaviour.behaviourType = AI_NetworkBehaviourType.Shark;
+		behaviour.networkEntity = entity;
+		behaviour.stateMachineShark = shark;
+		shark.networkBehaviour = behaviour;
+		PickupItem carcass = Add<PickupItem>(root);
+		carcass.yieldHandler = Add<YieldHandler>(root);
+		Carcass(root, carcass, behaviour);
+
+		GameObject sounds = Child(root, "Sounds");
+		shark.newBiteSound.eventEmitter = Add<StudioEventEmitter>(Child(sounds, "Bite"));
+		shark.soundemitter_bitePlayer = Add<StudioEventEmitter>(Child(sounds, "BitePlayer"));
+		shark.soundemitter_takeDamage = Add<StudioEventEmitter>(Child(sounds, "TakeDamage"));
+		shark.soundemitter_idle = Add<StudioEventEmitter>(Child(sounds, "Idle"));
+		shark.soundemitter_splash = Add<StudioEventEmitter>(Child(sounds, "Splash"));
+		foreach (string particles in new string[] { "woodParticles", "waterSplash" })
+		{
+			GameObject go = Child(root, particles);
+			Add<ParticleController>(go).particleSystems = new ParticleSystem[] { Add<ParticleSystem>(go) };
+			Set(shark, particles, go.GetComponent<ParticleController>());
+		}
+
+		GameObject states = Child(root, "States");
+		AI_State_Circulate_Shark surface = SharkState<AI_State_Circulate_Shark>(states, "CirculateSurface", 1);
+		AI_State_Circulate_Shark deep = SharkState<AI_State_Circulate_Shark>(states, "CirculateDeep", 2);
+		AI_State_Dive dive = SharkState<AI_State_Dive>(states, "Dive", 3);
+		AI_State_MoveAwayFromRaft_Shark moveAway = SharkState<AI_State_MoveAwayFromRaft_Shark>(states, "MoveAwayFromRaft", 4);
+		AI_State_Waypoint_Chase_Shark chase = SharkState<AI_State_Waypoint_Chase_Shark>(states, "WaypointChase", 5);
+		AI_State_Attack_Entity_Shark attack = SharkState<AI_State_Attack_Entity_Shark>(states, "AttackPlayer", 6);
+		AI_State_Dead_Shark dead = SharkState<AI_State_Dead_Shark>(states, "Dead", 9);
+		AI_State_Decay_Shark decay = SharkState<AI_State_Decay_Shark>(states, "Decay", 10);
+		Set(shark, "startState", surface);
+		shark.circulationSurfaceState = surface;
+		shark.circulationDeepState = deep;
+		shark.diveState = dive;
+		shark.diveObstructedState = moveAway;
+		shark.moveAwayFromRaftState = moveAway;
+		shark.wayPointChaseState = chase;
+		shark.biteRaftState = SharkState<AI_State_Attack_Block_Shark>(states, "BiteRaft", 7);
+		shark.biteBaitState = SharkState<AI_State_Attack_Block_Shark>(states, "BiteBait", 8);
+		foreach (AI_State_Attack_Block_Shark bite in new AI_State_Attack_Block_Shark[] { shark.biteRaftState, shark.biteBaitState })
+		{
+			Set(bite, "offsetBlock", new Vector3(0f, -0.5f, 1.5f));
+			Set(bite, "offsetTriangular", new Vector3(0f, -0.5f, 1.5f));
+			Set(bite, "offsetBait", new Vector3(0f, -0.5f, 1.5f));
+		}
+		shark.deadState = dead;
+		shark.decayState = decay;
+
+		foreach (AI_State_Circulate_Shark circulate in new AI_State_Circulate_Shark[] { surface, deep })
+		{
+			Set(circulate, "nextState", attack);
+			Set(circulate, "playerDistance", 20f);
+			Set(circulate, "pointDistance", 3f);
+			Set(circulate, "movementType", MovementType.GoldenRule);
+			Set(circulate, "targetMovementSpeed", 3f);
+		}
+		// Sent down by a hit, the shark comes back up to circle at the surface from its first point.
+		Set(deep, "reachedPointState", surface);
+		Set(dive, "movementType", MovementType.GoldenRule);
+		Set(dive, "obstructionMask", LayerMasks.MASK_Obstruction);
+		Set(dive, "localDiveOffset", new Vector3(0f, -8f, 8f));
+		Set(dive, "timerReachedState", deep);
+		Set(dive, "diveTime", 5f);
+		Set(dive, "reachDivePointState", deep);
+		Set(dive, "reachPointDistance", 2f);
+		moveAway.pointReachedState = deep;
+		chase.obstructionMask = LayerMasks.MASK_Obstruction;
+		chase.distanceRequiredToReach = 8f;
+		chase.StateReachTarget = attack;
+		chase.StateReachWaypoint = surface;
+		chase.StateGiveUpChase = deep;
+		attack.circulationState = surface;
+		attack.reachPointEstimater = Add<EstimatedTimeToReachPoint>(root);
+		GameObject biteBox = Child(root, "BiteBox");
+		biteBox.transform.localPosition = new Vector3(0f, 0f, 1.5f);
+		GizmoBox box = Add<GizmoBox>(biteBox);
+		box.size = new Vector3(1.5f, 1.5f, 2f);
+		Set(attack, "biteBox", box);
+		Set(dead, "decayState", decay);
+		decay.dissolvedRenderers = new Renderer[] { renderer };
+		return behaviour;
+	}
+
+	static T SharkState<T>(GameObject parent, string name, uint index) where T : AI_State
+	{
+		T state = Add<T>(Child(parent, name));
+		state.stateIndex = index;
+		return state;
+	}
+
+	// A dead creature's body, harvested by holding Interact on its collider (off while it lives).
+	static PickupChanneling Carcass(GameObject creature, PickupItem pickupItem, MonoBehaviour_ID_Network networkBehaviour)
+	{
+		GameObject body = Child(creature, "Carcass");
+		PickupChanneling channeling = Add<PickupChanneling>(creature);
+		channeling.pickupItem = pickupItem;
+		Set(channeling, "networkBehaviourID", networkBehaviour);
+		BoxCollider collider = Add<BoxCollider>(body);
+		collider.enabled = false;
+		Set(channeling, "pickupCollider", collider);
+		return channeling;
 	}
 
 	static UISlider_Stat StatSlider(GameObject parent, string name)
