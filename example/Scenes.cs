@@ -335,12 +335,12 @@ public static class Scenes
 		Add<ParticleManager>(pools);
 		foreach (string particles in new string[] { "WaterSplash_Player", "WaterSplash_Hook", "WaterSplash_Paddle", "Blood_Spear", "Particle_DamageDeflect", "Particle_ProjectileHit", "PufferFish_Explode", "Vulture_Land", "Vulture_PullStone", "Vulture_StoneBreak", "Vulture_StoneBreakHead", "WaterPlant" })
 		{
-			ObjectPool splashes = new ObjectPool { name = particles };
-			GameObject splash = Prefab(particles);
-			Add<ParticleSystem>(splash);
-			Set(splashes, "objectPrefab", splash);
-			Set(splashes, "initialPoolSize", 4);
-			Add<PoolManager>(pools).objectPools.Add(splashes);
+			ObjectPool pool = new ObjectPool { name = particles };
+			GameObject prefab = Prefab(particles);
+			Add<ParticleSystem>(prefab);
+			Set(pool, "objectPrefab", prefab);
+			Set(pool, "initialPoolSize", 4);
+			Add<PoolManager>(pools).objectPools.Add(pool);
 		}
 
 		GameObject sceneLoader = Root("SceneLoader");
