@@ -32,6 +32,7 @@ public static class Scenes
 	static Network_Player playerPrefab;
 	static ColliderPrefabEnabler colliderPrefab;
 	static bool managersMade;
+	static SO_ItemYield eggYield;
 
 	public static void Load()
 	{
@@ -63,6 +64,7 @@ public static class Scenes
 		{
 			managersMade = true;
 			roots.AddRange(Managers());
+			roots.AddRange(LastingManagers());
 		}
 		foreach (GameObject root in roots)
 		{
@@ -106,6 +108,34 @@ public static class Scenes
 
 		colliderPrefab = Add<ColliderPrefabEnabler>(Prefab("ColliderPrefabEnabler"));
 		Set(colliderPrefab, "collider", Add<SphereCollider>(colliderPrefab.gameObject));
+		ManagerAssets();
+	}
+
+	// The data the scene's managers load: an egg, fuel and water with their worth in the tanks that take
+	// them from the hand, and one quest item of each kind.
+	static void ManagerAssets()
+	{
+		string[] names = { "Egg", "Fuel", "Water" };
+		Item_Base[] items = new Item_Base[names.Length];
+		for (int i = 0; i < names.Length; i++)
+		{
+			items[i] = Asset<Item_Base>("IItems/" + names[i]);
+			items[i].UniqueIndex = 1000 + i;
+			items[i].UniqueName = names[i];
+		}
+		eggYield = Asset<SO_ItemYield>("ItemYield/Egg");
+		eggYield.yieldAssets.Add(new Cost(items[0], 1));
+		FuelValue_FiltrationType[] tanks = { FuelValue_FiltrationType.FV_MOTORTANK, FuelValue_FiltrationType.FV_FUELTANK, FuelValue_FiltrationType.FV_WATERTANK };
+		for (int i = 0; i < tanks.Length; i++)
+		{
+			SO_FuelValue fuel = Asset<SO_FuelValue>("FuelValueAssets/" + tanks[i]);
+			fuel.fuelFiltrationType = tanks[i];
+			fuel.itemType = items[i < 2 ? 1 : 2];
+		}
+		foreach (QuestItemType type in new QuestItemType[] { QuestItemType.Tangaroa_Token, QuestItemType.Temperance_ElectricalCable })
+		{
+			Asset<SO_QuestItem>("SO_QuestItems/" + type).questItemType = type;
+		}
 	}
 
 	// The managers that come with the first scene and stay.
@@ -132,6 +162,20 @@ public static class Scenes
 		settingsScript.controls = Add<ControlsSettingsBox>(Child(options, "Controls"));
 		Controls(settingsScript.controls);
 		return new List<GameObject> { network, saveAndLoad, settings };
+	}
+
+	// The sound and fuel managers, which also come with the first scene and stay.
+	static List<GameObject> LastingManagers()
+	{
+		GameObject sound = Root("SoundManager");
+		SoundManager soundManager = Add<SoundManager>(sound);
+		foreach (string emitter in new string[] { "Ocean", "Music", "BossMusic", "CutsceneMusic", "PlayerUnderWater" })
+		{
+			Set(soundManager, "eventEmitter_" + emitter, Add<StudioEventEmitter>(Child(sound, emitter)));
+		}
+		GameObject fuel = Root("LiquidFuelManager");
+		Add<LiquidFuelManager>(fuel);
+		return new List<GameObject> { sound, fuel };
 	}
 
 	static GameObject MenuCanvas()
@@ -340,8 +384,129 @@ public static class Scenes
 
 		GameObject sceneLoader = Root("SceneLoader");
 		Add<SceneLoader>(sceneLoader);
+		GameObject managers = SceneManagers(canvasHelper, hud, gameManagerScript);
 		// Awake order: what an Awake finds (FindObjectOfType, tags) wakes first.
-		return new List<GameObject> { canvas, world, raft, inventoryParent, respawn, gameManager, network, pools, sceneLoader };
+		return new List<GameObject> { canvas, world, raft, inventoryParent, respawn, gameManager, network, pools, sceneLoader, managers };
+	}
+
+	// The game scene's managers that the game's code finds, and their parts of the canvas: notifications,
+	// screen effects, buff icons, the sign writer, the trader, the death menu and the fades.
+	static GameObject SceneManagers(CanvasHelper canvasHelper, GameObject hud, GameManager gameManager)
+	{
+		GameObject canvas = canvasHelper.gameObject;
+		List<GameMenu> menus = (List<GameMenu>)typeof(CanvasHelper).GetField("menus", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(canvasHelper);
+		GameObject managers = Root("SceneManagers");
+		Add<PickupObjectManager>(managers);
+		GameObject dropbox = Prefab("DropBox");
+		PickupItem dropped = Add<PickupItem>(dropbox);
+		dropped.networkID = Add<PickupItem_Networked>(dropbox);
+		Add<Rigidbody>(dropbox);
+		Add<BoxCollider>(dropbox);
+		Set(managers.GetComponent<PickupObjectManager>(), "dropboxPrefab", dropbox);
+		Add<NeighbourHood_Manager>(managers).tankTrackUpdateRate = 15f;
+		NoteBook noteBook = Add<NoteBook>(managers);
+		noteBook.dialogue = Add<Dialogue>(managers);
+		Set(noteBook.dialogue, "networkBehaviourID", noteBook);
+		Add<QuestItemManager>(managers);
+		Add<WorldEventManager>(managers);
+		BedManager bedManager = Add<BedManager>(managers);
+		bedManager.canSleepAfterTime = 22f;
+		bedManager.wakeUpTime = 6f;
+		GameObject egg = Prefab("ChickenEgg");
+		PickupItem eggPickup = Add<PickupItem>(egg);
+		eggPickup.networkID = Add<PickupItem_Networked>(egg);
+		eggPickup.yieldHandler = Add<YieldHandler>(egg);
+		eggPickup.yieldHandler.yieldAsset = eggYield;
+		Add<BoxCollider>(egg);
+		Set(Add<ObjectManager>(managers).Object_Chicken, "chickenEgg", eggPickup.networkID);
+
+		GameObject notifications = Child(canvas, "Notifications");
+		List<Notification> notices = new List<Notification>();
+		string[] identifiers = { "NoteBookNote", "Research", "ResearchBlueprint", "Character", "QuestItem" };
+		System.Type[] types = { typeof(Notification_NoteBook), typeof(Notification_Research), typeof(Notification_ResearchBlueprint), typeof(Notification_CharacterUnlock), typeof(Notification_QuestItem) };
+		string[] images = { null, "image_item", "image_itemImage", "image_characterImage", "image_itemImage" };
+		for (int i = 0; i < identifiers.Length; i++)
+		{
+			GameObject go = Child(notifications, identifiers[i]);
+			Notification notice = (Notification)go.AddComponent(types[i]);
+			notice.identifier = identifiers[i];
+			Set(notice, "animator", Add<Animator>(go));
+			Controls(notice);
+			if (images[i] != null)
+			{
+				Set(notice, images[i], Add<Image>(Child(go, "Image")));
+			}
+			notices.Add(notice);
+		}
+		Set(Add<NotificationManager>(notifications), "notifications", notices);
+
+		ScreenEffectManager screenEffects = Add<ScreenEffectManager>(Child(canvas, "ScreenEffects"));
+		screenEffects.screenEffect_Poison = ScriptableObject.CreateInstance<SO_ScreenEffect>();
+		screenEffects.screenEffect_Radiation = ScriptableObject.CreateInstance<SO_ScreenEffect>();
+		screenEffects.screenImage_Blood.image = Add<Image>(Child(screenEffects.gameObject, "Blood"));
+		screenEffects.screenImage_Poison.image = Add<Image>(Child(screenEffects.gameObject, "Poison"));
+		screenEffects.screenImage_Radiation.image = Add<Image>(Child(screenEffects.gameObject, "Radiation"));
+
+		GameObject buffs = Child(hud, "Buffs");
+		BuffDisplayer buffDisplayer = Add<BuffDisplayer>(buffs);
+		Set(buffDisplayer, "timerParent", buffs.transform);
+		BuffDisplayObject timer = Add<BuffDisplayObject>(Prefab("BuffDisplayObject"));
+		foreach (string image in new string[] { "maskRadialImage", "radialImage", "centerImage" })
+		{
+			Set(timer, image, Add<Image>(Child(timer.gameObject, image)));
+		}
+		Set(buffDisplayer, "timerPrefab", timer);
+
+		GameObject writer = Child(canvas, "TextWriter");
+		GameObject writerPanel = Child(writer, "Panel");
+		Set(Add<TextWriterManager>(writer), "inputField", Add<InputField>(Child(writerPanel, "InputField")));
+		menus.Add(new GameMenu { menuType = MenuType.TextWriter, menuObjects = new List<GameObject> { writerPanel } });
+
+		GameObject trader = Child(canvas, "TradingPost");
+		GameObject traderPanel = Child(trader, "Panel");
+		TradingPostUI tradingPostUI = Add<TradingPostUI>(trader);
+		Set(tradingPostUI, "reputationText", Add<Text>(Child(traderPanel, "Reputation")));
+		TierUnlock[] tiers = new TierUnlock[3];
+		for (int i = 0; i < tiers.Length; i++)
+		{
+			GameObject tier = Child(traderPanel, "Tier" + (i + 1));
+			tiers[i] = new TierUnlock { text = Add<Text>(tier), lockImage = Add<Image>(Child(tier, "Lock")), limit = i * 100 };
+		}
+		Set(tradingPostUI, "tierUnlocks", tiers);
+		menus.Add(new GameMenu { menuType = MenuType.TradingPost, menuObjects = new List<GameObject> { traderPanel } });
+
+		GameObject death = Child(canvas, "DeathMenu");
+		DeathMenu deathMenu = Add<DeathMenu>(death);
+		GameObject deathPanel = Child(death, "Panel");
+		Set(deathMenu, "fadePanel", Fade(deathPanel));
+		GameObject yesNo = Child(deathPanel, "YesNo", false);
+		GameObject yesNoUnstuck = Child(deathPanel, "YesNoUnstuck", false);
+		Set(deathMenu, "respawnButton", Button(deathPanel, "Respawn", bedManager.Button_Respawn).gameObject);
+		Button(deathPanel, "ExitMainMenu", deathMenu.Button_ExitMainMenu);
+		Button(yesNo, "Yes", deathMenu.Button_YesExit);
+		Button(yesNo, "No", deathMenu.Button_NoExit);
+		Set(deathMenu, "unstuckPanel", Button(deathPanel, "Unstuck", deathMenu.Button_Unstuck).gameObject);
+		Button(yesNoUnstuck, "Yes", deathMenu.Button_YesUnstuck);
+		Button(yesNoUnstuck, "No", deathMenu.Button_NoUnstuck);
+		Set(deathMenu, "yesnopanel", yesNo);
+		Set(deathMenu, "yesnopanelUnstuck", yesNoUnstuck);
+		Set(deathMenu, "loseItemsText", Add<Text>(Child(deathPanel, "LoseItems")).gameObject);
+		menus.Add(new GameMenu { menuType = MenuType.DeathMenu, menuObjects = new List<GameObject> { deathPanel } });
+
+		canvasHelper.binocularImage = Add<Image>(Child(canvas, "BinocularImage", false)).gameObject;
+		canvasHelper.genericBlackFade = Fade(Child(canvas, "BlackFade"));
+		canvasHelper.genericBlackFade.SetAlpha(0f);
+		gameManager.sleepFadePanel = Fade(Child(canvas, "SleepFade"));
+		gameManager.sleepFadePanel.SetAlpha(0f);
+		return managers;
+	}
+
+	static FadePanel Fade(GameObject go)
+	{
+		FadePanel fade = Add<FadePanel>(go);
+		fade.canvasGroup = Add<CanvasGroup>(go);
+		Add<Image>(go);
+		return fade;
 	}
 
 	static UISlider_Stat StatSlider(GameObject parent, string name)
@@ -406,6 +571,11 @@ public static class Scenes
 		playerScript.mouseLookYCameraScript = Add<MouseLook>(camera);
 		playerScript.mouseLookYCameraScript.axes = MouseLook.RotationAxes.MouseY;
 		Add<Camera>(Child(camera, "HandCamera"));
+		Add<EZCameraShake.CameraShaker>(camera);
+		Set(stats, "cameraShakeSettings", ScriptableObject.CreateInstance<SO_CameraShaker>());
+		Set(stats, "bloodSplatterSettings", ScriptableObject.CreateInstance<SO_ScreenEffect>());
+		Set(stats, "bloodParticles", Add<ParticleSystem>(Child(player, "BloodParticles")));
+		NoteBookUIOf(player);
 
 		GameObject animator = Child(player, "Animator");
 		Add<PlayerAnimator>(animator).anim = Add<Animator>(animator);
@@ -426,6 +596,32 @@ public static class Scenes
 		stats.buffManager = buffManager;
 		Set(Add<HazmatSuit>(Child(tools, "HazmatSuit")), "playerNetwork", networkPlayer);
 		return networkPlayer;
+	}
+
+	// The player's journal: its book, its canvas with two pages and a row for each kind of quest item.
+	static void NoteBookUIOf(GameObject player)
+	{
+		GameObject book = Child(player, "NoteBook");
+		NoteBookUI noteBookUI = Add<NoteBookUI>(book);
+		Set(noteBookUI, "noteBookRenderer", Add<MeshRenderer>(book));
+		Set(noteBookUI, "noteBookAnimator", Add<Animator>(book));
+		GameObject canvas = Child(book, "Canvas", false);
+		Add<GraphicRaycaster>(canvas);
+		Set(noteBookUI, "noteBookCanvas", Add<Canvas>(canvas));
+		Set(noteBookUI, "leftPageFlipImage", Child(canvas, "FlipLeft"));
+		Set(noteBookUI, "rightPageFlipImage", Child(canvas, "FlipRight"));
+		Set(noteBookUI, "questItemColors", ScriptableObject.CreateInstance<SO_QuestItemColors>());
+		for (int i = 0; i < 2; i++)
+		{
+			NoteBookPage page = Add<NoteBookPage>(Child(canvas, "Page" + i));
+			page.pageIndex = (uint)i;
+			Set(page, "pageTitle", Add<TMPro.TextMeshProUGUI>(Child(page.gameObject, "Title")));
+			Set(page, "pageNumber", Add<TMPro.TextMeshProUGUI>(Child(page.gameObject, "Number")));
+			NoteBook_QuestItem row = Add<NoteBook_QuestItem>(Child(canvas, "QuestItem" + i, false));
+			Set(row, "itemImage", Add<Image>(Child(row.gameObject, "Image")));
+			Set(row, "itemNameText", Add<TMPro.TextMeshProUGUI>(Child(row.gameObject, "Name")));
+			Set(row, "itemCountText", Add<TMPro.TextMeshProUGUI>(Child(row.gameObject, "Count")));
+		}
 	}
 
 	static Stat_Bonus_Consumable BonusStat(GameObject parent, string name)

@@ -18,7 +18,7 @@ public static class Engine
 	{
 		Host.Reset();
 		SteamAPI.Shutdown();
-		foreach (Type type in new[] { typeof(Raft_Network), typeof(SaveAndLoad), typeof(Settings), typeof(CoroutineManager) })
+		foreach (Type type in new[] { typeof(Raft_Network), typeof(SaveAndLoad), typeof(Settings), typeof(CoroutineManager), typeof(SoundManager), typeof(LiquidFuelManager) })
 		{
 			Set(type, "initialized", false);
 		}
