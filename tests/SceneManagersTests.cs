@@ -1,0 +1,106 @@
+using System.Linq;
+using System.Threading;
+using Steamworks;
+using UnityEngine;
+using UnityEngine.AzureSky;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+// Jobs that the game scene's managers make work from the start: a quick-started game as host.
+public class SceneManagersTests
+{
+	static Network_Player Start()
+	{
+		Engine.Fresh();
+		Scenes.Load();
+		SteamAPI.Init();
+		SceneManager.LoadScene(Raft_Network.GameSceneName);
+		Frames(60);
+		return ComponentManager<Raft_Network>.Value.GetLocalPlayer();
+	}
+
+	static void Frames(int n)
+	{
+		for (int i = 0; i < n; i++)
+		{
+			Thread.Sleep(5);
+			SteamAPI.RunCallbacks();
+			Host.RunFrames(1);
+		}
+	}
+
+	[Fact]
+	public void DroppedStackLandsAsAPickupHoldingIt()
+	{
+		Network_Player player = Start();
+		player.Inventory.AddItem("Hook_Plastic", 3);
+		Slot slot = player.Inventory.GetSlot(0);
+		int hooks = player.Inventory.GetItemCount("Hook_Plastic");
+		Assert.Equal(hooks, slot.itemInstance.Amount);
+		player.Inventory.DropItem(slot);
+		Frames(1);
+		SteamAPI.Shutdown();
+
+		Assert.Equal(0, player.Inventory.GetItemCount("Hook_Plastic"));
+		PickupItem dropped = Object.FindObjectsOfType<PickupItem>().Single(p => p.isDropped);
+		Assert.Equal("Hook_Plastic", dropped.itemInstance.UniqueName);
+		Assert.Equal(hooks, dropped.itemInstance.Amount);
+	}
+
+	[Fact]
+	public void DeadlyHitFromACreatureKillsThePlayerAndOpensTheDeathMenu()
+	{
+		Network_Player player = Start();
+		player.Stats.Damage(1000f, player.transform.position, Vector3.up, EntityType.Enemy);
+		Frames(1);
+		SteamAPI.Shutdown();
+
+		Assert.True(player.PlayerScript.IsDead);
+		Assert.Equal(MenuType.DeathMenu, CanvasHelper.ActiveMenu);
+		Assert.True(Object.FindObjectOfType<DeathMenu>().transform.Find("Panel").gameObject.activeInHierarchy);
+	}
+
+	[Fact]
+	public void FuelInHandIsPouredIntoAMotorTank()
+	{
+		Network_Player player = Start();
+		GameObject motor = SceneFile.Root("Motor");
+		SceneFile.Add<MonoBehaviour_ID_Network>(motor);
+		Tank tank = SceneFile.Add<Tank>(SceneFile.Child(motor, "Tank"));
+		tank.tankFiltrationType = FuelValue_FiltrationType.FV_MOTORTANK;
+		motor.SetActive(true);
+		player.Inventory.GetSelectedHotbarSlot().SetItem(ItemManager.GetItemByName("Fuel"), 2);
+		Frames(1);
+		MyInput.Keybinds["Interact"] = new Keybind("Interact", KeyCode.E);
+		Host.SetKey(KeyCode.E, true);
+		Frames(1);
+		((IRaycastable)tank).OnIsRayed();
+		SteamAPI.Shutdown();
+
+		Assert.Equal(1f, tank.CurrentTankAmount);
+		Assert.Equal(1, player.Inventory.GetItemCount("Fuel"));
+	}
+
+	[Fact]
+	public void SleepingAtNightFadesTheScreenAndWakesInTheMorning()
+	{
+		Network_Player player = Start();
+		GameObject go = SceneFile.Root("Bed");
+		Bed bed = SceneFile.Add<Bed>(go);
+		SceneFile.Set(bed, "sleepPoint", SceneFile.Child(go, "SleepPoint").transform);
+		SceneFile.Set(bed, "respawnPoint", SceneFile.Child(go, "RespawnPoint").transform);
+		go.SetActive(true);
+		BedManager.AddBed(bed);
+		ComponentManager<AzureSkyController>.Value.timeOfDay.GotoTime(23f);
+		Assert.True(player.BedComponent.Sleep(bed));
+		Frames(30);
+		CanvasGroup fade = SingletonGeneric<GameManager>.Singleton.sleepFadePanel.canvasGroup;
+		Assert.InRange(fade.alpha, 0.3f, 1f);
+		Frames(200);
+		SteamAPI.Shutdown();
+
+		Assert.Equal(6f, ComponentManager<AzureSkyController>.Value.timeOfDay.hour, 1);
+		Assert.Equal(0f, fade.alpha);
+		Assert.False(player.BedComponent.Sleeping);
+	}
+}
