@@ -384,14 +384,14 @@ public static class Scenes
 
 		GameObject sceneLoader = Root("SceneLoader");
 		Add<SceneLoader>(sceneLoader);
-		GameObject managers = SceneManagers(canvasHelper, hud, gameManagerScript);
+		GameObject managers = SceneManagers(canvasHelper, hud, gameManagerScript, respawn);
 		// Awake order: what an Awake finds (FindObjectOfType, tags) wakes first.
 		return new List<GameObject> { canvas, world, raft, inventoryParent, respawn, gameManager, network, pools, sceneLoader, managers };
 	}
 
 	// The game scene's managers that the game's code finds, and their parts of the canvas: notifications,
 	// screen effects, buff icons, the sign writer, the trader, the death menu and the fades.
-	static GameObject SceneManagers(CanvasHelper canvasHelper, GameObject hud, GameManager gameManager)
+	static GameObject SceneManagers(CanvasHelper canvasHelper, GameObject hud, GameManager gameManager, GameObject respawn)
 	{
 		GameObject canvas = canvasHelper.gameObject;
 		List<GameMenu> menus = (List<GameMenu>)typeof(CanvasHelper).GetField("menus", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(canvasHelper);
@@ -409,6 +409,10 @@ public static class Scenes
 		Set(noteBook.dialogue, "networkBehaviourID", noteBook);
 		Add<QuestItemManager>(managers);
 		Add<WorldEventManager>(managers);
+		// The bed the dead respawn at when no other bed is free.
+		Bed respawnBed = Add<Bed>(respawn);
+		Set(respawnBed, "sleepPoint", respawn.transform);
+		Set(respawnBed, "respawnPoint", respawn.transform);
 		BedManager bedManager = Add<BedManager>(managers);
 		bedManager.canSleepAfterTime = 22f;
 		bedManager.wakeUpTime = 6f;

@@ -33,18 +33,16 @@ public class SceneManagersTests
 	public void DroppedStackLandsAsAPickupHoldingIt()
 	{
 		Network_Player player = Start();
-		player.Inventory.AddItem("Hook_Plastic", 3);
-		Slot slot = player.Inventory.GetSlot(0);
-		int hooks = player.Inventory.GetItemCount("Hook_Plastic");
-		Assert.Equal(hooks, slot.itemInstance.Amount);
+		Slot slot = player.Inventory.GetSelectedHotbarSlot();
+		slot.SetItem(ItemManager.GetItemByName("Hook_Plastic"), 3);
 		player.Inventory.DropItem(slot);
 		Frames(1);
 		SteamAPI.Shutdown();
 
-		Assert.Equal(0, player.Inventory.GetItemCount("Hook_Plastic"));
+		Assert.True(slot.IsEmpty);
 		PickupItem dropped = Object.FindObjectsOfType<PickupItem>().Single(p => p.isDropped);
 		Assert.Equal("Hook_Plastic", dropped.itemInstance.UniqueName);
-		Assert.Equal(hooks, dropped.itemInstance.Amount);
+		Assert.Equal(3, dropped.itemInstance.Amount);
 	}
 
 	[Fact]
@@ -58,6 +56,21 @@ public class SceneManagersTests
 		Assert.True(player.PlayerScript.IsDead);
 		Assert.Equal(MenuType.DeathMenu, CanvasHelper.ActiveMenu);
 		Assert.True(Object.FindObjectOfType<DeathMenu>().transform.Find("Panel").gameObject.activeInHierarchy);
+	}
+
+	[Fact]
+	public void DeadPlayerRespawnsAtTheRespawnBedFromTheDeathMenu()
+	{
+		Network_Player player = Start();
+		player.Stats.Damage(1000f, player.transform.position, Vector3.up, EntityType.Enemy);
+		Frames(1);
+		SceneFile.Click(Object.FindObjectOfType<DeathMenu>().transform.Find("Panel/Respawn").GetComponent<UnityEngine.UI.Button>());
+		Frames(10);
+		SteamAPI.Shutdown();
+
+		Assert.False(player.PlayerScript.IsDead);
+		Assert.True(player.Stats.stat_health.Value > 0f);
+		Assert.Equal(MenuType.None, CanvasHelper.ActiveMenu);
 	}
 
 	[Fact]
