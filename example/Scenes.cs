@@ -29,6 +29,9 @@ public static class Scenes
 	public static Button YesExitButton;
 	public static Button SaveAndExitButton;
 
+	// The backpack's slots in the inventory, all opened by the start's backpack.
+	const int BackpackSlots = 10;
+
 	static Network_Player playerPrefab;
 	static ColliderPrefabEnabler colliderPrefab;
 	static bool managersMade;
@@ -74,15 +77,33 @@ public static class Scenes
 	{
 		foreach (GameMode mode in new GameMode[] { GameMode.Normal, GameMode.Easy, GameMode.Hardcore, GameMode.Creative, GameMode.Peaceful })
 		{
-			Asset<SO_GameModeValue>("GameModeSO/" + mode).gameMode = mode;
+			SO_GameModeValue value = Asset<SO_GameModeValue>("GameModeSO/" + mode);
+			value.gameMode = mode;
+			// A tamed animal's hunger timer, in seconds: full for ten minutes, ten more a meal.
+			value.domesticVariables.startHunger = 600f;
+			value.domesticVariables.hungerGain = 600f;
+			value.domesticVariables.starveTime = 60f;
+			// The creative-mode freedoms.
+			bool creative = mode == GameMode.Creative;
+			value.playerSpecificVariables.alwaysHealthy = creative;
+			value.playerSpecificVariables.allowNoclip = creative;
+			value.playerSpecificVariables.giveStartingItems = creative;
+			value.playerSpecificVariables.unlimitedResources = creative;
+			value.playerSpecificVariables.learnAllRecipiesAtStart = creative;
+			value.playerSpecificVariables.recieveFallDamage = !creative;
 		}
-		string[] items = { "Hook_Plastic", "Hammer", "Axe", "PaintBrush", "Block_Foundation" };
+		// Numbered as the game's code knows them (2 the foundation, 549 the electric zipline tool); the
+		// others take numbers the code gives no meaning. The worn ones are those the code equips by name.
+		string[] items = { "Hook_Plastic", "Hammer", "Axe", "PaintBrush", "DevHat", "Backpack_Advanced", "ZiplineTool_Electric", "Block_Foundation" };
+		int[] indices = { 3, 4, 5, 7, 9, 10, 549, 2 };
+		EquipSlotType[] worn = { EquipSlotType.None, EquipSlotType.None, EquipSlotType.None, EquipSlotType.None, EquipSlotType.Head, EquipSlotType.Backpack, EquipSlotType.ZiplineTool, EquipSlotType.None };
 		Item_Base item = null;
 		for (int i = 0; i < items.Length; i++)
 		{
 			item = Asset<Item_Base>("IItems/" + items[i]);
-			item.UniqueIndex = i + 1;
+			item.UniqueIndex = indices[i];
 			item.UniqueName = items[i];
+			item.settings_equipment.EquipType = worn[i];
 		}
 		// The foundation of the new raft's first four blocks.
 		Block foundation = Add<Block>(Prefab("Block_Foundation"));
@@ -97,6 +118,8 @@ public static class Scenes
 		modelScript.rightHandItemHolder = Child(model, "RightHandItemHolder").transform;
 		modelScript.cameraHolder = Child(model, "CameraHolder").transform;
 		modelScript.hatParent = Child(model, "HatParent").transform;
+		Child(modelScript.hatParent.gameObject, "DevHat", false);
+		Child(model, "Backpack_Advanced", false);
 		modelScript.fullBodyMesh = Add<SkinnedMeshRenderer>(Child(model, "Body"));
 		Set(modelScript, "armMesh", Add<SkinnedMeshRenderer>(Child(model, "Arms")));
 		Set(modelScript, "fullBodyMeshHazmat", Child(model, "BodyHazmat", false));
@@ -209,7 +232,51 @@ public static class Scenes
 		playerInventory.itemDescriptionText = Add<Text>(Child(inventory, "ItemDescription"));
 		playerInventory.itemImage = Add<Image>(Child(inventory, "ItemImage"));
 		playerInventory.gridLayoutGroup = Add<GridLayoutGroup>(inventory);
-		Add<Inventory_ResearchTable>(Child(inventoryParent, "ResearchTable"));
+		// The slots beyond the hotbar: the pockets, the backpack's and the equip slots.
+		for (int i = 0; i < 20 + BackpackSlots + 6; i++)
+		{
+			GameObject slotObject = Child(inventory, "Slot" + i);
+			Slot slot = i < 20 + BackpackSlots ? Add<Slot>(slotObject) : Add<Slot_Equip>(slotObject);
+			Add<RectTransform>(slotObject);
+			slot.slotType = i < 20 ? SlotType.Normal : i < 20 + BackpackSlots ? SlotType.Backpack : SlotType.Equipment;
+			slot.textComponent = Add<Text>(Child(slotObject, "Amount"));
+		}
+
+		// The research menu: a row per recipe with its ingredients, a tile per ingredient, and the slot each
+		// placed table adds to its grid.
+		GameObject research = Child(inventoryParent, "ResearchTable");
+		Inventory_ResearchTable researchTable = Add<Inventory_ResearchTable>(research);
+		researchTable.gridLayoutGroup = Add<GridLayoutGroup>(Child(research, "Slots"));
+		GameObject researchSlot = Prefab("ResearchSlot");
+		Add<RectTransform>(researchSlot);
+		Add<Slot>(researchSlot).textComponent = Add<Text>(Child(researchSlot, "Amount"));
+		researchTable.slotPrefab = researchSlot;
+		GameObject row = Prefab("ResearchMenuItem");
+		ResearchMenuItem rowScript = Add<ResearchMenuItem>(row);
+		Add<RectTransform>(row);
+		Set(rowScript, "itemImage", Add<Image>(Child(row, "Image")));
+		Set(rowScript, "backgroundImage", Add<Image>(Child(row, "Background")));
+		Set(rowScript, "bingoParent", Add<RectTransform>(Child(row, "Bingos")));
+		Set(rowScript, "learnButton", Add<Button>(Child(row, "Learn")));
+		Set(rowScript, "learnedText", Add<Text>(Child(row, "Learned")));
+		Set(rowScript, "canvasgroup", Add<CanvasGroup>(row));
+		GameObject bingo = Prefab("BingoMenuItem");
+		Add<RectTransform>(bingo);
+		BingoMenuItem bingoScript = Add<BingoMenuItem>(bingo);
+		Set(bingoScript, "itemImage", Add<Image>(Child(bingo, "Image")));
+		Set(bingoScript, "researchCheckbox", Child(bingo, "Check"));
+		Set(rowScript, "bingoItemPrefab", bingoScript);
+		Set(researchTable, "menuItemPrefab", rowScript);
+		GameObject tile = Prefab("AvaialableResearchItem");
+		Add<RectTransform>(tile);
+		AvaialableResearchItem tileScript = Add<AvaialableResearchItem>(tile);
+		Set(tileScript, "image", Add<Image>(Child(tile, "Image")));
+		Set(tileScript, "canvasGroup", Add<CanvasGroup>(tile));
+		Set(researchTable, "availableItemPrefab", tileScript);
+		Set(researchTable, "content", Add<RectTransform>(Child(research, "Rows")));
+		Set(researchTable, "researchItemContent", Add<RectTransform>(Child(research, "Tiles")));
+		Set(researchTable, "researchButton", Button(research, "Research", researchTable.ResearchButton));
+		Set(researchTable, "researchedText", Add<Text>(Child(research, "Researched")));
 
 		GameObject canvas = Root("Canvas");
 		Add<Canvas>(canvas);
@@ -358,6 +425,7 @@ public static class Scenes
 	static Network_Player PlayerPrefab()
 	{
 		GameObject player = Prefab("Player");
+		player.tag = "Player";
 		CharacterController characterController = Add<CharacterController>(player);
 		Network_Player networkPlayer = Add<Network_Player>(player);
 		PlayerStats stats = Add<PlayerStats>(player);
@@ -382,9 +450,12 @@ public static class Scenes
 		GameObject statsObject = Child(player, "Stats");
 		stats.stat_health = Add<Stat_Health>(Child(statsObject, "Health"));
 		stats.stat_BonusHealth = Add<Stat_Health>(Child(statsObject, "BonusHealth"));
+		// A new player has no bonus, as respawning leaves none.
+		Set(stats.stat_BonusHealth, "startValue", 0f);
 		stats.stat_hunger = BonusStat(statsObject, "Hunger");
 		stats.stat_thirst = BonusStat(statsObject, "Thirst");
 		stats.stat_oxygen = Add<Stat_Oxygen>(Child(statsObject, "Oxygen"));
+		Set(stats.stat_oxygen, "personController", controller);
 		GameObject sounds = Child(player, "Sounds");
 		foreach (string emitter in new string[] { "Damaged", "Drowning", "Thirsty", "Hungry", "LowBreath" })
 		{
@@ -407,19 +478,50 @@ public static class Scenes
 		playerScript.mouseLookYCameraScript.axes = MouseLook.RotationAxes.MouseY;
 		Add<Camera>(Child(camera, "HandCamera"));
 
+		// The zipline rider with its tool models, sounds and particles.
+		GameObject zipline = Child(player, "ZiplinePlayer");
+		ZiplinePlayer ziplinePlayer = Add<ZiplinePlayer>(zipline);
+		ziplinePlayer.buildZiplineRenderer = Add<LineRenderer>(zipline);
+		Set(ziplinePlayer, "attachPlayerScript", Add<AttachPlayer>(zipline));
+		Set(ziplinePlayer, "ziplineTool", Child(zipline, "Tool", false));
+		Set(ziplinePlayer, "ziplineToolEletric", Child(zipline, "ToolElectric", false));
+		Set(ziplinePlayer, "ziplineToolPivot", Child(zipline, "ToolPivot").transform);
+		Set(ziplinePlayer, "ziplineElectricToolPivot", Child(zipline, "ElectricToolPivot").transform);
+		Set(ziplinePlayer, "ziplineSpeedAcceleration", new Interval_Float(2f, 10f));
+		Set(ziplinePlayer, "ziplineSlackInterval", new Interval_Float(0f, 1f));
+		Set(ziplinePlayer, "eventEmitter_Zipline", new StudioEventEmitterSustain { eventEmitter = Add<StudioEventEmitter>(Child(sounds, "Zipline")) });
+		Set(ziplinePlayer, "eventEmitter_ZiplineMotor", Add<StudioEventEmitter>(Child(sounds, "ZiplineMotor")));
+		Set(ziplinePlayer, "particles_FP", Add<ParticleSystem>(Child(zipline, "ParticlesFP")));
+		Set(ziplinePlayer, "particles_TP", Add<ParticleSystem>(Child(zipline, "ParticlesTP")));
+		Set(ziplinePlayer, "particleEmissionCurve", AnimationCurve.Linear(0f, 0f, 10f, 1f));
+
 		GameObject animator = Child(player, "Animator");
 		Add<PlayerAnimator>(animator).anim = Add<Animator>(animator);
 
 		GameObject tools = Child(player, "Tools");
 		Add<PlayerItemManager>(Child(tools, "PlayerItemManager"));
-		Set(Add<BlockCreator>(Child(tools, "BlockCreator")), "colliderPrefabEnablerPrefab", colliderPrefab);
+		BlockCreator blockCreator = Add<BlockCreator>(Child(tools, "BlockCreator"));
+		Set(blockCreator, "colliderPrefabEnablerPrefab", colliderPrefab);
+		foreach (string particles in new string[] { "blockBuildParticles", "blockBuildParticlesPlaceable", "blockBreakParticles" })
+		{
+			Set(blockCreator, particles, Add<ParticleSystem>(Child(blockCreator.gameObject, particles)));
+		}
 		Add<PlayerNetworkManager>(Child(tools, "PlayerNetworkManager"));
 		Add<BedComponent>(Child(tools, "BedComponent"));
 		Add<StorageManager>(Child(tools, "StorageManager"));
 		Add<PlantManager>(Child(tools, "PlantManager"));
 		Add<CarryingComponent>(Child(tools, "CarryingComponent"));
-		Set(Add<RessurectComponent>(Child(tools, "RessurectComponent")), "playerNetwork", networkPlayer);
-		Set(Add<PlayerEquipment>(Child(tools, "PlayerEquipment")), "playerNetwork", networkPlayer);
+		RessurectComponent ressurect = Add<RessurectComponent>(Child(tools, "RessurectComponent"));
+		Set(ressurect, "playerNetwork", networkPlayer);
+		// Where a carried player is held: before the camera in first person, before the body as others see it.
+		Set(ressurect, "firstPersonCarryTransform", Child(camera, "CarryPoint").transform);
+		Set(ressurect, "thirdPersonCarryTransform", Child(player, "CarryPoint").transform);
+		GameObject equipment = Child(tools, "PlayerEquipment");
+		Set(Add<PlayerEquipment>(equipment), "playerNetwork", networkPlayer);
+		// The pieces worn in the equip slots, each showing a model of its own on the character.
+		Wearable<Equipment_Hat>(equipment, "DevHat");
+		Wearable<Equipment_Backpack>(equipment, "Backpack_Advanced").extraBackpackSlots = BackpackSlots;
+		Add<Equipment>(Child(equipment, "ZiplineTool_Electric")).equipableItem = Resources.Load<Item_Base>("IItems/ZiplineTool_Electric");
 		PlayerBuffManager buffManager = Add<PlayerBuffManager>(Child(tools, "PlayerBuffManager"));
 		buffManager.player = networkPlayer;
 		Set(buffManager, "entity", stats);
@@ -434,6 +536,18 @@ public static class Scenes
 		Stat_Bonus_Consumable stat = Add<Stat_Bonus_Consumable>(go);
 		stat.Normal = Add<Stat_Consumable>(Child(go, "Normal"));
 		stat.Bonus = Add<Stat_Consumable>(Child(go, "Bonus"));
+		Set(stat.Bonus, "startValue", 0f);
 		return stat;
+	}
+
+	// A worn piece for the start's item of that name; others see it on the character (its model of that name).
+	static T Wearable<T>(GameObject parent, string name) where T : Equipment_Model
+	{
+		T piece = Add<T>(Child(parent, name));
+		piece.equipableItem = Resources.Load<Item_Base>("IItems/" + name);
+		piece.sendNetworkInfo = true;
+		Set(piece, "getModelByName", true);
+		Set(piece, "remoteModelName", name);
+		return piece;
 	}
 }
