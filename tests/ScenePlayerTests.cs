@@ -1,0 +1,158 @@
+using System.Linq;
+using System.Threading;
+using Steamworks;
+using UltimateWater;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+// Jobs of the player and the items that the start's scenes hold: building on the raft, wearing
+// equipment, breathing under water.
+public class ScenePlayerTests
+{
+	// The start in its game scene; assets registers a test's own items and blocks with the start's.
+	static Network_Player Start(System.Action assets = null)
+	{
+		Engine.Fresh();
+		Scenes.Load();
+		assets?.Invoke();
+		SteamAPI.Init();
+		SceneManager.LoadScene(Raft_Network.GameSceneName);
+		Frames(60);
+		return ComponentManager<Raft_Network>.Value.GetLocalPlayer();
+	}
+
+	static void Frames(int n)
+	{
+		for (int i = 0; i < n; i++)
+		{
+			Thread.Sleep(5);
+			SteamAPI.RunCallbacks();
+			Host.RunFrames(1);
+		}
+	}
+
+	// The host places a foundation as a click with the hammer does, and the raft counts it.
+	[Fact]
+	public void FoundationPlacedFromTheStartIsCountedByTheRaft()
+	{
+		Network_Player player = Start();
+		RaftBounds raft = ComponentManager<RaftBounds>.Value;
+		int foundations = raft.FoundationCount;
+		Item_Base foundation = ItemManager.GetItemByName("Block_Foundation");
+
+		Block block = player.BlockCreator.CreateBlock(foundation, new Vector3(3f, 0f, 0f), Vector3.zero, DPS.Default, -1, false, SaveAndLoad.GetUniqueObjectIndex(), 0, 0);
+		Frames(1);
+		SteamAPI.Shutdown();
+
+		Assert.True(block.hasBeenPlaced);
+		Assert.Equal(foundations + 1, raft.FoundationCount);
+	}
+
+	[Fact]
+	public void WornBackpackOpensTheInventorysBackpackSlots()
+	{
+		Network_Player player = Start();
+		int open = player.Inventory.allSlots.Count(s => s.active);
+
+		player.Inventory.AddItemAndEquip("Backpack_Advanced");
+		Frames(1);
+		SteamAPI.Shutdown();
+
+		Assert.True(player.Inventory.HasEquipmentOfTypeEquipped(EquipSlotType.Backpack));
+		Assert.Equal(0, player.Inventory.GetItemCount("Backpack_Advanced"));
+		Assert.Equal(open + player.Inventory.backpackSlots.Count, player.Inventory.allSlots.Count(s => s.active));
+	}
+
+	[Fact]
+	public void OxygenDrainsUnderWater()
+	{
+		Network_Player player = Start();
+		player.transform.position = new Vector3(5f, -5f, 5f);
+		Frames(50);
+		SteamAPI.Shutdown();
+
+		Assert.Equal(SubmersionState.Full, player.PersonController.SubmersionState);
+		Assert.InRange(player.Stats.stat_oxygen.Value, 1f, 99.5f);
+	}
+
+	// A sting as the engine reports a collider entering a creature's damage box: the tagged player is hurt.
+	[Fact]
+	public void DamageBoxHurtsThePlayerWhoEntersIt()
+	{
+		Network_Player player = Start();
+		GameObject sting = SceneFile.Root("Jellyfish");
+		SceneFile.Set(SceneFile.Add<DamageBox>(sting), "damage", 10);
+		sting.SetActive(true);
+		Host.RunFrames(300);
+		float health = player.Stats.stat_health.Value;
+
+		sting.SendMessage("OnTriggerEnter", player.GetComponent<CharacterController>());
+		SteamAPI.Shutdown();
+
+		Assert.Equal(health - 10f, player.Stats.stat_health.Value);
+	}
+
+	// With the electric zipline tool worn the player takes hold of a rope, as Interact on it does, and rides it by motor.
+	[Fact]
+	public void WornZiplineToolHoldsThePlayerOnARope()
+	{
+		Network_Player player = Start();
+		player.Inventory.AddItemAndEquip("ZiplineTool_Electric");
+		MeshPath_Zipline rope = SceneFile.Root("Rope").AddComponent<MeshPath_Zipline>();
+		for (int i = 0; i <= 10; i++)
+		{
+			rope.points.Add(new Vector3(i * 2f, 10f - i, 0f));
+		}
+		rope.gameObject.SetActive(true);
+		Frames(1);
+
+		Assert.True(player.ZiplinePlayer.AttachToZipline(rope));
+		Frames(10);
+		SteamAPI.Shutdown();
+
+		Assert.True(player.ZiplinePlayer.IsAttachedToZipline);
+		Assert.True(player.ZiplinePlayer.ViableForMotorUsage);
+	}
+
+	// A research table placed from the start gets its slot in the research menu, and an item put in it is researched.
+	[Fact]
+	public void ResearchTablePlacedFromTheStartResearchesAnItem()
+	{
+		Item_Base plank = null;
+		Item_Base table = null;
+		Network_Player player = Start(() =>
+		{
+			plank = Item("Plank", 11);
+			Item_Base spear = Item("Spear", 12);
+			spear.settings_recipe.NewCost = new[] { new CostMultiple { items = new[] { plank }, amount = 1 } };
+			table = Item("Placeable_ResearchTable", 13);
+			table.settings_buildable.Placeable = true;
+			GameObject prefab = SceneFile.Prefab("ResearchTable");
+			Block block = SceneFile.Add<Block>(prefab);
+			block.buildableItem = table;
+			SceneFile.Add<ResearchTable>(prefab);
+			table.settings_buildable.blockPrefabs = new[] { block };
+		});
+		Inventory_ResearchTable menu = ComponentManager<Inventory_ResearchTable>.Value;
+		Assert.Single(menu.GetMenuItems());
+
+		ResearchTable placed = player.BlockCreator.CreateBlock(table, new Vector3(0f, 0.5f, 0f), Vector3.zero, DPS.Default, -1, false, SaveAndLoad.GetUniqueObjectIndex(), 0, 0).GetComponent<ResearchTable>();
+		menu.SetTable(placed);
+		placed.slot.SetItem(plank, 1);
+		Frames(1);
+		SceneFile.Click(menu.transform.Find("Research").GetComponent<UnityEngine.UI.Button>());
+		SteamAPI.Shutdown();
+
+		Assert.True(menu.HasBeenResearched(plank));
+		Assert.True(placed.slot.IsEmpty);
+	}
+
+	static Item_Base Item(string name, int index)
+	{
+		Item_Base item = SceneFile.Asset<Item_Base>("IItems/" + name);
+		item.UniqueName = name;
+		item.UniqueIndex = index;
+		return item;
+	}
+}
