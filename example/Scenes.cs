@@ -521,7 +521,7 @@ public static class Scenes
 		// The pieces worn in the equip slots, each showing a model of its own on the character.
 		Wearable<Equipment_Hat>(equipment, "DevHat");
 		Wearable<Equipment_Backpack>(equipment, "Backpack_Advanced").extraBackpackSlots = BackpackSlots;
-		Add<Equipment>(Child(equipment, "ZiplineTool_Electric")).equipableItem = Resources.Load<Item_Base>("IItems/ZiplineTool_Electric");
+		Add<Equipment_Model>(Child(equipment, "ZiplineTool_Electric")).equipableItem = Resources.Load<Item_Base>("IItems/ZiplineTool_Electric");
 		PlayerBuffManager buffManager = Add<PlayerBuffManager>(Child(tools, "PlayerBuffManager"));
 		buffManager.player = networkPlayer;
 		Set(buffManager, "entity", stats);
