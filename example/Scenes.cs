@@ -84,6 +84,16 @@ public static class Scenes
 			item.UniqueIndex = i + 1;
 			item.UniqueName = items[i];
 		}
+		// The start's tools are held in the hands and wear with use.
+		foreach (string tool in new string[] { "Hook_Plastic", "Hammer", "Axe", "PaintBrush" })
+		{
+			Item_Base toolItem = Resources.Load<Item_Base>("IItems/" + tool);
+			toolItem.settings_usable.isUsable = true;
+			toolItem.settings_Inventory.Stackable = false;
+			toolItem.settings_Inventory.StackSize = 1;
+			toolItem.MaxUses = 100;
+		}
+		Resources.Load<Item_Base>("IItems/Hook_Plastic").settings_usable.AnimationOnSelect = PlayerAnimation.Index_2_Hook;
 		// The foundation of the new raft's first four blocks.
 		Block foundation = Add<Block>(Prefab("Block_Foundation"));
 		foundation.buildableItem = item;
@@ -425,7 +435,63 @@ public static class Scenes
 		Set(buffManager, "entity", stats);
 		stats.buffManager = buffManager;
 		Set(Add<HazmatSuit>(Child(tools, "HazmatSuit")), "playerNetwork", networkPlayer);
+		HandTools(networkPlayer);
 		return networkPlayer;
+	}
+
+	// The start's tools in the right hand, each the item's model with the game's tool script on it, which
+	// PlayerItemManager shows and uses when the hotbar selects the item.
+	static void HandTools(Network_Player player)
+	{
+		GameObject hammer = HandModel(player, "Hammer");
+		Hammer hammerScript = Add<Hammer>(hammer);
+		Set(hammerScript, "blockCreator", player.GetComponentInChildren<BlockCreator>(true));
+		Set(hammerScript, "woodParticles", Particles(hammer));
+		GameObject axe = HandModel(player, "Axe");
+		Axe axeScript = Add<Axe>(axe);
+		axeScript.hitmask = LayerMask.GetMask("Block", "Default", "Obstruction");
+		Set(axeScript, "woodParticles", Particles(axe));
+		GameObject brush = HandModel(player, "PaintBrush");
+		PaintBrush brushScript = Add<PaintBrush>(brush);
+		brushScript.paintParticles = Add<ParticleSystem>(Child(brush, "PaintParticles"));
+		brushScript.blob_primary = Add<MeshRenderer>(Child(brush, "BlobPrimary"));
+		brushScript.blob_primary_half = Add<MeshRenderer>(Child(brush, "BlobPrimaryHalf"));
+		brushScript.blob_secondary = Add<MeshRenderer>(Child(brush, "BlobSecondary"));
+		brushScript.blob_secondary_half = Add<MeshRenderer>(Child(brush, "BlobSecondaryHalf"));
+
+		// The hook on its line: its head flies, lies in the water and catches the floating items it touches.
+		GameObject hook = HandModel(player, "Hook_Plastic");
+		Add<Hook>(hook);
+		Throwable throwable = Add<Throwable>(hook);
+		GameObject head = Child(hook, "Head");
+		head.layer = LayerMask.NameToLayer("Item");
+		throwable.throwableObject = head.transform;
+		throwable.throwableObjectBody = Add<Rigidbody>(head);
+		throwable.throwableObjectBody.isKinematic = true;
+		throwable.throwablePhysicsCollider = Add<SphereCollider>(head);
+		Add<ThrowableImpactCheck>(head).throwable = throwable;
+		GameObject catcher = Child(head, "Collector");
+		ItemCollector collector = Add<ItemCollector>(catcher);
+		SphereCollider catchArea = Add<SphereCollider>(catcher);
+		catchArea.isTrigger = true;
+		Set(collector, "collectorCollider", catchArea);
+		collector.collectMask = LayerMasks.MASK_Item;
+	}
+
+	static GameObject HandModel(Network_Player player, string itemName)
+	{
+		GameObject model = Child(player.rightHandParent.gameObject, itemName);
+		ItemModelConnection connection = new ItemModelConnection { item = Resources.Load<Item_Base>("IItems/" + itemName), model = model };
+		player.GetComponentInChildren<PlayerItemManager>(true).useItemController.handModels.Add(connection);
+		return model;
+	}
+
+	static ParticleController Particles(GameObject tool)
+	{
+		ParticleController particles = Add<ParticleController>(Child(tool, "WoodParticles"));
+		particles.particleParent = particles.transform;
+		particles.particleSystems = new ParticleSystem[] { Add<ParticleSystem>(particles.gameObject) };
+		return particles;
 	}
 
 	static Stat_Bonus_Consumable BonusStat(GameObject parent, string name)
