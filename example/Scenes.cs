@@ -461,7 +461,7 @@ public static class Scenes
 
 		// The hook on its line: its head flies, lies in the water and catches the floating items it touches.
 		GameObject hook = HandModel(player, "Hook_Plastic");
-		Add<Hook>(hook);
+		Hook hookScript = Add<Hook>(hook);
 		Throwable throwable = Add<Throwable>(hook);
 		GameObject head = Child(hook, "Head");
 		head.layer = LayerMask.NameToLayer("Item");
@@ -476,6 +476,8 @@ public static class Scenes
 		catchArea.isTrigger = true;
 		Set(collector, "collectorCollider", catchArea);
 		collector.collectMask = LayerMasks.MASK_Item;
+		Set(hookScript, "throwable", throwable);
+		Set(hookScript, "itemCollector", collector);
 	}
 
 	static GameObject HandModel(Network_Player player, string itemName)

@@ -804,6 +804,9 @@ public class Network_Player : MonoBehaviour_NetworkTick
 
                 BlockCreator.GetPlacedBlocks().Add(SharkBaitThrower.currentSharkBait);
                 return true;
+            case Messages.Throw:
+            case Messages.ThrowableUpdate:
+                return GetComponentInChildren<Hook>(true).Deserialize(msg);
             case Messages.Paddle:
                 Message_Paddle msgPaddle = msg as Message_Paddle;
                 PaddleScript.PaddlePaddle(msgPaddle.Position, msgPaddle.Direction, msgPaddle.paddleForce);

@@ -59,7 +59,7 @@ public class Throwable : MonoBehaviour
 		{
 			if (CanThrow && !IsLocked && pickupFrame != Time.frameCount && CanvasHelper.ActiveMenu == MenuType.None && MyInput.GetButtonDown("LMB"))
 			{
-				Throw();
+				Throw(playerNetwork.CameraTransform.forward * throwForce);
 			}
 		}
 		else if (!InWater)
@@ -68,7 +68,11 @@ public class Throwable : MonoBehaviour
 		}
 	}
 
-	private void Throw()
+	/// <summary>
+	/// Out of the hand with the given force: the local player's throw is along the camera; the other
+	/// players' copies repeat it with the force that was sent (Hook).
+	/// </summary>
+	public void Throw(Vector3 force)
 	{
 		InHand = false;
 		InWater = false;
@@ -77,7 +81,7 @@ public class Throwable : MonoBehaviour
 		if (throwableObjectBody != null)
 		{
 			throwableObjectBody.isKinematic = false;
-			throwableObjectBody.AddForce(playerNetwork.CameraTransform.forward * throwForce, ForceMode.Impulse);
+			throwableObjectBody.AddForce(force, ForceMode.Impulse);
 		}
 		Action_OnThrow?.Invoke();
 	}

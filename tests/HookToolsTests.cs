@@ -6,8 +6,14 @@ using Xunit;
 
 // The start's tools in the hands, and the hook: thrown, pulled back with what it caught, and used on a
 // hookable item at the cursor.
-public class HookToolsTests
+public class HookToolsTests : System.IDisposable
 {
+	public void Dispose()
+	{
+		MyInput.Keybinds.Clear();
+		SteamAPI.Shutdown();
+	}
+
 	// The start quick-started as host, with the local player spawned.
 	static Network_Player Start()
 	{
@@ -49,6 +55,92 @@ public class HookToolsTests
 		}
 		Assert.NotNull(player.HammerScript);
 		Assert.NotNull(player.AxeScript);
-		SteamAPI.Shutdown();
+	}
+
+	// The local player with the hook in hand, LMB bound, and a plank item the sea and islands hold.
+	static Network_Player HookInHand(out Throwable throwable, out Item_Base plank)
+	{
+		Network_Player player = Start();
+		plank = ScriptableObject.CreateInstance<Item_Base>();
+		plank.UniqueName = "Plank";
+		plank.UniqueIndex = 22;
+		Host.RegisterAsset("IItems/Plank", plank);
+		Engine.Set(typeof(ItemManager), "allAvailableItems", null);
+		MyInput.Keybinds["LMB"] = new Keybind("LMB", KeyCode.Mouse0);
+		Hotbar hotbar = Object.FindObjectOfType<Hotbar>();
+		hotbar.SetSelectedSlotIndex(0);
+		hotbar.SelectHotslot(player.Inventory.GetSlot(0));
+		throwable = player.GetComponentInChildren<Throwable>();
+		Frames(2);
+		return player;
+	}
+
+	// A plank lying at the position, on the item layer, as the sea's spawner or an island holds it.
+	static GameObject Plank(Item_Base plank, Vector3 position)
+	{
+		GameObject go = SceneFile.Root("Plank");
+		go.layer = LayerMask.NameToLayer("Item");
+		go.transform.position = position;
+		go.AddComponent<BoxCollider>();
+		go.AddComponent<WaterFloatDravelin2>();
+		PickupItem pickup = go.AddComponent<PickupItem>();
+		pickup.itemInstance = new ItemInstance(plank, 1, plank.MaxUses, "");
+		go.SetActive(true);
+		return go;
+	}
+
+	[Fact]
+	public void HookThrownAndPulledBackBringsTheTwoFloatingItemsItCaughtIntoTheInventory()
+	{
+		Network_Player player = HookInHand(out Throwable throwable, out Item_Base plank);
+		// The managers' pickup manager (another part of the start's scene).
+		SceneFile.Add<PickupObjectManager>(SceneFile.Root("PickupObjectManager")).gameObject.SetActive(true);
+		Host.SetKey(KeyCode.Mouse0, true);
+		Frames(1);
+		Host.SetKey(KeyCode.Mouse0, false);
+		Frames(1);
+		Assert.False(throwable.InHand);
+
+		// The engine's part: the head falls into the sea 8 m out, and its catch area touches two planks.
+		Vector3 sea = player.transform.position + new Vector3(0f, 0f, 8f);
+		throwable.throwableObject.position = new Vector3(sea.x, -0.2f, sea.z);
+		Frames(1);
+		Assert.True(throwable.InWater);
+		ItemCollector collector = throwable.throwableObject.GetComponentInChildren<ItemCollector>();
+		for (uint i = 0; i < 2; i++)
+		{
+			PickupItem_Networked floating = Plank(plank, throwable.throwableObject.position).AddComponent<PickupItem_Networked>();
+			floating.GetComponent<PickupItem>().networkID = floating;
+			floating.ObjectIndex = 90000 + i;
+			NetworkIDManager.AddNetworkID(floating);
+			collector.SendMessage("OnTriggerEnter", floating.GetComponent<Collider>());
+		}
+		Assert.Equal(2, collector.collectedItems.Count);
+
+		Host.SetKey(KeyCode.Mouse0, true);
+		Frames(60);
+		Assert.False(throwable.InHand);
+		Frames(180);
+		Assert.True(throwable.InHand);
+		Assert.Equal(2, player.Inventory.GetItemCount("Plank"));
+		Assert.Empty(collector.collectedItems);
+	}
+
+	[Fact]
+	public void LeftClickWithTheHookOnAHookableItemCollectsItAndCountsIt()
+	{
+		Network_Player player = HookInHand(out Throwable throwable, out Item_Base plank);
+		Transform camera = player.CameraTransform;
+		GameObject hookable = Plank(plank, camera.position + camera.forward * 2f);
+		hookable.tag = "PickupHook";
+		int hooked = (int)typeof(AchievementHandler).GetField("Stat_player_hookCount", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).GetValue(null);
+		Frames(1);
+
+		Host.SetKey(KeyCode.Mouse0, true);
+		Frames(2);
+		Assert.True(throwable.InHand);
+		Assert.Equal(1, player.Inventory.GetItemCount("Plank"));
+		Assert.False(hookable.activeSelf);
+		Assert.Equal(hooked + 1, (int)typeof(AchievementHandler).GetField("Stat_player_hookCount", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).GetValue(null));
 	}
 }

@@ -112,6 +112,8 @@ public class ItemsPlayer2Tests : System.IDisposable
 
 		scene.SetActive(true);
 		Set(network, "isLocalPlayer", local);
+		// The game's own local set-up puts the local player's collider out of its rays.
+		player.layer = LayerMask.NameToLayer(local ? "LocalPlayer" : "Player");
 		GameObject session = new GameObject("Raft_Network");
 		session.SetActive(false);
 		network.Network = Add<Raft_Network>(session);

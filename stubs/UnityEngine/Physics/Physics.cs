@@ -1,6 +1,7 @@
-// Stand-in for UnityEngine.Physics and its query types: no physics world is simulated here, so every
-// cast finds nothing, and OverlapSphere and OverlapBox find the enabled colliders whose bounds reach
-// into the shape; settings and ignore pairs are kept so the game can read them back.
+// Stand-in for UnityEngine.Physics and its query types: no physics world is simulated here, so a ray
+// finds the nearest collider whose bounds it enters, every other cast finds nothing, and OverlapSphere
+// and OverlapBox find the enabled colliders whose bounds reach into the shape; settings and ignore
+// pairs are kept so the game can read them back.
 using System;
 using System.Collections.Generic;
 
@@ -123,10 +124,21 @@ namespace UnityEngine
 			return false;
 		}
 
+		// The nearest enabled collider on the mask whose bounds the ray enters (one it starts inside is not hit).
 		public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
 		{
 			hitInfo = default;
-			return false;
+			Ray ray = new Ray(origin, direction);
+			float nearest = maxDistance;
+			foreach (Collider collider in Overlapping(layerMask, queryTriggerInteraction, bounds => !bounds.Contains(origin)))
+			{
+				if (collider.bounds.IntersectRay(ray, out float distance) && distance <= nearest)
+				{
+					nearest = distance;
+					hitInfo = new RaycastHit { collider = collider, distance = distance, point = ray.GetPoint(distance), normal = -ray.direction };
+				}
+			}
+			return hitInfo.collider != null;
 		}
 
 		public static bool Raycast(Ray ray, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
