@@ -121,7 +121,7 @@ public class Hook : MonoBehaviour
 	{
 		if (playerNetwork == null)
 		{
-			playerNetwork = GetComponentInParent<Network_Player>();
+			playerNetwork = GetComponentInParent<Network_Player>(true);
 		}
 		if (playerNetwork.IsLocalPlayer)
 		{

@@ -22,7 +22,10 @@ public class HookToolsTests : System.IDisposable
 		SteamAPI.Init();
 		SceneManager.LoadScene(Raft_Network.GameSceneName);
 		Frames(120);
-		return ComponentManager<Raft_Network>.Value.GetLocalPlayer();
+		Network_Player player = ComponentManager<Raft_Network>.Value.GetLocalPlayer();
+		// The game's handlers of the earlier tests' runs in this process gave starting items too.
+		player.Inventory.RemoveItem("Hook_Plastic", player.Inventory.GetItemCount("Hook_Plastic") - 1);
+		return player;
 	}
 
 	static void Frames(int n)
@@ -35,21 +38,26 @@ public class HookToolsTests : System.IDisposable
 		}
 	}
 
+	// The hotbar slot holding the item selected, as its key does.
+	static void Select(Network_Player player, string item)
+	{
+		Hotbar hotbar = Object.FindObjectOfType<Hotbar>();
+		int index = player.Inventory.allSlots.FindIndex(slot => !slot.IsEmpty && slot.itemInstance.baseItem.UniqueName == item);
+		hotbar.SetSelectedSlotIndex(index);
+		hotbar.SelectHotslot(player.Inventory.GetSlot(index));
+		Frames(2);
+	}
+
 	[Fact]
 	public void HotbarSelectionPutsTheStartsToolsInHand()
 	{
 		Network_Player player = Start();
-		player.Inventory.RemoveItem("Hook_Plastic", player.Inventory.GetItemCount("Hook_Plastic") - 1);
 		player.Inventory.AddItem("Hammer", 1);
 		player.Inventory.AddItem("Axe", 1);
-		Hotbar hotbar = Object.FindObjectOfType<Hotbar>();
 		UseItemController hands = player.PlayerItemManager.useItemController;
 		foreach (string tool in new[] { "Hammer", "Axe", "Hook_Plastic" })
 		{
-			int index = player.Inventory.allSlots.FindIndex(slot => !slot.IsEmpty && slot.itemInstance.baseItem.UniqueName == tool);
-			hotbar.SetSelectedSlotIndex(index);
-			hotbar.SelectHotslot(player.Inventory.GetSlot(index));
-			Frames(2);
+			Select(player, tool);
 			Assert.Equal(tool, hands.GetCurrentItemInHand().UniqueName);
 			Assert.True(player.rightHandParent.Find(tool).gameObject.activeInHierarchy);
 		}
@@ -67,11 +75,8 @@ public class HookToolsTests : System.IDisposable
 		Host.RegisterAsset("IItems/Plank", plank);
 		Engine.Set(typeof(ItemManager), "allAvailableItems", null);
 		MyInput.Keybinds["LMB"] = new Keybind("LMB", KeyCode.Mouse0);
-		Hotbar hotbar = Object.FindObjectOfType<Hotbar>();
-		hotbar.SetSelectedSlotIndex(0);
-		hotbar.SelectHotslot(player.Inventory.GetSlot(0));
+		Select(player, "Hook_Plastic");
 		throwable = player.GetComponentInChildren<Throwable>();
-		Frames(2);
 		return player;
 	}
 
@@ -122,8 +127,15 @@ public class HookToolsTests : System.IDisposable
 		Assert.False(throwable.InHand);
 		Frames(180);
 		Assert.True(throwable.InHand);
+		Assert.Same(throwable.transform, throwable.throwableObject.parent);
 		Assert.Equal(2, player.Inventory.GetItemCount("Plank"));
 		Assert.Empty(collector.collectedItems);
+	}
+
+	// The player's hook stat as the achievement handler counts it.
+	static int HookCount()
+	{
+		return (int)typeof(AchievementHandler).GetField("Stat_player_hookCount", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).GetValue(null);
 	}
 
 	[Fact]
@@ -133,7 +145,7 @@ public class HookToolsTests : System.IDisposable
 		Transform camera = player.CameraTransform;
 		GameObject hookable = Plank(plank, camera.position + camera.forward * 2f);
 		hookable.tag = "PickupHook";
-		int hooked = (int)typeof(AchievementHandler).GetField("Stat_player_hookCount", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).GetValue(null);
+		int hooked = HookCount();
 		Frames(1);
 
 		Host.SetKey(KeyCode.Mouse0, true);
@@ -141,6 +153,6 @@ public class HookToolsTests : System.IDisposable
 		Assert.True(throwable.InHand);
 		Assert.Equal(1, player.Inventory.GetItemCount("Plank"));
 		Assert.False(hookable.activeSelf);
-		Assert.Equal(hooked + 1, (int)typeof(AchievementHandler).GetField("Stat_player_hookCount", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).GetValue(null));
+		Assert.Equal(hooked + 1, HookCount());
 	}
 }
