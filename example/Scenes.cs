@@ -464,7 +464,6 @@ public static class Scenes
 		Hook hookScript = Add<Hook>(hook);
 		Throwable throwable = Add<Throwable>(hook);
 		GameObject head = Child(hook, "Head");
-		head.layer = LayerMask.NameToLayer("Item");
 		throwable.throwableObject = head.transform;
 		throwable.throwableObjectBody = Add<Rigidbody>(head);
 		throwable.throwableObjectBody.isKinematic = true;
