@@ -49,6 +49,10 @@ public class Axe : MonoBehaviour
 
 	private void Update()
 	{
+		if (playerNetwork.IsLocalPlayer)
+		{
+			playerAnimator.anim.SetBool("ItemHit", CanvasHelper.ActiveMenu == MenuType.None && MyInput.GetButton("LMB"));
+		}
 		if (CanvasHelper.ActiveMenu != 0 || !playerNetwork.IsLocalPlayer)
 		{
 			return;
@@ -201,6 +205,10 @@ public class Axe : MonoBehaviour
 
 	public void OnDeSelect()
 	{
+		if (playerAnimator != null)
+		{
+			playerAnimator.anim.SetBool("ItemHit", false);
+		}
 		if (canvas != null)
 		{
 			canvas.SetLoadCircle(_active: false);

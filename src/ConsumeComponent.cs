@@ -77,6 +77,7 @@ public class ConsumeComponent : MonoBehaviour
             {
                 playerNetwork.SendP2P(message, Steamworks.EP2PSend.k_EP2PSendReliable, NetworkChannel.Channel_Game);
             }
+            playerNetwork.Inventory.GetSelectedHotbarSlot().IncrementUses(-1, true);
         }
     }
 

@@ -10,6 +10,26 @@ public class MeleeWeapon : UsableTool
 		this.hostNetwork = ComponentManager<Network_Host>.Value;
 	}
 
+	// The swing runs while the use button is held; its hit is the clip's animation event.
+	protected override bool Update()
+	{
+		bool canUse = base.Update();
+		if (this.playerNetwork != null && this.playerNetwork.IsLocalPlayer)
+		{
+			this.playerAnimator.anim.SetBool("ItemHit", canUse && MyInput.GetButton("LMB"));
+		}
+		return canUse;
+	}
+
+	protected override void OnToolDeSelect()
+	{
+		base.OnToolDeSelect();
+		if (this.playerAnimator != null)
+		{
+			this.playerAnimator.anim.SetBool("ItemHit", false);
+		}
+	}
+
 	// Token: 0x06000EDE RID: 3806 RVA: 0x0005EAC3 File Offset: 0x0005CCC3
 	public virtual void OnMeleeStart()
 	{

@@ -88,6 +88,20 @@ public class TreasurePoint : MonoBehaviour_ID_Network
 		}
 	}
 
+	public void SendNetworkReveal()
+	{
+		Message_NetworkBehaviour_ID message = new Message_NetworkBehaviour_ID(Messages.TreasurePoint_Reveal, this.Network.NetworkIDManager, base.ObjectIndex);
+		if (Raft_Network.IsHost)
+		{
+			this.isRevealedViaDetector = true;
+			this.Network.RPC(message, Target.Other, EP2PSend.k_EP2PSendReliable, NetworkChannel.Channel_Game);
+		}
+		else
+		{
+			this.Network.SendP2P(this.Network.HostID, message, EP2PSend.k_EP2PSendReliable, NetworkChannel.Channel_Game);
+		}
+	}
+
 	// Moves the treasure to where it is being dug. Only the point is sent (the message carries one vector),
 	// so the treasure keeps its rotation and the normal is not used.
 	public void SendNetworkMoveChest(Vector3 point, Vector3 normal)

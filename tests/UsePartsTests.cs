@@ -1,0 +1,97 @@
+using System.Threading;
+using Steamworks;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+// Items used up, the axe's swing, the detector's reveal and fishing, each from the start's game scene.
+public class UsePartsTests : System.IDisposable
+{
+	public void Dispose()
+	{
+		MyInput.Keybinds.Clear();
+		SteamAPI.Shutdown();
+	}
+
+	// The quick-started game of the start, hosted, with its local player; the use and hotbar keys as bound by default.
+	static Network_Player Start(params Item_Base[] items)
+	{
+		Engine.Fresh();
+		Scenes.Load();
+		foreach (Item_Base item in items)
+		{
+			Host.RegisterAsset("IItems/" + item.UniqueName, item);
+		}
+		SteamAPI.Init();
+		SceneManager.LoadScene(Raft_Network.GameSceneName);
+		Frames(60);
+		MyInput.Keybinds["LMB"] = new Keybind("LMB", KeyCode.Mouse0, KeyCode.None);
+		MyInput.Keybinds["RMB"] = new Keybind("RMB", KeyCode.Mouse1, KeyCode.None);
+		MyInput.Keybinds["Hotbar5"] = new Keybind("Hotbar5", KeyCode.Alpha6, KeyCode.None);
+		return ComponentManager<Raft_Network>.Value.GetLocalPlayer();
+	}
+
+	static Item_Base Item(string name, int index, int maxUses = 1)
+	{
+		Item_Base item = ScriptableObject.CreateInstance<Item_Base>();
+		item.UniqueName = name;
+		item.UniqueIndex = index;
+		item.MaxUses = maxUses;
+		item.settings_Inventory.StackSize = 1;
+		item.settings_usable.isUsable = true;
+		return item;
+	}
+
+	// An item's hand model under the player's hand, as the player prefab holds it.
+	static T HandModel<T>(Network_Player player, Item_Base item) where T : Component
+	{
+		GameObject model = SceneFile.Child(player.rightHandParent.gameObject, item.UniqueName, false);
+		player.PlayerItemManager.useItemController.handModels.Add(new ItemModelConnection { item = item, model = model });
+		return model.AddComponent<T>();
+	}
+
+	static void Press(KeyCode key)
+	{
+		Host.SetKey(key, true);
+		Frames(1);
+		Host.SetKey(key, false);
+		Frames(1);
+	}
+
+	static void Frames(int n)
+	{
+		for (int i = 0; i < n; i++)
+		{
+			Thread.Sleep(5);
+			SteamAPI.RunCallbacks();
+			Host.RunFrames(1);
+		}
+	}
+
+	[Fact]
+	public void EatingAFishUsesOneOfItsUsesAndADrinkGivesBackItsCup()
+	{
+		Item_Base fish = Item("Raw_Fish", 10, 3);
+		fish.settings_consumeable.FoodType = FoodType.Food;
+		fish.settings_consumeable.FoodForm = FoodForm.Solid;
+		Item_Base cup = Item("Cup", 11);
+		Item_Base water = Item("Cup_Water", 12);
+		water.settings_consumeable.FoodType = FoodType.Water;
+		water.settings_consumeable.FoodForm = FoodForm.Fluid;
+		water.settings_consumeable.ItemAfterUse = new Cost(cup, 1);
+		Network_Player player = Start(fish, cup, water);
+		HandModel<ConsumeComponent>(player, fish);
+		HandModel<ConsumeComponent>(player, water);
+		Slot slot = player.Inventory.GetSlot(5);
+		player.Inventory.AddItem("Raw_Fish", slot, 1);
+		Press(KeyCode.Alpha6);
+
+		Press(KeyCode.Mouse0);
+		Assert.Equal(2, slot.itemInstance.Uses);
+		slot.SetItem(null);
+		player.Inventory.AddItem("Cup_Water", slot, 1);
+		Press(KeyCode.Mouse0);
+		Assert.Equal(0, player.Inventory.GetItemCount("Cup_Water"));
+		Assert.Equal("Cup", slot.itemInstance.UniqueName);
+	}
+}
