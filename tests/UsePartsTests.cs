@@ -14,13 +14,13 @@ public class UsePartsTests : System.IDisposable
 	}
 
 	// The quick-started game of the start, hosted, with its local player; the use and hotbar keys as bound by default.
-	static Network_Player Start(params Item_Base[] items)
+	static Network_Player Start(params ScriptableObject[] assets)
 	{
 		Engine.Fresh();
 		Scenes.Load();
-		foreach (Item_Base item in items)
+		foreach (ScriptableObject asset in assets)
 		{
-			Host.RegisterAsset("IItems/" + item.UniqueName, item);
+			Host.RegisterAsset(asset is Item_Base item ? "IItems/" + item.UniqueName : asset.GetType().Name + "/" + asset.GetType().Name, asset);
 		}
 		SteamAPI.Init();
 		SceneManager.LoadScene(Raft_Network.GameSceneName);
@@ -93,5 +93,30 @@ public class UsePartsTests : System.IDisposable
 		Press(KeyCode.Mouse0);
 		Assert.Equal(0, player.Inventory.GetItemCount("Cup_Water"));
 		Assert.Equal("Cup", slot.itemInstance.UniqueName);
+	}
+
+	[Fact]
+	public void HoldingTheDetectorNearBuriedTreasureRevealsItToTheShovel()
+	{
+		Item_Base detector = Item("MetalDetector", 10, 100);
+		SO_TreasureLootSettings loot = ScriptableObject.CreateInstance<SO_TreasureLootSettings>();
+		Network_Player player = Start(detector, loot);
+		TreasurePoint prefab = SceneFile.Add<TreasurePoint>(SceneFile.Prefab("Treasure"));
+		prefab.uniqueTreasureIndex = 1;
+		prefab.pickupNetworked = SceneFile.Add<PickupItem_Networked>(SceneFile.Child(prefab.gameObject, "Chest"));
+		loot.lootTable.items = new[] { new RandomItem { obj = prefab } };
+		TreasurePointManager treasures = ComponentManager<TreasurePointManager>.Value;
+		TreasurePoint treasure = treasures.AddTreasurePointNetworked(null, player.FeetPosition + Vector3.right * 2f, 1);
+		HandModel<TreasureDetector>(player, detector);
+		player.Inventory.AddItem("MetalDetector", player.Inventory.GetSlot(5), 1);
+		Press(KeyCode.Alpha6);
+		// What the shovel's dig finds under the player's feet (Shovel.DigDown).
+		Assert.Null(treasures.GetClosestTreasurePointTo(player.FeetPosition, 5f, false, false, out _));
+
+		Host.SetKey(KeyCode.Mouse0, true);
+		Frames(2);
+		Host.SetKey(KeyCode.Mouse0, false);
+		Assert.True(treasure.isRevealedViaDetector);
+		Assert.Same(treasure, treasures.GetClosestTreasurePointTo(player.FeetPosition, 5f, false, false, out _));
 	}
 }
