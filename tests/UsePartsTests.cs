@@ -119,4 +119,59 @@ public class UsePartsTests : System.IDisposable
 		Assert.True(treasure.isRevealedViaDetector);
 		Assert.Same(treasure, treasures.GetClosestTreasurePointTo(player.FeetPosition, 5f, false, false, out _));
 	}
+
+	[Fact]
+	public void ACastRodCatchesAFishOnTheBaitAndUsesUpTheBaitAndOneUseOfTheRod()
+	{
+		Item_Base rod = Item("FishingRod", 10, 10);
+		Item_Base bait = Item("Bait", 11);
+		Item_Base fish = Item("Raw_Fish", 12, 3);
+		Network_Player player = Start(rod, bait, fish);
+		// The rod's hand model: its line, bobber and bait handler with the bait's catch.
+		FishingRod fishingRod = HandModel<FishingRod>(player, rod);
+		GameObject model = fishingRod.gameObject;
+		Throwable throwable = SceneFile.Add<Throwable>(model);
+		GameObject bobberObject = SceneFile.Child(model, "Bobber");
+		throwable.throwableObject = bobberObject.transform;
+		throwable.throwableObjectBody = SceneFile.Add<Rigidbody>(bobberObject);
+		Bobber bobber = fishingRod.bobber = SceneFile.Add<Bobber>(bobberObject);
+		SceneFile.Set(bobber, "waterFloat", SceneFile.Add<WaterFloatDravelin2>(bobberObject));
+		SceneFile.Set(bobber, "fishFightTime", new Interval_Float(10f));
+		SceneFile.Set(bobber, "eventEmitter_FishOnHook", SceneFile.Add<FMODUnity.StudioEventEmitter>(bobberObject));
+		SceneFile.Set(bobber, "eventEmitter_FishOnHookPole", SceneFile.Add<FMODUnity.StudioEventEmitter>(model));
+		SceneFile.Set(fishingRod, "bobberMeshFilter", SceneFile.Add<MeshFilter>(bobberObject));
+		SceneFile.Set(fishingRod, "bobberMeshRenderer", SceneFile.Add<MeshRenderer>(bobberObject));
+		SceneFile.Set(fishingRod, "ropeMesh", SceneFile.Child(model, "RopeMesh"));
+		SceneFile.Set(fishingRod, "rope", SceneFile.Add<Rope>(SceneFile.Child(model, "Rope")));
+		fishingRod.fishingLineStart = SceneFile.Child(model, "LineStart").transform;
+		fishingRod.rodAnimator = SceneFile.Add<Animator>(model);
+		FishingBaitHandler baits = SceneFile.Add<FishingBaitHandler>(SceneFile.Child(model, "Baits"));
+		RandomDropper catches = SceneFile.Add<RandomDropper>(baits.gameObject);
+		catches.items = new[] { new RandomDropper.RandomItem { item = fish } };
+		SceneFile.Set(baits, "defaultDropper", catches);
+		baits.baitConnections.Add(new BaitConnection(bait, catches));
+		SceneFile.Set(fishingRod, "fishingBaitHandler", baits);
+		player.Inventory.AddItem("FishingRod", player.Inventory.GetSlot(5), 1);
+		player.Inventory.AddItem("Bait", 1);
+		// On the raft: the stand-in has no ground to hold the player there, so the controller stops there.
+		player.PersonController.enabled = false;
+		player.transform.position = new Vector3(0f, 1.5f, 0f);
+		player.PersonController.CameraSubmersionChanged(UltimateWater.SubmersionState.None, false);
+		player.PersonController.SwitchControllerType(ControllerType.Ground);
+		Press(KeyCode.Alpha6);
+		// The bait menu (not in the project) equips the bait.
+		baits.EquipBait(bait);
+
+		Press(KeyCode.Mouse0);
+		Assert.False(throwable.InHand);
+		// The cast flies onto the sea (the stand-in moves no bodies); the fish bites at once.
+		bobberObject.transform.position = player.transform.position + new Vector3(0f, -player.transform.position.y - 0.1f, 5f);
+		Frames(3);
+		Assert.True(bobber.FishIsOnHook);
+		Press(KeyCode.Mouse0);
+		Assert.Equal(1, player.Inventory.GetItemCount("Raw_Fish"));
+		Assert.Equal(0, player.Inventory.GetItemCount("Bait"));
+		Assert.Equal(9, player.Inventory.GetSlot(5).itemInstance.Uses);
+		Assert.True(throwable.InHand);
+	}
 }
