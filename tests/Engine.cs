@@ -23,6 +23,9 @@ public static class Engine
 			Set(type, "initialized", false);
 		}
 		Set(typeof(SaveAndLoad), "rgd_users", null);
+		// The last run's scene objects (its GameManager) stop listening for the world.
+		Set(typeof(Raft_Network), "OnWorldReceived", null);
+		Set(typeof(Raft_Network), "OnWorldReceivedLate", null);
 		Set(typeof(SaveAndLoad), "localPlayer", null);
 		Set(typeof(ItemManager), "allAvailableItems", null);
 		Set(typeof(GameModeValueManager), "isSetup", false);

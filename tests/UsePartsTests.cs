@@ -71,11 +71,11 @@ public class UsePartsTests : System.IDisposable
 	[Fact]
 	public void EatingAFishUsesOneOfItsUsesAndADrinkGivesBackItsCup()
 	{
-		Item_Base fish = Item("Raw_Fish", 10, 3);
+		Item_Base fish = Item("Raw_Fish", 800, 3);
 		fish.settings_consumeable.FoodType = FoodType.Food;
 		fish.settings_consumeable.FoodForm = FoodForm.Solid;
-		Item_Base cup = Item("Cup", 11);
-		Item_Base water = Item("Cup_Water", 12);
+		Item_Base cup = Item("Cup", 801);
+		Item_Base water = Item("Cup_Water", 802);
 		water.settings_consumeable.FoodType = FoodType.Water;
 		water.settings_consumeable.FoodForm = FoodForm.Fluid;
 		water.settings_consumeable.ItemAfterUse = new Cost(cup, 1);
@@ -96,9 +96,24 @@ public class UsePartsTests : System.IDisposable
 	}
 
 	[Fact]
+	public void HoldingTheUseButtonWithTheAxeSwingsItUntilReleased()
+	{
+		Network_Player player = Start();
+		player.Inventory.AddItem("Axe", player.Inventory.GetSlot(5), 1);
+		Press(KeyCode.Alpha6);
+
+		Host.SetKey(KeyCode.Mouse0, true);
+		Frames(2);
+		Assert.True(player.Animator.anim.GetBool("ItemHit"));
+		Host.SetKey(KeyCode.Mouse0, false);
+		Frames(1);
+		Assert.False(player.Animator.anim.GetBool("ItemHit"));
+	}
+
+	[Fact]
 	public void HoldingTheDetectorNearBuriedTreasureRevealsItToTheShovel()
 	{
-		Item_Base detector = Item("MetalDetector", 10, 100);
+		Item_Base detector = Item("MetalDetector", 800, 100);
 		SO_TreasureLootSettings loot = ScriptableObject.CreateInstance<SO_TreasureLootSettings>();
 		Network_Player player = Start(detector, loot);
 		TreasurePoint prefab = SceneFile.Add<TreasurePoint>(SceneFile.Prefab("Treasure"));
@@ -123,9 +138,9 @@ public class UsePartsTests : System.IDisposable
 	[Fact]
 	public void ACastRodCatchesAFishOnTheBaitAndUsesUpTheBaitAndOneUseOfTheRod()
 	{
-		Item_Base rod = Item("FishingRod", 10, 10);
-		Item_Base bait = Item("Bait", 11);
-		Item_Base fish = Item("Raw_Fish", 12, 3);
+		Item_Base rod = Item("FishingRod", 800, 10);
+		Item_Base bait = Item("Bait", 801);
+		Item_Base fish = Item("Raw_Fish", 802, 3);
 		Network_Player player = Start(rod, bait, fish);
 		// The rod's hand model: its line, bobber and bait handler with the bait's catch.
 		FishingRod fishingRod = HandModel<FishingRod>(player, rod);
