@@ -26,6 +26,8 @@ public static class Engine
 		// The last run's scene objects (its GameManager) stop listening for the world.
 		Set(typeof(Raft_Network), "OnWorldReceived", null);
 		Set(typeof(Raft_Network), "OnWorldReceivedLate", null);
+		Player.LocalPlayerIsDead = false;
+		PlayerItemManager.IsBusy = false;
 		Set(typeof(SaveAndLoad), "localPlayer", null);
 		Set(typeof(ItemManager), "allAvailableItems", null);
 		Set(typeof(GameModeValueManager), "isSetup", false);
