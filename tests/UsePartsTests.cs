@@ -28,6 +28,7 @@ public class UsePartsTests : System.IDisposable
 		MyInput.Keybinds["LMB"] = new Keybind("LMB", KeyCode.Mouse0, KeyCode.None);
 		MyInput.Keybinds["RMB"] = new Keybind("RMB", KeyCode.Mouse1, KeyCode.None);
 		MyInput.Keybinds["Hotbar5"] = new Keybind("Hotbar5", KeyCode.Alpha6, KeyCode.None);
+		MyInput.Keybinds["Hotbar6"] = new Keybind("Hotbar6", KeyCode.Alpha7, KeyCode.None);
 		return ComponentManager<Raft_Network>.Value.GetLocalPlayer();
 	}
 
@@ -111,11 +112,12 @@ public class UsePartsTests : System.IDisposable
 	}
 
 	[Fact]
-	public void HoldingTheDetectorNearBuriedTreasureRevealsItToTheShovel()
+	public void HoldingTheDetectorNearBuriedTreasureRevealsItAndTheShovelDigsItUp()
 	{
 		Item_Base detector = Item("MetalDetector", 800, 100);
+		Item_Base spade = Item("Shovel", 801, 100);
 		SO_TreasureLootSettings loot = ScriptableObject.CreateInstance<SO_TreasureLootSettings>();
-		Network_Player player = Start(detector, loot);
+		Network_Player player = Start(detector, spade, loot);
 		TreasurePoint prefab = SceneFile.Add<TreasurePoint>(SceneFile.Prefab("Treasure"));
 		prefab.uniqueTreasureIndex = 1;
 		prefab.pickupNetworked = SceneFile.Add<PickupItem_Networked>(SceneFile.Child(prefab.gameObject, "Chest"));
@@ -133,6 +135,24 @@ public class UsePartsTests : System.IDisposable
 		Host.SetKey(KeyCode.Mouse0, false);
 		Assert.True(treasure.isRevealedViaDetector);
 		Assert.Same(treasure, treasures.GetClosestTreasurePointTo(player.FeetPosition, 5f, false, false, out _));
+
+		// The shovel in hand, aimed at the sand; each dig of its clip (the DigDown event) digs deeper.
+		Shovel shovel = HandModel<Shovel>(player, spade);
+		shovel.shovelHead = SceneFile.Child(shovel.gameObject, "Head");
+		GameObject sand = SceneFile.Root("Sand");
+		sand.layer = LayerMask.NameToLayer("Terrain");
+		sand.AddComponent<BoxCollider>();
+		sand.transform.position = player.Camera.transform.position + player.Camera.transform.forward * 2f;
+		sand.SetActive(true);
+		player.Inventory.AddItem("Shovel", player.Inventory.GetSlot(6), 1);
+		Press(KeyCode.Alpha7);
+		for (int i = 0; i < treasure.excevationCount; i++)
+		{
+			shovel.DigDown();
+		}
+		Assert.False(treasure.IsBuried);
+		Assert.True(treasure.pickupNetworked.gameObject.activeSelf);
+		Assert.Equal(99, player.Inventory.GetSlot(6).itemInstance.Uses);
 	}
 
 	[Fact]
