@@ -36,6 +36,8 @@ public static class Scenes
 	static ColliderPrefabEnabler colliderPrefab;
 	static bool managersMade;
 	static SO_ItemYield eggYield;
+	static Item_Base[] paints;
+	static SO_ColorValue[] colours;
 
 	public static void Load()
 	{
@@ -121,6 +123,12 @@ public static class Scenes
 		Block foundation = Add<Block>(Prefab("Block_Foundation"));
 		foundation.buildableItem = item;
 		item.settings_buildable.blockPrefabs = new Block[] { foundation };
+		// It takes paint on its mesh, and the brush's ray finds it on the block layer.
+		item.settings_buildable.Paintable = true;
+		foundation.gameObject.layer = LayerMask.NameToLayer("Block");
+		Add<BoxCollider>(foundation.gameObject);
+		Add<OccupyingComponent>(foundation.gameObject);
+		Add<MeshRenderer>(Child(foundation.gameObject, "Mesh"));
 
 		GameObject model = Prefab("CharacterModel");
 		CharacterModelModifications modelScript = Add<CharacterModelModifications>(model);
@@ -142,6 +150,30 @@ public static class Scenes
 		colliderPrefab = Add<ColliderPrefabEnabler>(Prefab("ColliderPrefabEnabler"));
 		Set(colliderPrefab, "collider", Add<SphereCollider>(colliderPrefab.gameObject));
 		ManagerAssets();
+		PaintAssets();
+	}
+
+	// The paint: an item of each of the five paints the brush uses up, and the colours the paint menu
+	// offers, no paint (0) and red, a coat of which takes two red paint.
+	static void PaintAssets()
+	{
+		string[] names = { "Color_Red", "Color_Blue", "Color_Yellow", "Color_White", "Color_Black" };
+		paints = new Item_Base[names.Length];
+		for (int i = 0; i < names.Length; i++)
+		{
+			paints[i] = Asset<Item_Base>("IItems/" + names[i]);
+			paints[i].UniqueIndex = 1100 + i;
+			paints[i].UniqueName = names[i];
+			paints[i].settings_Inventory.Stackable = true;
+			paints[i].settings_Inventory.StackSize = 20;
+		}
+		SO_ColorValue none = Asset<SO_ColorValue>("Colors/None");
+		SO_ColorValue red = Asset<SO_ColorValue>("Colors/Red");
+		red.uniqueColorIndex = 1;
+		red.paintColor = Color.red;
+		red.buttonColor = Color.red;
+		red.PaintCost.Add(new Cost(paints[0], 2));
+		colours = new SO_ColorValue[] { none, red };
 	}
 
 	// The data the scene's managers load: an egg, fuel and water with their worth in the tanks that take
@@ -479,6 +511,7 @@ public static class Scenes
 		SaveAndExitButton = Button(savePanel, "SaveAndExit", pauseMenu.Button_Exit_WithSave);
 		Set(canvasHelper, "menus", new List<GameMenu> { new GameMenu { menuType = MenuType.PauseMenu, menuObjects = new List<GameObject> { pausePanel } } });
 		ChatPanel(canvas);
+		PaintMenu(canvasHelper);
 
 		GameObject gameManager = Root("GameManager");
 		GameManager gameManagerScript = Add<GameManager>(gameManager);
@@ -563,6 +596,70 @@ public static class Scenes
 		GameObject managers = SceneManagers(canvasHelper, hud, gameManagerScript, respawn);
 		// Awake order: what an Awake finds (FindObjectOfType, tags) wakes first.
 		return new List<GameObject> { canvas, world, raft, inventoryParent, respawn, gameManager, network, pools, sceneLoader, managers };
+	}
+
+	// The paint menu the brush opens with RMB: a colour picker for each side with a button per colour, the
+	// two-colour and swap buttons, the paint counters and the recent paints; and the cost row at the cursor.
+	static void PaintMenu(CanvasHelper canvasHelper)
+	{
+		List<GameMenu> menus = (List<GameMenu>)typeof(CanvasHelper).GetField("menus", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(canvasHelper);
+		GameObject menu = Child(canvasHelper.gameObject, "ColorMenu");
+		ColorMenu colorMenu = Add<ColorMenu>(menu);
+		GameObject panel = Child(menu, "Panel");
+		menus.Add(new GameMenu { menuType = MenuType.PaintMenu, menuObjects = new List<GameObject> { panel } });
+		colorMenu.primaryColorPicker = ColourPicker(panel, "Primary");
+		colorMenu.secondaryColorPicker = ColourPicker(panel, "Secondary");
+		Set(colorMenu, "canvasGroupSecondary", Add<CanvasGroup>(colorMenu.secondaryColorPicker.gameObject));
+		Set(colorMenu, "disabledAlpha", 0.5f);
+		Set(colorMenu, "secondaryButtonImage", Add<Image>(Button(panel, "TwoColors", colorMenu.Button_Secondary).gameObject));
+		Button(panel, "Swap", colorMenu.Button_SwapColors);
+		string[] names = { "red", "blue", "yellow", "white", "black" };
+		for (int i = 0; i < names.Length; i++)
+		{
+			GameObject counter = Child(panel, names[i] + "Counter");
+			ColorCounter colorCounter = new ColorCounter { text = Add<Text>(Child(counter, "Count")), canvasgroup = Add<CanvasGroup>(counter), animator = Add<Animator>(counter) };
+			colorCounter.normalTextColor = Color.white;
+			colorCounter.disabledTextColor = Color.red;
+			Set(colorMenu, names[i] + "Counter", colorCounter);
+			Set(colorMenu, "item_" + names[i] + "Paint", paints[i]);
+		}
+		List<PrevColorButton> recent = new List<PrevColorButton>();
+		for (int i = 0; i < 3; i++)
+		{
+			PrevColorButton prev = null;
+			prev = Add<PrevColorButton>(Button(panel, "Recent" + i, () => colorMenu.Button_PrevColorPick(prev)).gameObject);
+			prev.primaryImage = Add<Image>(Child(prev.gameObject, "Primary"));
+			prev.secondaryImage = Add<Image>(Child(prev.gameObject, "Secondary"));
+			recent.Add(prev);
+		}
+		Set(colorMenu, "prevColorButtons", recent);
+
+		CostCollection cursorCost = Add<CostCollection>(Child(canvasHelper.gameObject, "CursorCost", false));
+		UI_Cost cost = Add<UI_Cost>(Prefab("UI_Cost"));
+		Add<RectTransform>(cost.gameObject);
+		cost.image = Add<Image>(Child(cost.gameObject, "Image"));
+		cost.amount = Add<Text>(Child(cost.gameObject, "Amount"));
+		cursorCost.costPrefab = cost;
+		colorMenu.cursorCostCollection = cursorCost;
+	}
+
+	static ColorPicker ColourPicker(GameObject panel, string name)
+	{
+		ColorPicker picker = Add<ColorPicker>(Child(panel, name));
+		List<ColorButton> buttons = new List<ColorButton>();
+		foreach (SO_ColorValue colour in colours)
+		{
+			ColorButton colorButton = null;
+			Button button = Button(picker.gameObject, "Colour" + colour.uniqueColorIndex, () => colorButton.OnPointerClick());
+			colorButton = Add<ColorButton>(button.gameObject);
+			colorButton.colorValues = colour;
+			button.targetGraphic = Add<Image>(button.gameObject);
+			Set(colorButton, "button", button);
+			Set(colorButton, "invertImage", Add<Image>(Child(button.gameObject, "Invert", false)));
+			buttons.Add(colorButton);
+		}
+		Set(picker, "colorButtons", buttons);
+		return picker;
 	}
 
 	// The game scene's managers that the game's code finds, and their parts of the canvas: notifications,

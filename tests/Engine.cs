@@ -31,6 +31,8 @@ public static class Engine
 		StorageManager.allStorages.Clear();
 		GameManager.IsQuittingGame = false;
 		Raft_Network.InMenuScene = false;
+		ColorPicker.Colors = null;
+		PlayerItemManager.IsBusy = false;
 		Set(typeof(NetworkIDManager), "networkIDs", new Dictionary<Type, Dictionary<NetworkIDTag, HashSet<MonoBehaviour_ID_Network>>>());
 		string folder = Path.Combine(Path.GetTempPath(), "game-" + Guid.NewGuid().ToString("N"));
 		Directory.CreateDirectory(folder);
