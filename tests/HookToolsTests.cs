@@ -3,6 +3,7 @@ using Steamworks;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
+using static Engine;
 
 // The start's tools in the hands, and the hook: thrown, pulled back with what it caught, and used on a
 // hookable item at the cursor.
@@ -14,44 +15,17 @@ public class HookToolsTests : System.IDisposable
 		SteamAPI.Shutdown();
 	}
 
-	// The start quick-started as host, with the local player spawned.
-	static Network_Player Start()
-	{
-		Engine.Fresh();
-		Scenes.Load();
-		SteamAPI.Init();
-		SceneManager.LoadScene(Raft_Network.GameSceneName);
-		Frames(120);
-		Network_Player player = ComponentManager<Raft_Network>.Value.GetLocalPlayer();
-		// The game's handlers of the earlier tests' runs in this process gave starting items too.
-		player.Inventory.RemoveItem("Hook_Plastic", player.Inventory.GetItemCount("Hook_Plastic") - 1);
-		return player;
-	}
-
-	static void Frames(int n)
-	{
-		for (int i = 0; i < n; i++)
-		{
-			Thread.Sleep(2);
-			SteamAPI.RunCallbacks();
-			Host.RunFrames(1);
-		}
-	}
-
-	// The hotbar slot holding the item selected, as its key does.
+	// The hotbar key of the slot holding the item pressed.
 	static void Select(Network_Player player, string item)
 	{
-		Hotbar hotbar = Object.FindObjectOfType<Hotbar>();
 		int index = player.Inventory.allSlots.FindIndex(slot => !slot.IsEmpty && slot.itemInstance.baseItem.UniqueName == item);
-		hotbar.SetSelectedSlotIndex(index);
-		hotbar.SelectHotslot(player.Inventory.GetSlot(index));
-		Frames(2);
+		Press(KeyCode.Alpha0 + (index + 1) % 10);
 	}
 
 	[Fact]
-	public void HotbarSelectionPutsTheStartsToolsInHand()
+	public void HotbarKeyPutsTheStartsToolsInHand()
 	{
-		Network_Player player = Start();
+		Network_Player player = StartGame();
 		player.Inventory.AddItem("Hammer", 1);
 		player.Inventory.AddItem("Axe", 1);
 		UseItemController hands = player.PlayerItemManager.useItemController;
@@ -68,13 +42,12 @@ public class HookToolsTests : System.IDisposable
 	// The local player with the hook in hand, LMB bound, and a plank item the sea and islands hold.
 	static Network_Player HookInHand(out Throwable throwable, out Item_Base plank)
 	{
-		Network_Player player = Start();
+		Network_Player player = StartGame();
 		plank = ScriptableObject.CreateInstance<Item_Base>();
 		plank.UniqueName = "Plank";
 		plank.UniqueIndex = 22;
 		Host.RegisterAsset("IItems/Plank", plank);
 		Engine.Set(typeof(ItemManager), "allAvailableItems", null);
-		MyInput.Keybinds["LMB"] = new Keybind("LMB", KeyCode.Mouse0);
 		Select(player, "Hook_Plastic");
 		throwable = player.GetComponentInChildren<Throwable>();
 		return player;

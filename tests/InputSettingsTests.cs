@@ -4,6 +4,7 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
+using static Engine;
 
 // The keys, the options window and the chat of a game quick-started as the start does.
 public class InputSettingsTests
@@ -11,7 +12,7 @@ public class InputSettingsTests
 	[Fact]
 	public void HoldingTheWalkKeyMovesThePlayer()
 	{
-		Network_Player player = Start();
+		Network_Player player = StartGame();
 		Vector3 from = player.transform.position;
 		Host.SetKey(KeyCode.W, true);
 		Frames(30);
@@ -22,7 +23,7 @@ public class InputSettingsTests
 	[Fact]
 	public void KeyChosenInAKeybindRowDrivesInput()
 	{
-		Start();
+		StartGame();
 		Transform jump = ComponentManager<Settings>.Value.controls.transform.Find("Jump");
 		Assert.Equal(KeyCode.Space, MyInput.Keybinds["Jump"].MainKey);
 		SceneFile.Click(jump.Find("MainKey").GetComponent<Button>());
@@ -36,7 +37,7 @@ public class InputSettingsTests
 	[Fact]
 	public void InventoryKeyOpensTheInventoryAndCancelClosesIt()
 	{
-		Start();
+		StartGame();
 		Press(KeyCode.Tab);
 		Assert.Equal(MenuType.Inventory, CanvasHelper.ActiveMenu);
 		Press(KeyCode.Escape);
@@ -46,7 +47,7 @@ public class InputSettingsTests
 	[Fact]
 	public void OptionsOpenFromThePauseMenuAndSaveTheGeneralBox()
 	{
-		Network_Player player = Start();
+		Network_Player player = StartGame();
 		Assert.Equal(50f, player.Camera.fieldOfView);
 		Press(KeyCode.Escape);
 		Settings settings = ComponentManager<Settings>.Value;
@@ -62,40 +63,12 @@ public class InputSettingsTests
 	[Fact]
 	public void ChatKeyOpensTheFieldAndSendsTheLine()
 	{
-		Start();
+		StartGame();
 		Press(KeyCode.Return);
 		Assert.True(ChatTextFieldController.IsChatWindowSelected);
 		ComponentManager<ChatTextFieldController>.Value.chatInputField.text = "hello";
 		Press(KeyCode.Return);
 		Assert.False(ChatTextFieldController.IsChatWindowSelected);
 		Assert.Contains(UnityEngine.Object.FindObjectsOfType<ChatMessagePanel>(), panel => panel.chatText.text == "hello");
-	}
-
-	static Network_Player Start()
-	{
-		Engine.Fresh();
-		Scenes.Load();
-		SteamAPI.Init();
-		SceneManager.LoadScene(Raft_Network.GameSceneName);
-		Frames(60);
-		return ComponentManager<Raft_Network>.Value.GetLocalPlayer();
-	}
-
-	static void Press(KeyCode key)
-	{
-		Host.SetKey(key, true);
-		Frames(1);
-		Host.SetKey(key, false);
-		Frames(1);
-	}
-
-	static void Frames(int n)
-	{
-		for (int i = 0; i < n; i++)
-		{
-			Thread.Sleep(5);
-			SteamAPI.RunCallbacks();
-			Host.RunFrames(1);
-		}
 	}
 }

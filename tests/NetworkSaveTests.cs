@@ -208,16 +208,6 @@ public class NetworkSaveTests
 		type.GetField("initialized", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, false);
 	}
 
-	internal static void Frames(int n)
-	{
-		for (int i = 0; i < n; i++)
-		{
-			Thread.Sleep(5);
-			SteamAPI.RunCallbacks();
-			Host.RunFrames(1);
-		}
-	}
-
 	// Another Steam user, sending and reading the stand-in's datagrams (header: magic, sender, channel,
 	// packet number, fragment index and count).
 	internal sealed class Peer : IDisposable

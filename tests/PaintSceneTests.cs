@@ -5,6 +5,7 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
+using static Engine;
 
 // The start's paint brush in hand: red picked in the paint menu, and a foundation in front of the
 // player painted with a click, using up the paint.
@@ -13,16 +14,6 @@ public class PaintSceneTests : System.IDisposable
 	public void Dispose()
 	{
 		SteamAPI.Shutdown();
-	}
-
-	static void Frames(int n)
-	{
-		for (int i = 0; i < n; i++)
-		{
-			Thread.Sleep(2);
-			SteamAPI.RunCallbacks();
-			Host.RunFrames(1);
-		}
 	}
 
 	static void Press(KeyCode key, bool down)

@@ -3,6 +3,7 @@ using Steamworks;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
+using static Engine;
 
 // The creatures of the start's game scene, as a new game spawns them from the scene's prefabs.
 public class SceneCreaturesTests
@@ -41,15 +42,5 @@ public class SceneCreaturesTests
 		Assert.Same(SingletonGeneric<GameManager>.Singleton.raftFollowParent, seagull.transform.parent);
 		Assert.InRange(Vector3.Distance(seagull.transform.position, ComponentManager<SeagullParent>.Value.HoverCenterPoint), 5f, 25f);
 		SteamAPI.Shutdown();
-	}
-
-	static void Frames(int n)
-	{
-		for (int i = 0; i < n; i++)
-		{
-			Thread.Sleep(1);
-			SteamAPI.RunCallbacks();
-			Host.RunFrames(1);
-		}
 	}
 }

@@ -5,34 +5,15 @@ using UnityEngine;
 using UnityEngine.AzureSky;
 using UnityEngine.SceneManagement;
 using Xunit;
+using static Engine;
 
 // Jobs that the game scene's managers make work from the start: a quick-started game as host.
 public class SceneManagersTests
 {
-	static Network_Player Start()
-	{
-		Engine.Fresh();
-		Scenes.Load();
-		SteamAPI.Init();
-		SceneManager.LoadScene(Raft_Network.GameSceneName);
-		Frames(60);
-		return ComponentManager<Raft_Network>.Value.GetLocalPlayer();
-	}
-
-	static void Frames(int n)
-	{
-		for (int i = 0; i < n; i++)
-		{
-			Thread.Sleep(5);
-			SteamAPI.RunCallbacks();
-			Host.RunFrames(1);
-		}
-	}
-
 	[Fact]
 	public void DroppedStackLandsAsAPickupHoldingIt()
 	{
-		Network_Player player = Start();
+		Network_Player player = StartGame();
 		Slot slot = player.Inventory.GetSelectedHotbarSlot();
 		slot.SetItem(ItemManager.GetItemByName("Hook_Plastic"), 3);
 		player.Inventory.DropItem(slot);
@@ -48,7 +29,7 @@ public class SceneManagersTests
 	[Fact]
 	public void DeadlyHitFromACreatureKillsThePlayerAndOpensTheDeathMenu()
 	{
-		Network_Player player = Start();
+		Network_Player player = StartGame();
 		player.Stats.Damage(1000f, player.transform.position, Vector3.up, EntityType.Enemy);
 		Frames(1);
 		SteamAPI.Shutdown();
@@ -61,7 +42,7 @@ public class SceneManagersTests
 	[Fact]
 	public void DeadPlayerRespawnsAtTheRespawnBedFromTheDeathMenu()
 	{
-		Network_Player player = Start();
+		Network_Player player = StartGame();
 		player.Stats.Damage(1000f, player.transform.position, Vector3.up, EntityType.Enemy);
 		Frames(1);
 		SceneFile.Click(Object.FindObjectOfType<DeathMenu>().transform.Find("Panel/Respawn").GetComponent<UnityEngine.UI.Button>());
@@ -76,7 +57,7 @@ public class SceneManagersTests
 	[Fact]
 	public void FuelInHandIsPouredIntoAMotorTank()
 	{
-		Network_Player player = Start();
+		Network_Player player = StartGame();
 		GameObject motor = SceneFile.Root("Motor");
 		SceneFile.Add<MonoBehaviour_ID_Network>(motor);
 		Tank tank = SceneFile.Add<Tank>(SceneFile.Child(motor, "Tank"));
@@ -97,7 +78,7 @@ public class SceneManagersTests
 	[Fact]
 	public void SleepingAtNightFadesTheScreenAndWakesInTheMorning()
 	{
-		Network_Player player = Start();
+		Network_Player player = StartGame();
 		GameObject go = SceneFile.Root("Bed");
 		Bed bed = SceneFile.Add<Bed>(go);
 		SceneFile.Set(bed, "sleepPoint", SceneFile.Child(go, "SleepPoint").transform);

@@ -5,38 +5,17 @@ using UltimateWater;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
+using static Engine;
 
 // Jobs of the player and the items that the start's scenes hold: building on the raft, wearing
 // equipment, breathing under water.
 public class ScenePlayerTests
 {
-	// The start in its game scene; assets registers a test's own items and blocks with the start's.
-	static Network_Player Start(System.Action assets = null)
-	{
-		Engine.Fresh();
-		Scenes.Load();
-		assets?.Invoke();
-		SteamAPI.Init();
-		SceneManager.LoadScene(Raft_Network.GameSceneName);
-		Frames(60);
-		return ComponentManager<Raft_Network>.Value.GetLocalPlayer();
-	}
-
-	static void Frames(int n)
-	{
-		for (int i = 0; i < n; i++)
-		{
-			Thread.Sleep(5);
-			SteamAPI.RunCallbacks();
-			Host.RunFrames(1);
-		}
-	}
-
 	// The host places a foundation as a click with the hammer does, and the raft counts it.
 	[Fact]
 	public void FoundationPlacedFromTheStartIsCountedByTheRaft()
 	{
-		Network_Player player = Start();
+		Network_Player player = StartGame();
 		RaftBounds raft = ComponentManager<RaftBounds>.Value;
 		int foundations = raft.FoundationCount;
 		Item_Base foundation = ItemManager.GetItemByName("Block_Foundation");
@@ -52,7 +31,7 @@ public class ScenePlayerTests
 	[Fact]
 	public void WornBackpackOpensTheInventorysBackpackSlots()
 	{
-		Network_Player player = Start();
+		Network_Player player = StartGame();
 		int open = player.Inventory.allSlots.Count(s => s.active);
 
 		player.Inventory.AddItemAndEquip("Backpack_Advanced");
@@ -67,7 +46,7 @@ public class ScenePlayerTests
 	[Fact]
 	public void OxygenDrainsUnderWater()
 	{
-		Network_Player player = Start();
+		Network_Player player = StartGame();
 		player.transform.position = new Vector3(5f, -5f, 5f);
 		Frames(50);
 		SteamAPI.Shutdown();
@@ -80,7 +59,7 @@ public class ScenePlayerTests
 	[Fact]
 	public void DamageBoxHurtsThePlayerWhoEntersIt()
 	{
-		Network_Player player = Start();
+		Network_Player player = StartGame();
 		GameObject sting = SceneFile.Root("Jellyfish");
 		SceneFile.Set(SceneFile.Add<DamageBox>(sting), "damage", 10);
 		sting.SetActive(true);
@@ -97,7 +76,7 @@ public class ScenePlayerTests
 	[Fact]
 	public void WornZiplineToolHoldsThePlayerOnARope()
 	{
-		Network_Player player = Start();
+		Network_Player player = StartGame();
 		player.Inventory.AddItemAndEquip("ZiplineTool_Electric");
 		MeshPath_Zipline rope = SceneFile.Root("Rope").AddComponent<MeshPath_Zipline>();
 		for (int i = 0; i <= 10; i++)
@@ -121,7 +100,7 @@ public class ScenePlayerTests
 	{
 		Item_Base plank = null;
 		Item_Base table = null;
-		Network_Player player = Start(() =>
+		Network_Player player = StartGame(() =>
 		{
 			plank = Item("Plank", 11);
 			Item_Base spear = Item("Spear", 12);

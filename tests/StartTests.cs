@@ -7,6 +7,7 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
+using static Engine;
 
 // The start as a user runs it: the game quick-started, hosted and left through its menus, and a
 // world it saved loaded back through the main menu's load box.
@@ -75,15 +76,5 @@ public class StartTests
 		SteamAPI.Init();
 		SceneManager.LoadScene(scene);
 		Frames(60);
-	}
-
-	static void Frames(int n)
-	{
-		for (int i = 0; i < n; i++)
-		{
-			Thread.Sleep(5);
-			SteamAPI.RunCallbacks();
-			Host.RunFrames(1);
-		}
 	}
 }

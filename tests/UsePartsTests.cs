@@ -3,6 +3,7 @@ using Steamworks;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
+using static Engine;
 
 // Items used up, the axe's swing, the detector's reveal and fishing, each from the start's game scene.
 public class UsePartsTests : System.IDisposable
@@ -13,23 +14,16 @@ public class UsePartsTests : System.IDisposable
 		SteamAPI.Shutdown();
 	}
 
-	// The quick-started game of the start, hosted, with its local player; the use and hotbar keys as bound by default.
+	// The quick-started game of the start, hosted, with its local player and the test's own assets.
 	static Network_Player Start(params ScriptableObject[] assets)
 	{
-		Engine.Fresh();
-		Scenes.Load();
-		foreach (ScriptableObject asset in assets)
+		return StartGame(() =>
 		{
-			Host.RegisterAsset(asset is Item_Base item ? "IItems/" + item.UniqueName : asset.GetType().Name + "/" + asset.GetType().Name, asset);
-		}
-		SteamAPI.Init();
-		SceneManager.LoadScene(Raft_Network.GameSceneName);
-		Frames(60);
-		MyInput.Keybinds["LMB"] = new Keybind("LMB", KeyCode.Mouse0, KeyCode.None);
-		MyInput.Keybinds["RMB"] = new Keybind("RMB", KeyCode.Mouse1, KeyCode.None);
-		MyInput.Keybinds["Hotbar5"] = new Keybind("Hotbar5", KeyCode.Alpha6, KeyCode.None);
-		MyInput.Keybinds["Hotbar6"] = new Keybind("Hotbar6", KeyCode.Alpha7, KeyCode.None);
-		return ComponentManager<Raft_Network>.Value.GetLocalPlayer();
+			foreach (ScriptableObject asset in assets)
+			{
+				Host.RegisterAsset(asset is Item_Base item ? "IItems/" + item.UniqueName : asset.GetType().Name + "/" + asset.GetType().Name, asset);
+			}
+		});
 	}
 
 	static Item_Base Item(string name, int index, int maxUses = 1)
@@ -49,24 +43,6 @@ public class UsePartsTests : System.IDisposable
 		GameObject model = SceneFile.Child(player.rightHandParent.gameObject, item.UniqueName, false);
 		player.PlayerItemManager.useItemController.handModels.Add(new ItemModelConnection { item = item, model = model });
 		return model.AddComponent<T>();
-	}
-
-	static void Press(KeyCode key)
-	{
-		Host.SetKey(key, true);
-		Frames(1);
-		Host.SetKey(key, false);
-		Frames(1);
-	}
-
-	static void Frames(int n)
-	{
-		for (int i = 0; i < n; i++)
-		{
-			Thread.Sleep(5);
-			SteamAPI.RunCallbacks();
-			Host.RunFrames(1);
-		}
 	}
 
 	[Fact]
