@@ -131,7 +131,8 @@ public static class Scenes
 		settingsScript.graphicsBox.postEffects = ScriptableObject.CreateInstance<PostProcessingProfile>();
 		settingsScript.controls = Add<ControlsSettingsBox>(Child(options, "Controls"));
 		Controls(settingsScript.controls);
-		return new List<GameObject> { network, saveAndLoad, settings };
+		// Settings wakes first: a join given on the command line (Raft_Network's Awake) sends its build id.
+		return new List<GameObject> { settings, network, saveAndLoad };
 	}
 
 	static GameObject MenuCanvas()
@@ -267,6 +268,7 @@ public static class Scenes
 
 		GameObject gameManager = Root("GameManager");
 		GameManager gameManagerScript = Add<GameManager>(gameManager);
+		gameManagerScript.trackOnLaunchgameEvent = AnalyticsEvent.LAUNCHGAME;
 
 		GameObject network = Root("NetworkManagers");
 		Add<NetworkIDManager>(network);

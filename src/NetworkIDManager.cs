@@ -257,7 +257,7 @@ public class NetworkIDManager : MonoBehaviour_Network, SceneEventInterface
                 foreach (var networkID in networkIDTags.Value)
                 {
                     if (networkID != null)
-                        collection.Add(networkID.GetComponentInChildren<T>());
+                        collection.Add(networkID.GetComponentInChildren<T>(true));
                     else
                         Debug.Log("MonoBehaviour_ID_Network is null. Type[" + type + "], NetworkIDTag[" + networkIDTags.Key + "]");
                 }

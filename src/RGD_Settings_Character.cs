@@ -53,7 +53,7 @@ public class RGD_Settings_Character : SerializableBehaviour
 	public override void GetObjectData(SerializationInfo info, StreamingContext sc)
 	{
 		base.GetObjectData(info, sc);
-		info.AddValue("Name", this.name);
+		info.AddValue("Name", this.Name);
 		info.AddValue("Model", this.modelIndex);
 		info.AddValue("OutfitIndex", this.oi);
 	}

@@ -197,7 +197,7 @@ public partial class Raft_Network : MonoBehaviour, SceneEventInterface
 		{
 			initialized = true;
 			isHost = true;
-
+			ComponentManager<Raft_Network>.Value = this;
 			HandleCommandArgs();
 		}
 	}

@@ -46,6 +46,7 @@ public class Settings : MenuBox, SceneEventInterface
 			return;
 		}
 		initialized = true;
+		AppBuildID = 10199006;
 		DontDestroyOnLoadManager.AddGameObject(gameObject);
 		ComponentManager<Settings>.Value = this;
 		optionMenuboxes = GetComponentsInChildren<OptionsMenuBox>(true);
@@ -57,7 +58,6 @@ public class Settings : MenuBox, SceneEventInterface
 	private void Start()
 	{
 		path = SaveAndLoad.PlayerPath + "Settings.rgd";
-		AppBuildID = 10199006;
 		StartBoxes();
 		LoadAllBoxes();
 	}

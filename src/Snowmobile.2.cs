@@ -120,7 +120,7 @@ public partial class Snowmobile {
             }
         }
         else if (notGroundedTimer > thresholdToResetSimulatedInput) {
-            Vector3 rotationAdditive = Vector3.right * simulatedInput.z * (airControlSpeed * 0.75f) +
+            Vector3 rotationAdditive = Vector3.right * simulatedInput.z * (airControlSpeed * 0.75f) * Time.deltaTime +
                                        Vector3.forward * -simulatedInput.x * (airControlSpeed) * Time.deltaTime;
             if (rotationAdditive != Vector3.zero) {
                 body.MoveRotation(Quaternion.Euler(body.rotation.eulerAngles + rotationAdditive));

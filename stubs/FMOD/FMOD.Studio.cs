@@ -127,8 +127,8 @@ namespace FMOD.Studio
 
 		private void Destroy(InstanceData data)
 		{
-			InstanceData.live.Remove(handle);
 			Fire(data, EVENT_CALLBACK_TYPE.DESTROYED);
+			InstanceData.live.Remove(handle);
 		}
 
 		public RESULT start()

@@ -1,6 +1,6 @@
 // Stand-in for UnityEngine.Physics and its query types: no physics world is simulated here, so every
 // cast finds nothing, and OverlapSphere and OverlapBox find the enabled colliders whose bounds reach
-// into the shape; settings and ignore pairs are kept so the game can read them back.
+// into the shape (CheckSphere and CheckBox answer whether they find any); settings and ignore pairs are kept so the game can read them back.
 using System;
 using System.Collections.Generic;
 
@@ -236,12 +236,12 @@ namespace UnityEngine
 
 		public static bool CheckSphere(Vector3 position, float radius, int layerMask = DefaultRaycastLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
 		{
-			return false;
+			return OverlapSphere(position, radius, layerMask, queryTriggerInteraction).Length > 0;
 		}
 
 		public static bool CheckBox(Vector3 center, Vector3 halfExtents, Quaternion orientation = default, int layerMask = DefaultRaycastLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
 		{
-			return false;
+			return OverlapBox(center, halfExtents, orientation, layerMask, queryTriggerInteraction).Length > 0;
 		}
 
 		// The point on the collider (placed at position/rotation) nearest to point; the point itself when inside.
