@@ -89,7 +89,7 @@ public static class Program
 		return network != null ? network.remoteUsers.Count : 0;
 	}
 
-	// Logged whenever the number of players changes, and at the end before leaving.
+	// Logged whenever the number of players changes, and at the end before leaving: each by its name tag.
 	static void ReportPlayers()
 	{
 		Raft_Network network = ComponentManager<Raft_Network>.Value;
@@ -98,7 +98,7 @@ public static class Program
 			List<string> names = new List<string>();
 			foreach (Network_Player player in network.remoteUsers.Values)
 			{
-				names.Add(SteamFriends.GetFriendPersonaName(player.steamID) + " (" + player.steamID + ")");
+				names.Add(player.playerNameTextMesh.text + " (" + player.steamID + ")");
 			}
 			UnityEngine.Debug.Log("Start: " + network.remoteUsers.Count + " players in the game: " + string.Join(", ", names));
 		}
