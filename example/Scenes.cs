@@ -229,7 +229,8 @@ public static class Scenes
 		settingsScript.controls = Add<ControlsSettingsBox>(Child(options, "Controls"));
 		Controls(settingsScript.controls);
 		OptionsBoxes(settingsScript, options);
-		return new List<GameObject> { network, saveAndLoad, settings };
+		// Settings wakes first: a join given on the command line (Raft_Network's Awake) sends its build id.
+		return new List<GameObject> { settings, network, saveAndLoad };
 	}
 
 	// The options window's panel and its places in the menu and the game, the general and audio boxes,
@@ -515,6 +516,7 @@ public static class Scenes
 
 		GameObject gameManager = Root("GameManager");
 		GameManager gameManagerScript = Add<GameManager>(gameManager);
+		gameManagerScript.trackOnLaunchgameEvent = AnalyticsEvent.LAUNCHGAME;
 
 		GameObject network = Root("NetworkManagers");
 		Add<NetworkIDManager>(network);
