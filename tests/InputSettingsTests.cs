@@ -1,7 +1,4 @@
-using System.Threading;
-using Steamworks;
 using UnityEngine;
-using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 using static Engine;

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using System.Threading;
 using Steamworks;
 using UnityEngine;
 using UnityEngine.SceneManagement;

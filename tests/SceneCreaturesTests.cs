@@ -1,4 +1,3 @@
-using System.Threading;
 using Steamworks;
 using UnityEngine;
 using UnityEngine.SceneManagement;

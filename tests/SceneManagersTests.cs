@@ -1,5 +1,4 @@
 using System.Linq;
-using System.Threading;
 using Steamworks;
 using UnityEngine;
 using UnityEngine.AzureSky;

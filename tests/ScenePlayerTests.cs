@@ -1,9 +1,7 @@
 using System.Linq;
-using System.Threading;
 using Steamworks;
 using UltimateWater;
 using UnityEngine;
-using UnityEngine.SceneManagement;
 using Xunit;
 using static Engine;
 

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using System.Threading;
 using Steamworks;
 using UnityEngine;
 using UnityEngine.SceneManagement;

@@ -1,7 +1,5 @@
-using System.Threading;
 using Steamworks;
 using UnityEngine;
-using UnityEngine.SceneManagement;
 using Xunit;
 using static Engine;
 
