@@ -95,6 +95,8 @@ public static class Scenes
 			value.playerSpecificVariables.unlimitedResources = creative;
 			value.playerSpecificVariables.learnAllRecipiesAtStart = creative;
 			value.playerSpecificVariables.recieveFallDamage = !creative;
+			// Only hardcore leaves the dead no respawn of their own.
+			value.playerSpecificVariables.canSurrender = mode != GameMode.Hardcore;
 		}
 		// Numbered as the game's code knows them (2 the foundation, 549 the electric zipline tool); the
 		// others take numbers the code gives no meaning. The worn ones are those the code equips by name.
@@ -234,7 +236,8 @@ public static class Scenes
 	}
 
 	// The options window's panel and its places in the menu and the game, the general and audio boxes,
-	// the field-of-view range, and one keybind row for each key the game reads, with its default keys.
+	// the graphics box's controls, the window's close button, the controls box's defaults button and
+	// one keybind row for each key the game reads, with its default keys.
 	static void OptionsBoxes(Settings settings, GameObject options)
 	{
 		foreach (string field in new string[] { "panel", "mainMenuPos", "inGamePos" })
@@ -257,6 +260,9 @@ public static class Scenes
 		fov.minValue = 40f;
 		fov.maxValue = 90f;
 		fov.wholeNumbers = true;
+		GraphicsBox(settings.graphicsBox);
+		Button(options, "Close", settings.Close);
+		Button(settings.controls.gameObject, "Defaults", settings.controls.SetKeybindsToDefaultValue);
 
 		List<(string, KeyCode, KeyCode)> keys = new List<(string, KeyCode, KeyCode)>
 		{
@@ -286,6 +292,38 @@ public static class Scenes
 		}
 	}
 
+	// The graphics box's choices, each applied by its handler as it is chosen (the FPS caps in the order
+	// OnFPSCapChange reads them), its toggles, the shadow distance and the field of view.
+	static void GraphicsBox(GraphicsSettingsBox graphics)
+	{
+		Choices(graphics, "fpsCapDropdown", graphics.OnFPSCapChange, "30", "60", "90", "120", "144", "Unlimited");
+		Choices(graphics, "qualitySettingsDropdown", graphics.OnQualityChange, QualitySettings.names);
+		Choices(graphics, "waterQualityDropdown", graphics.OnWaterQualityChange, "Low", "Medium", "High");
+		Choices(graphics, "textureQualityDropdown", graphics.OnTextureQualityChange, "Eighth", "Quarter", "Half", "Full");
+		Choices(graphics, "shadowTypeDropdown", graphics.OnShadowTypeChange, "Off", "Hard", "Soft");
+		Choices(graphics, "shadowCascadeDropdown", graphics.OnShadowCascadeChange, "0", "2", "4");
+		Choices(graphics, "shadowResolutionDropdown", graphics.OnShadowResolutionChange, "Low", "Medium", "High", "Very high");
+		Choices(graphics, "reflectionsDropdown", graphics.OnReflectionsChange, "Simple", "8", "16", "32");
+		Choices(graphics, "fullscreenModeDropdown", graphics.OnFullscreenModeChange, "Fullscreen", "Borderless", "Windowed");
+		// The screen's resolutions are the box's own choices.
+		Choices(graphics, "resolutionDropdown", graphics.OnResolutionChange);
+		foreach ((string toggle, UnityEngine.Events.UnityAction handler) in new (string, UnityEngine.Events.UnityAction)[] { ("vsyncToggle", graphics.OnVsyncChange), ("aoToggle", graphics.OnAOChange), ("aaToggle", graphics.OnAAChange) })
+		{
+			graphics.transform.Find(toggle).GetComponent<Toggle>().onValueChanged.AddListener(on => handler());
+		}
+		Slider shadowDistance = graphics.transform.Find("shadowDistanceSlider").GetComponent<Slider>();
+		shadowDistance.maxValue = 200f;
+		shadowDistance.onValueChanged.AddListener(value => graphics.OnShadowDistanceChange());
+		graphics.FOVSlider.onValueChanged.AddListener(value => graphics.OnFOVSliderChange());
+	}
+
+	static void Choices(Component box, string dropdown, UnityEngine.Events.UnityAction handler, params string[] choices)
+	{
+		Dropdown control = box.transform.Find(dropdown).GetComponent<Dropdown>();
+		control.AddOptions(new List<string>(choices));
+		control.onValueChanged.AddListener(index => handler());
+	}
+
 	// A key of a keybind row: clicked, it waits for the next key; its text shows the key.
 	static KeyConnection KeyButton(GameObject row, string name, UnityEngine.Events.UnityAction assign)
 	{
@@ -294,14 +332,25 @@ public static class Scenes
 		return new KeyConnection { button = button, text = Add<Text>(Child(button.gameObject, "Text")) };
 	}
 
-	// The sound and fuel managers, which also come with the first scene and stay.
+	// The sound and fuel managers, which also come with the first scene and stay; the sound manager's
+	// emitters and one-shots each with the event (or the mixer's snapshot) it plays.
 	static List<GameObject> LastingManagers()
 	{
 		GameObject sound = Root("SoundManager");
 		SoundManager soundManager = Add<SoundManager>(sound);
-		foreach (string emitter in new string[] { "Ocean", "Music", "BossMusic", "CutsceneMusic", "PlayerUnderWater" })
+		string[] emitters = { "Ocean", "Music", "BossMusic", "CutsceneMusic", "PlayerUnderWater" };
+		string[] events = { "event:/ambience/ocean", "event:/music/main", "event:/music/boss", "event:/music/cutscene", "event:/char/underwater" };
+		for (int i = 0; i < emitters.Length; i++)
 		{
-			Set(soundManager, "eventEmitter_" + emitter, Add<StudioEventEmitter>(Child(sound, emitter)));
+			StudioEventEmitter emitter = Add<StudioEventEmitter>(Child(sound, emitters[i]));
+			emitter.Event = events[i];
+			Set(soundManager, "eventEmitter_" + emitters[i], emitter);
+		}
+		string[] references = { "Underwater", "Pause", "BlockBreak", "UI_Click", "UI_Click_Fail", "UI_Hightlight", "UI_MoveItem", "UI_Drop", "UI_OpenMenu" };
+		string[] paths = { "snapshot:/underwater", "snapshot:/pause", "event:/block/break", "event:/ui/click", "event:/ui/click_fail", "event:/ui/highlight", "event:/ui/move_item", "event:/ui/drop", "event:/ui/open_menu" };
+		for (int i = 0; i < references.Length; i++)
+		{
+			Set(soundManager, "eventRef_" + references[i], paths[i]);
 		}
 		GameObject fuel = Root("LiquidFuelManager");
 		Add<LiquidFuelManager>(fuel);
@@ -498,18 +547,32 @@ public static class Scenes
 		Set(pauseMenu, "buttonHolderPanel", buttons);
 		Set(pauseMenu, "yesNoPanel", yesNo);
 		Set(pauseMenu, "savePanel", savePanel);
-		Set(pauseMenu, "yesNoPanelUnstuck", Child(pausePanel, "YesNoUnstuck"));
-		Set(pauseMenu, "unstuckPanel", Child(buttons, "Unstuck"));
-		Set(pauseMenu, "hostDisconnectedPanel", Child(pausePanel, "HostDisconnected"));
+		GameObject yesNoUnstuck = Child(pausePanel, "YesNoUnstuck");
+		GameObject disconnected = Child(pausePanel, "HostDisconnected");
+		Set(pauseMenu, "yesNoPanelUnstuck", yesNoUnstuck);
+		Set(pauseMenu, "unstuckPanel", Button(buttons, "Unstuck", pauseMenu.Button_Unstuck).gameObject);
+		Set(pauseMenu, "hostDisconnectedPanel", disconnected);
+		Button(buttons, "Continue", pauseMenu.ContinuePlaying);
+		Button(buttons, "Options", pauseMenu.OpenOptionMenu);
+		Button(buttons, "ExitMainMenu", pauseMenu.ExitToMainMenuButton);
 		Set(pauseMenu, "button_save", Button(buttons, "SaveWorld", pauseMenu.Button_SaveGame));
 		Set(pauseMenu, "text_save", Add<Text>(Child(buttons, "SaveText")));
 		Set(pauseMenu, "text_gamemode", Add<Text>(Child(buttons, "GameModeText")));
 		Set(pauseMenu, "text_host", Add<Text>(Child(buttons, "HostText")));
-		Set(pauseMenu, "button_save_diconnected", Add<Button>(Child(pausePanel, "SaveDisconnected")));
-		Set(pauseMenu, "text_save_diconnected", Add<Text>(Child(pausePanel, "SaveDisconnectedText")));
+		// Once the host is gone: save, leave (asked as the exit to the main menu) or play on.
+		Set(pauseMenu, "button_save_diconnected", Button(disconnected, "SaveDisconnected", pauseMenu.Button_SaveGame));
+		Set(pauseMenu, "text_save_diconnected", Add<Text>(Child(disconnected, "SaveDisconnectedText")));
+		Button(disconnected, "ExitMainMenu", pauseMenu.ExitToMainMenuButton);
+		Button(disconnected, "Ignore", pauseMenu.IgnoreDisconnect);
 		ExitGameButton = Button(buttons, "ExitApplication", pauseMenu.ExitApplicationButton);
 		YesExitButton = Button(yesNo, "Yes", pauseMenu.Button_YesExit);
+		Button(yesNo, "No", pauseMenu.Button_NoExit);
 		SaveAndExitButton = Button(savePanel, "SaveAndExit", pauseMenu.Button_Exit_WithSave);
+		Button(savePanel, "ExitWithoutSave", pauseMenu.Button_Exit_WithoutSave);
+		Button(savePanel, "Back", pauseMenu.CloseExitBox);
+		Button(yesNoUnstuck, "Yes", pauseMenu.Button_YesUnstuck);
+		Button(yesNoUnstuck, "No", pauseMenu.Button_NoUnstuck);
+		Button(yesNoUnstuck, "Close", pauseMenu.Button_CloseUnstuck);
 		Set(canvasHelper, "menus", new List<GameMenu> { new GameMenu { menuType = MenuType.PauseMenu, menuObjects = new List<GameObject> { pausePanel } } });
 		ChatPanel(canvas);
 		PaintMenu(canvasHelper);
@@ -738,7 +801,9 @@ public static class Scenes
 
 		GameObject writer = Child(canvas, "TextWriter");
 		GameObject writerPanel = Child(writer, "Panel");
-		Set(Add<TextWriterManager>(writer), "inputField", Add<InputField>(Child(writerPanel, "InputField")));
+		TextWriterManager writerManager = Add<TextWriterManager>(writer);
+		Set(writerManager, "inputField", Add<InputField>(Child(writerPanel, "InputField")));
+		Button(writerPanel, "Finished", writerManager.Button_Finished);
 		menus.Add(new GameMenu { menuType = MenuType.TextWriter, menuObjects = new List<GameObject> { writerPanel } });
 
 		GameObject trader = Child(canvas, "TradingPost");
@@ -770,7 +835,10 @@ public static class Scenes
 		Set(deathMenu, "yesnopanel", yesNo);
 		Set(deathMenu, "yesnopanelUnstuck", yesNoUnstuck);
 		Set(deathMenu, "loseItemsText", Add<Text>(Child(deathPanel, "LoseItems")).gameObject);
-		menus.Add(new GameMenu { menuType = MenuType.DeathMenu, menuObjects = new List<GameObject> { deathPanel } });
+		// Opened, it fades in and shows the respawn button only where the game mode lets the player surrender.
+		GameMenu deathGameMenu = new GameMenu { menuType = MenuType.DeathMenu, menuObjects = new List<GameObject> { deathPanel } };
+		deathGameMenu.onOpen.AddListener(deathMenu.MenuOpen);
+		menus.Add(deathGameMenu);
 
 		canvasHelper.binocularImage = Add<Image>(Child(canvas, "BinocularImage", false)).gameObject;
 		canvasHelper.genericBlackFade = Fade(Child(canvas, "BlackFade"));
@@ -798,6 +866,10 @@ public static class Scenes
 		Add<ChatManager>(chat);
 		Add<ChatVisibilityController>(chat);
 		field.chatInputField = Add<InputField>(Child(chat, "InputField"));
+		// Leaving the field ends the typing.
+		UnityEngine.EventSystems.EventTrigger.Entry deselect = new UnityEngine.EventSystems.EventTrigger.Entry { eventID = UnityEngine.EventSystems.EventTriggerType.Deselect };
+		deselect.callback.AddListener(data => field.OnChatInputfieldDeselect());
+		Add<UnityEngine.EventSystems.EventTrigger>(field.chatInputField.gameObject).triggers.Add(deselect);
 		field.scrollBarChatContentBar = Add<Scrollbar>(Child(chat, "Scrollbar"));
 		field.chatMessagePoolParent = chat.transform;
 		Set(field, "chatMessageParent", Add<RectTransform>(Child(chat, "Messages")));
