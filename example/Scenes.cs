@@ -320,17 +320,20 @@ public static class Scenes
 		NewGameBox newGameBox = Add<NewGameBox>(newGame);
 		WorldNameField = Add<InputField>(Child(newGame, "GameName"));
 		Set(newGameBox, "inputfield_GameName", WorldNameField);
-		Set(newGameBox, "authSettingDropdown", Add<Dropdown>(Child(newGame, "AuthSetting")));
+		Set(newGameBox, "authSettingDropdown", AuthDropdown(newGame, newGameBox.OnAllowFriendsToggle));
 		Set(newGameBox, "toggle_FriendlyFire", Add<Toggle>(Child(newGame, "FriendlyFire")));
 		Set(newGameBox, "text_nameFeedback", Add<Text>(Child(newGame, "NameFeedback")));
 		Set(newGameBox, "inputfield_Password", Add<InputField>(Child(newGame, "Password")));
 		Set(newGameBox, "tabGroup", Add<TabGroup>(Child(newGame, "GameModeTabs")));
 		CreateGameButton = Button(newGame, "Create", newGameBox.Button_CreateNewGame);
 		Set(newGameBox, "createGameButton", CreateGameButton);
+		Button(newGame, "Close", newGameBox.Button_Close);
 
 		GameObject join = Child(canvas, "JoinGameBox", false);
 		JoinGameBox joinGameBox = Add<JoinGameBox>(join);
-		Set(joinGameBox, "joinGameButton", Add<Button>(Child(join, "Join")));
+		Set(joinGameBox, "joinGameButton", Button(join, "Join", joinGameBox.Button_Join));
+		Button(join, "Refresh", joinGameBox.Button_Refresh);
+		Button(join, "Close", joinGameBox.Button_Close);
 		ScrollRect games = Add<ScrollRect>(Child(join, "Games"));
 		games.content = Add<RectTransform>(Child(games.gameObject, "Content"));
 		Set(joinGameBox, "scrollRect", games);
@@ -341,6 +344,7 @@ public static class Scenes
 		Set(selectionScript, "image_Avatar", Add<Image>(Child(selection, "Avatar")));
 		Set(selectionScript, "image_passwordLock", Add<Image>(Child(selection, "PasswordLock")));
 		selectionScript.image_selection = Child(selection, "Selected", false);
+		Add<Button>(selection).onClick.AddPersistentListener(selectionScript.OnSelected);
 		Set(joinGameBox, "gameSelectionPrefab", selectionScript);
 		GameObject connecting = Child(canvas, "ConnectingBox", false);
 		ConnectingBox connectingBox = Add<ConnectingBox>(connecting);
@@ -353,35 +357,95 @@ public static class Scenes
 		Set(joinPasswordBox, "inputfield_Password", Add<InputField>(Child(password, "Password")));
 		Set(joinPasswordBox, "connectingBox", connectingBox);
 		Set(joinPasswordBox, "joinGameBox", joinGameBox);
+		Button(password, "Join", joinPasswordBox.JoinButton);
 		joinGameBox.connectingBox = connectingBox;
 		Set(joinGameBox, "joinPasswordBox", joinPasswordBox);
 		startMenu.joinGameBox = joinGameBox;
 
+		// The character box: the name field, and a tab for each of the two characters open from the beginning,
+		// which shows the character's model and, clicked, selects it (the second, registered here, has the
+		// first's model).
 		GameObject character = Child(canvas, "CharacterBox", false);
 		CharacterBox characterBox = Add<CharacterBox>(character);
-		Set(characterBox, "nameInputfield", Add<InputField>(Child(character, "Name")));
-		characterBox.tabGroupCharacter = Add<TabGroup>(Child(character, "Characters"));
+		InputField characterName = Add<InputField>(Child(character, "Name"));
+		characterName.onValueChanged.AddListener(text => characterBox.OnInputNameChanged());
+		characterName.onEndEdit.AddListener(text => characterBox.OnInputNameComplete());
+		Set(characterBox, "nameInputfield", characterName);
+		SO_Character second = Asset<SO_Character>("SO_Character/Character2");
+		second.index = 1;
+		second.modelPrefab = Resources.Load<SO_Character>("SO_Character/Character").modelPrefab;
+		characterBox.tabGroupCharacter = Add<TabGroup_Characters>(Child(character, "Characters"));
+		for (int i = 0; i < 2; i++)
+		{
+			int index = i;
+			TabButton_Character tab = Add<TabButton_Character>(Child(characterBox.tabGroupCharacter.gameObject, "Character" + i));
+			tab.tabIndex = i;
+			tab.button = Add<Button>(tab.gameObject);
+			tab.button.targetGraphic = Add<Image>(tab.gameObject);
+			tab.button.onClick.AddListener(() => characterBox.SelectCharacter(index));
+			tab.text = Add<Text>(Child(tab.gameObject, "Name"));
+			Set(tab, "lockedImage", Add<Image>(Child(tab.gameObject, "Locked", false)));
+			GameObject model = Child(tab.gameObject, "Model");
+			Set(tab, "tab", model);
+			tab.bodyMesh = Add<SkinnedMeshRenderer>(model);
+		}
+		Set(characterBox, "charactersUnlockedFromBeginning", new List<int> { 0, 1 });
 		Set(characterBox, "tabGroupColorScheme", Add<TabGroup>(Child(character, "ColorSchemes")));
 		Set(startMenu, "characterBox", characterBox);
 
 		NewGameButton = Button(canvas, "NewGame", () => startMenu.ShowBox(newGameBox));
+		Button(canvas, "JoinGame", () => startMenu.ShowBox(joinGameBox));
 		LoadGameBox loadGameBox = LoadBox(canvas);
 		Button(canvas, "LoadGame", () => startMenu.ShowBox(loadGameBox));
+		Button(canvas, "Character", () => startMenu.ShowBox(characterBox));
+		Button(canvas, "Options", startMenu.ToggleOptionsMenu);
 		ExitMenuButton = Button(canvas, "Exit", startMenu.ExitApplication);
 		return canvas;
 	}
 
-	// The saved worlds, one entry each, and their backups; its Load button hosts the one chosen.
+	// The join setting of a hosted world: friends, none (alone) or all; a choice shows or hides the box's
+	// password and friendly-fire fields.
+	static Dropdown AuthDropdown(GameObject box, UnityEngine.Events.UnityAction onChanged)
+	{
+		Dropdown dropdown = Add<Dropdown>(Child(box, "AuthSetting"));
+		dropdown.AddOptions(new List<string> { "Friends", "None", "All" });
+		dropdown.onValueChanged.AddListener(index => onChanged());
+		return dropdown;
+	}
+
+	// The saved worlds, one entry each (clicked, it is chosen), and their backups; its Load button hosts the
+	// one chosen, Delete asks in the delete box (beside it, as the delete box closes it), Backups opens the
+	// version box with a row for each backup kept, its Load, and Delete with its own yes/no box.
 	static LoadGameBox LoadBox(GameObject canvas)
 	{
 		GameObject go = Child(canvas, "LoadGameBox", false);
 		LoadGameBox box = Add<LoadGameBox>(go);
-		LoadGameVersionControlBox versions = Add<LoadGameVersionControlBox>(Child(go, "VersionControl", false));
+		GameObject versionBox = Child(go, "VersionControl", false);
+		LoadGameVersionControlBox versions = Add<LoadGameVersionControlBox>(versionBox);
 		Set(versions, "loadGameBox", box);
+		for (int i = 0; i < 8; i++)
+		{
+			LoadGame_VersionSelection row = Add<LoadGame_VersionSelection>(Child(versionBox, "Version" + i));
+			row.image_selection = Add<Image>(Child(row.gameObject, "Selected", false));
+			row.image_error = Add<Image>(Child(row.gameObject, "Error", false));
+			row.text_LastPlayed = Add<Text>(Child(row.gameObject, "LastPlayed"));
+			Add<Button>(row.gameObject).onClick.AddListener(row.OnSelected);
+		}
+		Set(versions, "button_loadgame", Button(versionBox, "Load", box.Button_LoadGame));
+		Set(versions, "button_deleteVersion", Button(versionBox, "Delete", versions.Button_DeleteVersion));
+		Button(versionBox, "Close", versions.Button_Close);
+		DeleteGameVersionBox deleteVersion = Add<DeleteGameVersionBox>(Child(versionBox, "DeleteVersion", false));
+		Set(deleteVersion, "loadGameVersionBox", versions);
+		Button(deleteVersion.gameObject, "Yes", deleteVersion.YesButton);
+		Button(deleteVersion.gameObject, "No", deleteVersion.NoButton);
+		Controls(deleteVersion);
+		Set(versions, "deleteGameVersionBox", deleteVersion);
 		Controls(versions);
 		Set(box, "versionControlBox", versions);
-		DeleteGameBox delete = Add<DeleteGameBox>(Child(go, "Delete", false));
+		DeleteGameBox delete = Add<DeleteGameBox>(Child(canvas, "DeleteGameBox", false));
 		Set(delete, "loadGameBox", box);
+		Button(delete.gameObject, "Yes", delete.YesButton);
+		Button(delete.gameObject, "No", delete.NoButton);
 		Controls(delete);
 		Set(box, "deleteGameBox", delete);
 		ScrollRect games = Add<ScrollRect>(Child(go, "Games"));
@@ -392,8 +456,14 @@ public static class Scenes
 		Controls(selectionScript);
 		selectionScript.image_selection = Add<Image>(Child(selection, "Selected", false));
 		selectionScript.image_error = Add<Image>(Child(selection, "Error", false));
+		Add<Button>(selection).onClick.AddPersistentListener(selectionScript.OnSelected);
 		Set(box, "loadGameSelectionPrefab", selectionScript);
 		Set(box, "loadButton", Button(go, "Load", box.Button_LoadGame));
+		Set(box, "deleteButton", Button(go, "Delete", box.Button_DeleteGame));
+		Set(box, "versionControlButton", Button(go, "Backups", box.Button_VersionControl));
+		Set(box, "authSettingDropdown", AuthDropdown(go, box.OnAllowFriendsToggle));
+		Button(go, "OpenSaveFolder", box.Button_OpenSaveFolderPath);
+		Button(go, "Close", box.Button_Close);
 		Controls(box);
 		return box;
 	}
@@ -422,8 +492,9 @@ public static class Scenes
 			slot.textComponent = Add<Text>(Child(slotObject, "Amount"));
 		}
 
-		// The research menu: a row per recipe with its ingredients, a tile per ingredient, and the slot each
-		// placed table adds to its grid.
+		// The research menu: a row per recipe with its ingredients and its Learn button (set on the prefab, so
+		// that each copy learns its own recipe), a tile per ingredient, and the slot each placed table adds to
+		// its grid.
 		GameObject research = Child(inventoryParent, "ResearchTable");
 		Inventory_ResearchTable researchTable = Add<Inventory_ResearchTable>(research);
 		researchTable.gridLayoutGroup = Add<GridLayoutGroup>(Child(research, "Slots"));
@@ -437,7 +508,9 @@ public static class Scenes
 		Set(rowScript, "itemImage", Add<Image>(Child(row, "Image")));
 		Set(rowScript, "backgroundImage", Add<Image>(Child(row, "Background")));
 		Set(rowScript, "bingoParent", Add<RectTransform>(Child(row, "Bingos")));
-		Set(rowScript, "learnButton", Add<Button>(Child(row, "Learn")));
+		Button learn = Add<Button>(Child(row, "Learn"));
+		learn.onClick.AddPersistentListener(rowScript.LearnButton);
+		Set(rowScript, "learnButton", learn);
 		Set(rowScript, "learnedText", Add<Text>(Child(row, "Learned")));
 		Set(rowScript, "canvasgroup", Add<CanvasGroup>(row));
 		GameObject bingo = Prefab("BingoMenuItem");

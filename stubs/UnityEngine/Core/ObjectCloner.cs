@@ -1,6 +1,6 @@
 // Stand-in for the engine side of Object.Instantiate (not public Unity API): clones a GameObject hierarchy
-// with its components, copying their fields and pointing references inside the hierarchy at the copies;
-// copies ScriptableObjects and other assets.
+// with its components, copying their fields and pointing references inside the hierarchy at the copies (the
+// targets of a UnityEvent's persistent listeners among them); copies ScriptableObjects and other assets.
 using System;
 using System.Collections;
 using System.Collections.Generic;

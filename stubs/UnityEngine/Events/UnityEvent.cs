@@ -1,5 +1,6 @@
 // Stands in for UnityEngine.Events (UnityEvent, UnityEvent<T..>, UnityAction<..>): listeners added in code
-// are held and called in order by Invoke; there are no persistent (inspector) listeners.
+// are held and called in order by Invoke, after a UnityEvent's persistent (inspector) listeners, which are
+// kept as target and method name so that Instantiate points a copy's at the copy's own components.
 using System;
 using System.Collections.Generic;
 
@@ -40,16 +41,37 @@ namespace UnityEngine.Events
 		}
 	}
 
+	// A listener as the inspector keeps it: its target object and the name of its method.
+	[Serializable]
+	internal class PersistentCall
+	{
+		public Object target;
+		public string methodName;
+	}
+
 	[Serializable]
 	public class UnityEvent : UnityEventBase
 	{
+		[SerializeField] private List<PersistentCall> persistentCalls = new List<PersistentCall>();
+
 		public void AddListener(UnityAction call)
 		{
 			Add(call);
 		}
 
+		// What the inspector sets on a scene object or prefab (the editor's UnityEventTools.AddPersistentListener):
+		// call is a method of a UnityEngine.Object; a listener whose target is destroyed is not called.
+		public void AddPersistentListener(UnityAction call)
+		{
+			persistentCalls.Add(new PersistentCall { target = (Object)call.Target, methodName = call.Method.Name });
+		}
+
 		public void Invoke()
 		{
+			foreach (PersistentCall call in persistentCalls.FindAll(persistent => persistent.target))
+			{
+				((UnityAction)Delegate.CreateDelegate(typeof(UnityAction), call.target, call.methodName))();
+			}
 			foreach (Delegate call in Calls())
 			{
 				((UnityAction)call)();
