@@ -118,6 +118,7 @@ public static class Scenes
 			toolItem.settings_Inventory.StackSize = 1;
 			toolItem.MaxUses = 100;
 		}
+		Resources.Load<Item_Base>("IItems/ZiplineTool_Electric").MaxUses = 100;
 		Resources.Load<Item_Base>("IItems/Hook_Plastic").settings_usable.AnimationOnSelect = PlayerAnimation.Index_2_Hook;
 		// The foundation of the new raft's first four blocks.
 		Block foundation = Add<Block>(Prefab("Block_Foundation"));
@@ -137,6 +138,8 @@ public static class Scenes
 		modelScript.leftHandItemHolder = Child(model, "LeftHandItemHolder").transform;
 		modelScript.rightHandItemHolder = Child(model, "RightHandItemHolder").transform;
 		modelScript.cameraHolder = Child(model, "CameraHolder").transform;
+		// The player's camera, held here, at eye height near the top of the two metre body.
+		modelScript.cameraHolder.localPosition = new Vector3(0f, 0.8f, 0f);
 		modelScript.hatParent = Child(model, "HatParent").transform;
 		Child(modelScript.hatParent.gameObject, "DevHat", false);
 		Child(model, "Backpack_Advanced", false);
@@ -1015,6 +1018,8 @@ public static class Scenes
 	{
 		GameObject player = Prefab("Player");
 		player.tag = "Player";
+		// Others find a player on the Player layer; the local one moves itself to LocalPlayer.
+		player.layer = LayerMask.NameToLayer("Player");
 		CharacterController characterController = Add<CharacterController>(player);
 		Network_Player networkPlayer = Add<Network_Player>(player);
 		PlayerStats stats = Add<PlayerStats>(player);
@@ -1022,7 +1027,8 @@ public static class Scenes
 		playerScript.characterControllerCollider = characterController;
 		playerScript.mouseLookXScript = Add<MouseLook>(player);
 		playerScript.mouseLookXScript.axes = MouseLook.RotationAxes.MouseX;
-		Add<WaterFloatOxygenBounds>(player);
+		// The local player's controller floats it to the surface while it swims; others' copies keep the height sent.
+		Add<WaterFloatOxygenBounds>(player).setToSurface = false;
 		Add<Pickup>(player);
 		Add<MovementDeltaTracker>(player);
 		Add<Unstuck_Tracker>(player);
@@ -1082,7 +1088,8 @@ public static class Scenes
 		Set(ziplinePlayer, "ziplineToolPivot", Child(zipline, "ToolPivot").transform);
 		Set(ziplinePlayer, "ziplineElectricToolPivot", Child(zipline, "ElectricToolPivot").transform);
 		Set(ziplinePlayer, "ziplineSpeedAcceleration", new Interval_Float(2f, 10f));
-		Set(ziplinePlayer, "ziplineSlackInterval", new Interval_Float(0f, 1f));
+		// A new rope's slack, from sagging (-1) to taut (0), the default -0.5 between.
+		Set(ziplinePlayer, "ziplineSlackInterval", new Interval_Float(-1f, 0f));
 		Set(ziplinePlayer, "eventEmitter_Zipline", new StudioEventEmitterSustain { eventEmitter = Add<StudioEventEmitter>(Child(sounds, "Zipline")) });
 		Set(ziplinePlayer, "eventEmitter_ZiplineMotor", Add<StudioEventEmitter>(Child(sounds, "ZiplineMotor")));
 		Set(ziplinePlayer, "particles_FP", Add<ParticleSystem>(Child(zipline, "ParticlesFP")));
@@ -1149,6 +1156,12 @@ public static class Scenes
 			Set(row, "itemNameText", Add<TMPro.TextMeshProUGUI>(Child(row.gameObject, "Name")));
 			Set(row, "itemCountText", Add<TMPro.TextMeshProUGUI>(Child(row.gameObject, "Count")));
 		}
+		// The notes the code unlocks by number, hidden on the first page until unlocked: the landmarks'
+		// frequency notes (NoteBook.HasUnlockedFrequencyNoteAtDestination) and the relay stations' 902.
+		foreach (int index in new int[] { 2, 17, 43, 53, 60, 901, 902 })
+		{
+			Add<NoteBookNote>(Child(canvas.transform.Find("Page0").gameObject, "Note" + index, false)).noteIndex = index;
+		}
 	}
 
 	// The start's tools in the right hand, each the item's model with the game's tool script on it, which
@@ -1211,9 +1224,21 @@ public static class Scenes
 	{
 		GameObject go = Child(parent, name);
 		Stat_Bonus_Consumable stat = Add<Stat_Bonus_Consumable>(go);
-		stat.Normal = Add<Stat_Consumable>(Child(go, "Normal"));
-		stat.Bonus = Add<Stat_Consumable>(Child(go, "Bonus"));
-		Set(stat.Bonus, "startValue", 0f);
+		Stat_Consumable normal = Add<Stat_Consumable>(Child(go, "Normal"));
+		Stat_Consumable bonus = Add<Stat_Consumable>(Child(go, "Bonus"));
+		stat.Normal = normal;
+		stat.Bonus = bonus;
+		// The parent drains the parts, the bonus first.
+		normal.autoHandle = false;
+		bonus.autoHandle = false;
+		Set(bonus, "startValue", 0f);
+		// A meal without bonus yields in full when the stat is empty, half when it is full.
+		foreach (string manipulator in new string[] { "rawManipulator", "cookedManipulator" })
+		{
+			YieldManipulator yield = new YieldManipulator();
+			Set(yield, "curve", new AnimationCurve(new Keyframe(0f, 1f), new Keyframe(1f, 0.5f)));
+			Set(normal, manipulator, yield);
+		}
 		return stat;
 	}
 

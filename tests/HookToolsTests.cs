@@ -113,6 +113,9 @@ public class HookToolsTests : System.IDisposable
 	public void LeftClickWithTheHookOnAHookableItemCollectsItAndCountsIt()
 	{
 		Network_Player player = HookInHand(out Throwable throwable, out Item_Base plank);
+		// The player, fallen through the raft, at rest at the surface: the camera, at eye height, holds still.
+		player.transform.position = new Vector3(5f, 0f, 5f);
+		player.PersonController.externalVelocity = Vector3.zero;
 		Transform camera = player.CameraTransform;
 		GameObject hookable = Plank(plank, camera.position + camera.forward * 2f);
 		hookable.tag = "PickupHook";

@@ -50,6 +50,8 @@ public class PaintSceneTests : System.IDisposable
 		Press(KeyCode.Mouse1, false);
 		Assert.Equal(MenuType.None, CanvasHelper.ActiveMenu);
 
+		// The player, fallen through the raft, up at the surface: the camera, at eye height, level with the block built.
+		player.transform.position = Vector3.Scale(player.transform.position, new Vector3(1f, 0f, 1f));
 		Transform camera = player.CameraTransform;
 		Transform pivot = SingletonGeneric<GameManager>.Singleton.lockedPivot;
 		Block block = player.BlockCreator.CreateBlock(ItemManager.GetItemByName("Block_Foundation"), pivot.InverseTransformPoint(camera.position + camera.forward * 2f), Vector3.zero, DPS.Default, -1, false, SaveAndLoad.GetUniqueObjectIndex(), 0, 0);
