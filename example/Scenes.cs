@@ -98,9 +98,9 @@ public static class Scenes
 		}
 		// Numbered as the game's code knows them (2 the foundation, 549 the electric zipline tool); the
 		// others take numbers the code gives no meaning. The worn ones are those the code equips by name.
-		string[] items = { "Hook_Plastic", "Hammer", "Axe", "PaintBrush", "DevHat", "Backpack_Advanced", "ZiplineTool_Electric", "Block_Foundation" };
-		int[] indices = { 3, 4, 5, 7, 9, 10, 549, 2 };
-		EquipSlotType[] worn = { EquipSlotType.None, EquipSlotType.None, EquipSlotType.None, EquipSlotType.None, EquipSlotType.Head, EquipSlotType.Backpack, EquipSlotType.ZiplineTool, EquipSlotType.None };
+		string[] items = { "Hook_Plastic", "Hammer", "Axe", "PaintBrush", "DevHat", "Backpack_Advanced", "ZiplineTool_Electric", "Plank", "Scrap", "MetalDetector", "Shovel", "Block_Foundation" };
+		int[] indices = { 3, 4, 5, 7, 9, 10, 549, 22, 23, 24, 25, 2 };
+		EquipSlotType[] worn = { EquipSlotType.None, EquipSlotType.None, EquipSlotType.None, EquipSlotType.None, EquipSlotType.Head, EquipSlotType.Backpack, EquipSlotType.ZiplineTool, EquipSlotType.None, EquipSlotType.None, EquipSlotType.None, EquipSlotType.None, EquipSlotType.None };
 		Item_Base item = null;
 		for (int i = 0; i < items.Length; i++)
 		{
@@ -110,7 +110,7 @@ public static class Scenes
 			item.settings_equipment.EquipType = worn[i];
 		}
 		// The start's tools are held in the hands and wear with use.
-		foreach (string tool in new string[] { "Hook_Plastic", "Hammer", "Axe", "PaintBrush" })
+		foreach (string tool in new string[] { "Hook_Plastic", "Hammer", "Axe", "PaintBrush", "MetalDetector", "Shovel" })
 		{
 			Item_Base toolItem = Resources.Load<Item_Base>("IItems/" + tool);
 			toolItem.settings_usable.isUsable = true;
@@ -119,8 +119,16 @@ public static class Scenes
 			toolItem.MaxUses = 100;
 		}
 		Resources.Load<Item_Base>("IItems/Hook_Plastic").settings_usable.AnimationOnSelect = PlayerAnimation.Index_2_Hook;
-		// The foundation of the new raft's first four blocks.
-		Block foundation = Add<Block>(Prefab("Block_Foundation"));
+		// The hammer's materials, each costing one of itself (a recipe crafted nowhere): a plank repairs a
+		// foundation, scrap reinforces one.
+		foreach (string material in new string[] { "Plank", "Scrap" })
+		{
+			Item_Base materialItem = Resources.Load<Item_Base>("IItems/" + material);
+			materialItem.settings_recipe.NewCost = new CostMultiple[] { new CostMultiple { items = new Item_Base[] { materialItem }, amount = 1 } };
+			materialItem.settings_recipe.CraftingCategory = CraftingCategory.Hidden;
+		}
+		// The foundation of the new raft's first four blocks; reinforced, it shows its armoured mesh.
+		Block_Foundation foundation = Add<Block_Foundation>(Prefab("Block_Foundation"));
 		foundation.buildableItem = item;
 		item.settings_buildable.blockPrefabs = new Block[] { foundation };
 		// It takes paint on its mesh, and the brush's ray finds it on the block layer.
@@ -128,7 +136,11 @@ public static class Scenes
 		foundation.gameObject.layer = LayerMask.NameToLayer("Block");
 		Add<BoxCollider>(foundation.gameObject);
 		Add<OccupyingComponent>(foundation.gameObject);
-		Add<MeshRenderer>(Child(foundation.gameObject, "Mesh"));
+		GameObject mesh = Child(foundation.gameObject, "Mesh");
+		foundation.meshRenderer = Add<MeshRenderer>(mesh);
+		Set(foundation, "meshFilter", Add<MeshFilter>(mesh));
+		Set(foundation, "defaultMesh", new Mesh());
+		foundation.armoredMesh = new Mesh();
 
 		GameObject model = Prefab("CharacterModel");
 		CharacterModelModifications modelScript = Add<CharacterModelModifications>(model);
@@ -677,6 +689,9 @@ public static class Scenes
 		dropped.networkID = Add<PickupItem_Networked>(dropbox);
 		Add<Rigidbody>(dropbox);
 		Add<BoxCollider>(dropbox);
+		// The crosshair's ray finds it to pick it up again.
+		dropbox.layer = LayerMask.NameToLayer("RaycastInteractable");
+		Add<RaycastInteractable>(dropbox);
 		Set(managers.GetComponent<PickupObjectManager>(), "dropboxPrefab", dropbox);
 		Add<NeighbourHood_Manager>(managers).tankTrackUpdateRate = 15f;
 		NoteBook noteBook = Add<NoteBook>(managers);
@@ -1159,6 +1174,14 @@ public static class Scenes
 		Hammer hammerScript = Add<Hammer>(hammer);
 		Set(hammerScript, "blockCreator", player.GetComponentInChildren<BlockCreator>(true));
 		Set(hammerScript, "woodParticles", Particles(hammer));
+		// It repairs a foundation with a plank and reinforces one with scrap, showing the armour's ghost.
+		Set(hammerScript, "repairItem", Resources.Load<Item_Base>("IItems/Plank"));
+		Set(hammerScript, "blockRepairAmount", 25);
+		Set(hammerScript, "reinforceItem", Resources.Load<Item_Base>("IItems/Scrap"));
+		GhostDisplayer ghost = Add<GhostDisplayer>(Prefab("ReinforceGhost"));
+		ghost.meshFilter = Add<MeshFilter>(ghost.gameObject);
+		ghost.meshRenderer = Add<MeshRenderer>(ghost.gameObject);
+		Set(hammerScript, "reinForceGhostPrefab", ghost);
 		GameObject axe = HandModel(player, "Axe");
 		Axe axeScript = Add<Axe>(axe);
 		axeScript.hitmask = LayerMask.GetMask("Block", "Default", "Obstruction");
@@ -1170,6 +1193,13 @@ public static class Scenes
 		brushScript.blob_primary_half = Add<MeshRenderer>(Child(brush, "BlobPrimaryHalf"));
 		brushScript.blob_secondary = Add<MeshRenderer>(Child(brush, "BlobSecondary"));
 		brushScript.blob_secondary_half = Add<MeshRenderer>(Child(brush, "BlobSecondaryHalf"));
+		// The detector reveals buried treasure near the feet; the shovel digs it up in the sand at the cursor.
+		Add<TreasureDetector>(HandModel(player, "MetalDetector"));
+		GameObject shovel = HandModel(player, "Shovel");
+		Shovel shovelScript = Add<Shovel>(shovel);
+		shovelScript.shovelHead = Child(shovel, "Head");
+		shovelScript.diggableLayer = LayerMasks.MASK_RaycastInteractable;
+		shovelScript.diggableTag = "Pickup_Shovel";
 
 		// The hook on its line: its head flies, lies in the water and catches the floating items it touches.
 		GameObject hook = HandModel(player, "Hook_Plastic");

@@ -66,6 +66,7 @@ public class Shovel : UseableItem
 			if (closestTreasurePoint.currentExcevationProgress + 1 >= closestTreasurePoint.excevationCount)
 			{
 				playerNetwork.Inventory.RemoveDurabillityFromHotSlot();
+				AchievementHandler.AddPlayerExcevationsTreasure();
 			}
 			if (closestTreasurePoint.IsBuried)
 			{

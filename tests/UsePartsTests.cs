@@ -88,17 +88,14 @@ public class UsePartsTests : System.IDisposable
 	[Fact]
 	public void HoldingTheDetectorNearBuriedTreasureRevealsItAndTheShovelDigsItUp()
 	{
-		Item_Base detector = Item("MetalDetector", 800, 100);
-		Item_Base spade = Item("Shovel", 801, 100);
 		SO_TreasureLootSettings loot = ScriptableObject.CreateInstance<SO_TreasureLootSettings>();
-		Network_Player player = Start(detector, spade, loot);
+		Network_Player player = Start(loot);
 		TreasurePoint prefab = SceneFile.Add<TreasurePoint>(SceneFile.Prefab("Treasure"));
 		prefab.uniqueTreasureIndex = 1;
 		prefab.pickupNetworked = SceneFile.Add<PickupItem_Networked>(SceneFile.Child(prefab.gameObject, "Chest"));
 		loot.lootTable.items = new[] { new RandomItem { obj = prefab } };
 		TreasurePointManager treasures = ComponentManager<TreasurePointManager>.Value;
 		TreasurePoint treasure = treasures.AddTreasurePointNetworked(null, player.FeetPosition + Vector3.right * 2f, 1);
-		HandModel<TreasureDetector>(player, detector);
 		player.Inventory.AddItem("MetalDetector", player.Inventory.GetSlot(5), 1);
 		Press(KeyCode.Alpha6);
 		// What the shovel's dig finds under the player's feet (Shovel.DigDown).
@@ -110,9 +107,8 @@ public class UsePartsTests : System.IDisposable
 		Assert.True(treasure.isRevealedViaDetector);
 		Assert.Same(treasure, treasures.GetClosestTreasurePointTo(player.FeetPosition, 5f, false, false, out _));
 
-		// The shovel in hand, aimed at the sand; each dig of its clip (the DigDown event) digs deeper.
-		Shovel shovel = HandModel<Shovel>(player, spade);
-		shovel.shovelHead = SceneFile.Child(shovel.gameObject, "Head");
+		// The shovel in hand, aimed at the sand; each dig of its clip (the DigDown event) digs deeper, and
+		// the treasure dug up is counted.
 		GameObject sand = SceneFile.Root("Sand");
 		sand.layer = LayerMask.NameToLayer("Terrain");
 		sand.AddComponent<BoxCollider>();
@@ -120,6 +116,8 @@ public class UsePartsTests : System.IDisposable
 		sand.SetActive(true);
 		player.Inventory.AddItem("Shovel", player.Inventory.GetSlot(6), 1);
 		Press(KeyCode.Alpha7);
+		Shovel shovel = player.GetComponentInChildren<Shovel>();
+		int dug = Dug();
 		for (int i = 0; i < treasure.excevationCount; i++)
 		{
 			shovel.DigDown();
@@ -127,6 +125,13 @@ public class UsePartsTests : System.IDisposable
 		Assert.False(treasure.IsBuried);
 		Assert.True(treasure.pickupNetworked.gameObject.activeSelf);
 		Assert.Equal(99, player.Inventory.GetSlot(6).itemInstance.Uses);
+		Assert.Equal(dug + 1, Dug());
+	}
+
+	// The player's dug-up treasures as the achievement handler counts them.
+	static int Dug()
+	{
+		return (int)typeof(AchievementHandler).GetField("Stat_player_excevations_treasure", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).GetValue(null);
 	}
 
 	[Fact]

@@ -1,5 +1,5 @@
 // Stand-in for UnityEngine.Physics and its query types: no physics world is simulated here, so a ray
-// finds the nearest collider whose bounds it enters, every other cast finds nothing, and OverlapSphere
+// finds the nearest collider whose bounds it enters (RaycastAll each one), every other cast finds nothing, and OverlapSphere
 // and OverlapBox find the enabled colliders whose bounds reach into the shape (CheckSphere and
 // CheckBox answer whether they find any); settings and ignore pairs are kept so the game can read
 // them back.
@@ -153,9 +153,19 @@ namespace UnityEngine
 			return false;
 		}
 
+		// Every enabled collider on the mask whose bounds the ray enters, as Raycast finds the nearest.
 		public static RaycastHit[] RaycastAll(Vector3 origin, Vector3 direction, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
 		{
-			return new RaycastHit[0];
+			List<RaycastHit> hits = new List<RaycastHit>();
+			Ray ray = new Ray(origin, direction);
+			foreach (Collider collider in Overlapping(layerMask, queryTriggerInteraction, bounds => !bounds.Contains(origin)))
+			{
+				if (collider.bounds.IntersectRay(ray, out float distance) && distance <= maxDistance)
+				{
+					hits.Add(new RaycastHit { collider = collider, distance = distance, point = ray.GetPoint(distance), normal = -ray.direction });
+				}
+			}
+			return hits.ToArray();
 		}
 
 		public static RaycastHit[] RaycastAll(Ray ray, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
