@@ -151,6 +151,7 @@ public static class Scenes
 		Set(colliderPrefab, "collider", Add<SphereCollider>(colliderPrefab.gameObject));
 		ManagerAssets();
 		PaintAssets();
+		WorldAssets();
 	}
 
 	// The paint: an item of each of the five paints the brush uses up, and the colours the paint menu
@@ -201,6 +202,22 @@ public static class Scenes
 		{
 			Asset<SO_QuestItem>("SO_QuestItems/" + type).questItemType = type;
 		}
+	}
+
+	// The debris the sea's spawners float by, items the code gives by name (Player.cs), and the rule of the
+	// small landmarks' chunk points: seen from 600 m, as the first one is placed 500 m ahead at the start.
+	static void WorldAssets()
+	{
+		string[] names = { "Plank", "Plastic", "Thatch" };
+		for (int i = 0; i < names.Length; i++)
+		{
+			Item_Base item = Asset<Item_Base>("IItems/" + names[i]);
+			item.UniqueIndex = 1200 + i;
+			item.UniqueName = names[i];
+		}
+		SO_ChunkSpawnRuleAsset rule = Asset<SO_ChunkSpawnRuleAsset>("ChunkSpawnerRules/" + ChunkPointType.Landmark_Small);
+		Set(rule, "chunkPointType", ChunkPointType.Landmark_Small);
+		Set(rule, "viewDistance", 600f);
 	}
 
 	// The managers that come with the first scene and stay.
@@ -525,15 +542,18 @@ public static class Scenes
 		Add<Network_Host_Entities>(network);
 
 		// The raft: it floats on its buoyancy points, turning its pivot, which carries the locked pivot that
-		// the blocks and players on board are parented to.
+		// the blocks and players on board are parented to. Its bounds, which move to the blocks' centre, are a
+		// child of it; the buoyancy points lie on the sea apart from it (a joiner's raft takes its height from
+		// the centre point), under the world's managers, which stay in place.
+		GameObject world = Root("WorldManagers");
 		GameObject raft = Root("Raft");
 		Raft raftScript = Add<Raft>(raft);
 		Set(raftScript, "body", Add<Rigidbody>(raft));
-		RaftBounds raftBounds = Add<RaftBounds>(raft);
+		RaftBounds raftBounds = Add<RaftBounds>(Child(raft, "Bounds"));
 		Add<RaftCollisionManager>(raft);
 		Add<RaftWeightManager>(raft);
 		Add<RaftVelocityManager>(raft);
-		Buoyancy buoyancy = Add<Buoyancy>(raft);
+		Buoyancy buoyancy = Add<Buoyancy>(Child(world, "Buoyancy"));
 		Set(buoyancy, "raftBounds", raftBounds);
 		GameObject rotatePivot = Child(raft, "BuoyancyPivot");
 		GameObject lockedPivot = Child(rotatePivot, "LockedPivot");
@@ -543,11 +563,12 @@ public static class Scenes
 		string[] pointNames = { "pointL", "pointR", "pointT", "pointB", "pointC" };
 		for (int i = 0; i < points.Length; i++)
 		{
-			GameObject point = Child(raft, pointNames[i]);
+			GameObject point = Child(buoyancy.gameObject, pointNames[i]);
 			point.transform.localPosition = points[i];
 			Set(buoyancy, pointNames[i], point.transform);
 		}
 		Set(raftScript, "buoyancy", buoyancy);
+		gameManagerScript.buoyancy = buoyancy;
 		Set(raftScript, "eventEmitter_idle", Add<StudioEventEmitter>(Child(raft, "IdleSound")));
 		host.raft = raftScript;
 		host.raftCollisionManager = raft.GetComponent<RaftCollisionManager>();
@@ -559,15 +580,14 @@ public static class Scenes
 
 		Creatures(network, gameManagerScript.raftFollowParent.gameObject);
 
-		GameObject world = Root("WorldManagers");
 		host.worldManager = Add<WorldManager>(world);
 		Add<ObjectSpawnerManager>(world);
-		Add<ChunkManager>(world);
+		List<SceneLoader.LandmarkData> landmarks = Spawners(world, Add<ChunkManager>(world));
 		Add<TreasurePointManager>(world);
 		host.worldShiftManager = Add<WorldShiftManager>(world);
 		Add<AzureSkyController>(Child(world, "Sky"));
 		GameObject water = Child(world, "Water");
-		Add<Water>(water);
+		gameManagerScript.water = Add<Water>(water);
 		Add<Network_Water>(water);
 		Add<WaterProfileBlend>(water);
 		GameObject weather = Child(world, "Weather");
@@ -594,10 +614,53 @@ public static class Scenes
 		}
 
 		GameObject sceneLoader = Root("SceneLoader");
-		Add<SceneLoader>(sceneLoader);
+		Set(Add<SceneLoader>(sceneLoader), "landmarks", landmarks);
 		GameObject managers = SceneManagers(canvasHelper, hud, gameManagerScript, respawn);
 		// Awake order: what an Awake finds (FindObjectOfType, tags) wakes first.
 		return new List<GameObject> { canvas, world, raft, inventoryParent, respawn, gameManager, network, pools, sceneLoader, managers };
+	}
+
+	// The spawners under the spawner manager: the plank and item spawners ahead of the drifting raft, each
+	// with its floating pieces on the item layer that the hook catches, and the small landmarks' spawner on
+	// the chunk points (none in the middle chunk, where the raft starts). The landmarks, which the scene
+	// loader streams in, are plain: the landmark with its index and the network side its point tracks.
+	static List<SceneLoader.LandmarkData> Spawners(GameObject world, ChunkManager chunks)
+	{
+		ObjectSpawnerManager manager = world.GetComponent<ObjectSpawnerManager>();
+		manager.plankSpawner = Add<ObjectSpawner_RaftDirection>(Child(world, "PlankSpawner"));
+		manager.plankSpawner.UniqueIndex = 1;
+		manager.itemSpawner = Add<ObjectSpawner_RaftDirection>(Child(world, "ItemSpawner"));
+		manager.itemSpawner.UniqueIndex = 2;
+		string[] names = { "Plank", "Plastic", "Thatch" };
+		for (int i = 0; i < names.Length; i++)
+		{
+			GameObject piece = Prefab(names[i]);
+			piece.layer = LayerMask.NameToLayer("Item");
+			Add<BoxCollider>(piece);
+			Add<WaterFloatDravelin2>(piece);
+			PickupItem pickup = Add<PickupItem>(piece);
+			pickup.networkID = Add<PickupItem_Networked>(piece);
+			Item_Base item = Resources.Load<Item_Base>("IItems/" + names[i]);
+			pickup.itemInstance = new ItemInstance(item, 1, item.MaxUses, "");
+			(i == 0 ? manager.plankSpawner : manager.itemSpawner).spawnableObjects.Add(new SpawnableFloatingObject { uniqueIndex = (uint)i, prefab = piece });
+		}
+
+		ObjectSpawner_Chunk spawner = Add<ObjectSpawner_Chunk>(Child(world, "LandmarkSpawner"));
+		spawner.UniqueIndex = 3;
+		Set(spawner, "chunkPointType", ChunkPointType.Landmark_Small);
+		spawner.spawnableObjects.Add(new SpawnableFloatingObject { typeToSpawn = ObjectSpawnType.Addressable, assetBundleKey = "Landmark_Small", recieveOnSpawnMessage = true, minRotation = Vector3.zero, maxRotation = Vector3.zero });
+		chunks.currentSpawners.Add(spawner);
+		Set(chunks, "emptyAtStartXInterval", new Interval_Int { minValue = 1, maxValue = 1 });
+		Set(chunks, "emptyAtStartYInterval", new Interval_Int { minValue = 1, maxValue = 1 });
+		List<SceneLoader.LandmarkData> landmarks = new List<SceneLoader.LandmarkData>();
+		for (uint i = 1; i <= 3; i++)
+		{
+			GameObject landmark = Prefab("Landmark_Small" + i);
+			Add<Landmark>(landmark).uniqueLandmarkIndex = i;
+			Add<PickupItem_Networked>(landmark);
+			landmarks.Add(new SceneLoader.LandmarkData { assetBundleKey = "Landmark_Small", index = i, prefab = landmark });
+		}
+		return landmarks;
 	}
 
 	// The paint menu the brush opens with RMB: a colour picker for each side with a button per colour, the
