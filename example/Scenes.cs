@@ -163,6 +163,10 @@ public static class Scenes
 		Set(modelScript, "armMeshHazmat", Child(model, "ArmsHazmat", false));
 		modelScript.incapacitatedCollider = Add<BoxCollider>(model);
 		Asset<SO_Character>("SO_Character/Character").modelPrefab = modelScript;
+		// A second character to choose in the character box, with the first's model.
+		SO_Character second = Asset<SO_Character>("SO_Character/Character2");
+		second.index = 1;
+		second.modelPrefab = modelScript;
 
 		colliderPrefab = Add<ColliderPrefabEnabler>(Prefab("ColliderPrefabEnabler"));
 		Set(colliderPrefab, "collider", Add<SphereCollider>(colliderPrefab.gameObject));
@@ -221,11 +225,12 @@ public static class Scenes
 		}
 	}
 
-	// The debris the sea's spawners float by, items the code gives by name (Player.cs), and the rule of the
-	// small landmarks' chunk points: seen from 600 m, as the first one is placed 500 m ahead at the start.
+	// The debris the sea's spawners float by beside the plank, items the code gives by name (Player.cs), and
+	// the rule of the small landmarks' chunk points: seen from 600 m, as the first one is placed 500 m ahead
+	// at the start.
 	static void WorldAssets()
 	{
-		string[] names = { "Plank", "Plastic", "Thatch" };
+		string[] names = { "Plastic", "Thatch" };
 		for (int i = 0; i < names.Length; i++)
 		{
 			Item_Base item = Asset<Item_Base>("IItems/" + names[i]);
@@ -444,17 +449,13 @@ public static class Scenes
 		startMenu.joinGameBox = joinGameBox;
 
 		// The character box: the name field, and a tab for each of the two characters open from the beginning,
-		// which shows the character's model and, clicked, selects it (the second, registered here, has the
-		// first's model).
+		// which shows the character's model and, clicked, selects it.
 		GameObject character = Child(canvas, "CharacterBox", false);
 		CharacterBox characterBox = Add<CharacterBox>(character);
 		InputField characterName = Add<InputField>(Child(character, "Name"));
 		characterName.onValueChanged.AddListener(text => characterBox.OnInputNameChanged());
 		characterName.onEndEdit.AddListener(text => characterBox.OnInputNameComplete());
 		Set(characterBox, "nameInputfield", characterName);
-		SO_Character second = Asset<SO_Character>("SO_Character/Character2");
-		second.index = 1;
-		second.modelPrefab = Resources.Load<SO_Character>("SO_Character/Character").modelPrefab;
 		characterBox.tabGroupCharacter = Add<TabGroup_Characters>(Child(character, "Characters"));
 		for (int i = 0; i < 2; i++)
 		{
@@ -640,7 +641,7 @@ public static class Scenes
 		}
 		Add<InventoryPickup>(Child(hud, "InventoryPickup"));
 		Add<CraftingMenu>(Child(canvas, "CraftingMenu"));
-		Add<BuildMenu>(Child(canvas, "BuildMenu"));
+		BuildMenu buildMenu = Add<BuildMenu>(Child(canvas, "BuildMenu"));
 
 		GameObject pause = Child(canvas, "PauseMenu");
 		PauseMenu pauseMenu = Add<PauseMenu>(pause);
@@ -678,7 +679,14 @@ public static class Scenes
 		Button(yesNoUnstuck, "Yes", pauseMenu.Button_YesUnstuck);
 		Button(yesNoUnstuck, "No", pauseMenu.Button_NoUnstuck);
 		Button(yesNoUnstuck, "Close", pauseMenu.Button_CloseUnstuck);
-		Set(canvasHelper, "menus", new List<GameMenu> { new GameMenu { menuType = MenuType.PauseMenu, menuObjects = new List<GameObject> { pausePanel } } });
+		// The hammer's build menu, open while RMB is held: an entry for the foundation to build, the plank
+		// that repairs and the scrap that reinforces.
+		GameObject buildPanel = Child(buildMenu.gameObject, "Panel");
+		foreach (string entry in new string[] { "Block_Foundation", "Plank", "Scrap" })
+		{
+			Button(buildPanel, entry, () => buildMenu.SelectBlock(ItemManager.GetItemByName(entry)));
+		}
+		Set(canvasHelper, "menus", new List<GameMenu> { new GameMenu { menuType = MenuType.PauseMenu, menuObjects = new List<GameObject> { pausePanel } }, new GameMenu { menuType = MenuType.BuildMenu, menuObjects = new List<GameObject> { buildPanel } } });
 		ChatPanel(canvas);
 		PaintMenu(canvasHelper);
 

@@ -37,15 +37,11 @@ public class HookToolsTests : System.IDisposable
 		Assert.NotNull(player.AxeScript);
 	}
 
-	// The local player with the hook in hand, LMB bound, and a plank item the sea and islands hold.
+	// The local player with the hook in hand, LMB bound, and the start's plank, which the sea and islands hold.
 	static Network_Player HookInHand(out Throwable throwable, out Item_Base plank)
 	{
 		Network_Player player = StartGame();
-		plank = ScriptableObject.CreateInstance<Item_Base>();
-		plank.UniqueName = "Plank";
-		plank.UniqueIndex = 22;
-		Host.RegisterAsset("IItems/Plank", plank);
-		Engine.Set(typeof(ItemManager), "allAvailableItems", null);
+		plank = ItemManager.GetItemByName("Plank");
 		Select(player, "Hook_Plastic");
 		throwable = player.GetComponentInChildren<Throwable>();
 		return player;

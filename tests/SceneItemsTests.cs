@@ -29,9 +29,12 @@ public class SceneItemsTests : System.IDisposable
 		Press(KeyCode.Mouse2);
 		Assert.Equal(65, block.Health);
 		Assert.Equal(1, player.Inventory.GetItemCount("Plank"));
-		// The build menu's entry for scrap (its entries are not in the project) chooses it.
-		ComponentManager<BuildMenu>.Value.SelectBlock(ItemManager.GetItemByName("Scrap"));
+		// Scrap chosen in the build menu, held open with RMB.
+		Host.SetKey(KeyCode.Mouse1, true);
 		Frames(1);
+		SceneFile.Click(ComponentManager<BuildMenu>.Value.transform.Find("Panel/Scrap").GetComponent<UnityEngine.UI.Button>());
+		Host.SetKey(KeyCode.Mouse1, false);
+		Frames(2);
 		Press(KeyCode.Mouse0);
 		Assert.True(block.Reinforced);
 		Assert.Equal(block.MaxHealth, block.Health);
