@@ -103,7 +103,7 @@ public class MainMenuTests : System.IDisposable
 		Item_Base spear = null;
 		StartGame(() =>
 		{
-			plank = Item("Plank", 11);
+			plank = Resources.Load<Item_Base>("IItems/Plank");
 			spear = Item("Spear", 12);
 			spear.settings_recipe.NewCost = new[] { new CostMultiple { items = new[] { plank }, amount = 1 } };
 		});

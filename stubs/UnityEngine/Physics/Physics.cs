@@ -1,8 +1,8 @@
 // Stand-in for UnityEngine.Physics and its query types: no physics world is simulated here, so a ray
-// finds the nearest collider whose bounds it enters (RaycastAll each one), every other cast finds nothing, and OverlapSphere
-// and OverlapBox find the enabled colliders whose bounds reach into the shape (CheckSphere and
-// CheckBox answer whether they find any); settings and ignore pairs are kept so the game can read
-// them back.
+// finds the nearest collider whose bounds it enters (RaycastAll each one), every other cast finds
+// nothing, and OverlapSphere and OverlapBox find the enabled colliders whose bounds reach into the
+// shape (CheckSphere and CheckBox answer whether they find any); settings and ignore pairs are kept so
+// the game can read them back.
 using System;
 using System.Collections.Generic;
 
@@ -125,18 +125,15 @@ namespace UnityEngine
 			return false;
 		}
 
-		// The nearest enabled collider on the mask whose bounds the ray enters (one it starts inside is not hit).
+		// The nearest of RaycastAll's hits.
 		public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
 		{
 			hitInfo = default;
-			Ray ray = new Ray(origin, direction);
-			float nearest = maxDistance;
-			foreach (Collider collider in Overlapping(layerMask, queryTriggerInteraction, bounds => !bounds.Contains(origin)))
+			foreach (RaycastHit hit in RaycastAll(origin, direction, maxDistance, layerMask, queryTriggerInteraction))
 			{
-				if (collider.bounds.IntersectRay(ray, out float distance) && distance <= nearest)
+				if (hitInfo.collider == null || hit.distance <= hitInfo.distance)
 				{
-					nearest = distance;
-					hitInfo = new RaycastHit { collider = collider, distance = distance, point = ray.GetPoint(distance), normal = -ray.direction };
+					hitInfo = hit;
 				}
 			}
 			return hitInfo.collider != null;
@@ -153,7 +150,7 @@ namespace UnityEngine
 			return false;
 		}
 
-		// Every enabled collider on the mask whose bounds the ray enters, as Raycast finds the nearest.
+		// Every enabled collider on the mask whose bounds the ray enters (one it starts inside is not hit).
 		public static RaycastHit[] RaycastAll(Vector3 origin, Vector3 direction, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
 		{
 			List<RaycastHit> hits = new List<RaycastHit>();
