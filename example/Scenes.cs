@@ -137,8 +137,33 @@ public static class Scenes
 		// It takes paint on its mesh, and the brush's ray finds it on the block layer.
 		item.settings_buildable.Paintable = true;
 		foundation.gameObject.layer = LayerMask.NameToLayer("Block");
-		Add<BoxCollider>(foundation.gameObject);
+		BoxCollider body = Add<BoxCollider>(foundation.gameObject);
 		Add<OccupyingComponent>(foundation.gameObject);
+		// Built with the hammer for two planks (crafted nowhere), on a free place: its box tells a ghost
+		// that overlaps another block.
+		item.settings_recipe.NewCost = new CostMultiple[] { new CostMultiple { items = new Item_Base[] { Resources.Load<Item_Base>("IItems/Plank") }, amount = 2 } };
+		item.settings_recipe.CraftingCategory = CraftingCategory.Hidden;
+		Add<AdvancedCollision>(foundation.gameObject);
+		// Its build quads: a plate on the sea at each side, where the next foundation goes, aimed at from
+		// the deck; the ghost stands upright on it. The ghost's colliders are off.
+		foundation.perpendicularAxis = Axis.Y;
+		SO_BlockQuadType quadType = ScriptableObject.CreateInstance<SO_BlockQuadType>();
+		quadType.acceptableBlockTypes.Add(item);
+		List<Collider> colliders = new List<Collider> { body };
+		foreach (Vector3 side in new Vector3[] { Vector3.left, Vector3.right, Vector3.forward, Vector3.back })
+		{
+			GameObject quadObject = Child(foundation.gameObject, "BuildQuad");
+			quadObject.layer = LayerMask.NameToLayer("BuildQuad");
+			quadObject.transform.localPosition = side * BlockCreator.BlockSize;
+			BoxCollider plate = Add<BoxCollider>(quadObject);
+			plate.size = new Vector3(BlockCreator.BlockSize, 0.1f, BlockCreator.BlockSize);
+			colliders.Add(plate);
+			BlockQuad quad = Add<BlockQuad>(quadObject);
+			quad.quadType = quadType;
+			quad.snapToQuadRotation = true;
+			quad.acceptableBuildSides = new BlockSurface[] { new BlockSurface { surfaceType = SurfaceType.All, dpsType = DPS.Default } };
+		}
+		foundation.onoffColliders = colliders.ToArray();
 		GameObject mesh = Child(foundation.gameObject, "Mesh");
 		foundation.meshRenderer = Add<MeshRenderer>(mesh);
 		Set(foundation, "meshFilter", Add<MeshFilter>(mesh));
@@ -1411,10 +1436,13 @@ public static class Scenes
 		ghost.meshFilter = Add<MeshFilter>(ghost.gameObject);
 		ghost.meshRenderer = Add<MeshRenderer>(ghost.gameObject);
 		Set(hammerScript, "reinForceGhostPrefab", ghost);
+		Set(hammerScript, "eventRef_swing", "event:/tools/hammer_swing");
+		Set(hammerScript, "eventRef_reinforce", "event:/tools/hammer_reinforce");
 		GameObject axe = HandModel(player, "Axe");
 		Axe axeScript = Add<Axe>(axe);
 		axeScript.hitmask = LayerMask.GetMask("Block", "Default", "Obstruction");
 		Set(axeScript, "woodParticles", Particles(axe));
+		Set(axeScript, "eventRef_swing", "event:/tools/axe_swing");
 		GameObject brush = HandModel(player, "PaintBrush");
 		PaintBrush brushScript = Add<PaintBrush>(brush);
 		brushScript.paintParticles = Add<ParticleSystem>(Child(brush, "PaintParticles"));
@@ -1422,6 +1450,7 @@ public static class Scenes
 		brushScript.blob_primary_half = Add<MeshRenderer>(Child(brush, "BlobPrimaryHalf"));
 		brushScript.blob_secondary = Add<MeshRenderer>(Child(brush, "BlobSecondary"));
 		brushScript.blob_secondary_half = Add<MeshRenderer>(Child(brush, "BlobSecondaryHalf"));
+		Set(brushScript, "eventRef_paint", "event:/tools/paint");
 		// The detector reveals buried treasure near the feet; the shovel digs it up in the sand at the cursor.
 		Add<TreasureDetector>(HandModel(player, "MetalDetector"));
 		GameObject shovel = HandModel(player, "Shovel");
@@ -1429,6 +1458,8 @@ public static class Scenes
 		shovelScript.shovelHead = Child(shovel, "Head");
 		shovelScript.diggableLayer = LayerMasks.MASK_RaycastInteractable;
 		shovelScript.diggableTag = "Pickup_Shovel";
+		Set(shovelScript, "eventRef_DigDown", "event:/tools/shovel_dig");
+		Set(shovelScript, "eventRef_DigThrow", "event:/tools/shovel_throw");
 
 		// The hook on its line: its head flies, lies in the water and catches the floating items it touches.
 		GameObject hook = HandModel(player, "Hook_Plastic");

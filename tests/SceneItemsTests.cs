@@ -17,7 +17,8 @@ public class SceneItemsTests : System.IDisposable
 	{
 		Network_Player player = StartGame();
 		player.Inventory.AddItem("Hammer", player.Inventory.GetSlot(5), 1);
-		player.Inventory.AddItem("Plank", 2);
+		// Two planks pay for the foundation placed below, one of the others mends it.
+		player.Inventory.AddItem("Plank", 4);
 		player.Inventory.AddItem("Scrap", 2);
 		Press(KeyCode.Alpha6);
 		Transform camera = player.CameraTransform;

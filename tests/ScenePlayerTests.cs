@@ -9,20 +9,39 @@ using static Engine;
 // equipment, breathing under water.
 public class ScenePlayerTests
 {
-	// The host places a foundation as a click with the hammer does, and the raft counts it.
+	// The host, on the raft's front foundation, aims at the sea beyond its edge with the hammer and the
+	// foundation chosen in the build menu: a click builds there for two planks, and the raft counts it;
+	// with no planks the click builds nothing.
 	[Fact]
-	public void FoundationPlacedFromTheStartIsCountedByTheRaft()
+	public void FoundationBuiltWithTheHammerAtTheRaftsEdgeCostsPlanksAndIsCountedByTheRaft()
 	{
 		Network_Player player = StartGame();
 		RaftBounds raft = ComponentManager<RaftBounds>.Value;
 		int foundations = raft.FoundationCount;
-		Item_Base foundation = ItemManager.GetItemByName("Block_Foundation");
-
-		Block block = player.BlockCreator.CreateBlock(foundation, new Vector3(3f, 0f, 0f), Vector3.zero, DPS.Default, -1, false, SaveAndLoad.GetUniqueObjectIndex(), 0, 0);
+		player.Inventory.AddItem("Hammer", player.Inventory.GetSlot(5), 1);
+		Press(KeyCode.Alpha6);
+		Host.SetKey(KeyCode.Mouse1, true);
 		Frames(1);
+		SceneFile.Click(ComponentManager<BuildMenu>.Value.transform.Find("Panel/Block_Foundation").GetComponent<UnityEngine.UI.Button>());
+		Host.SetKey(KeyCode.Mouse1, false);
+		// Standing still near the front edge, looking 30 degrees down at the sea ahead.
+		player.transform.position = new Vector3(0.75f, 0f, 1.25f);
+		player.PersonController.externalVelocity = Vector3.zero;
+		Host.SetAxis("Mouse Y", -1f);
+		Frames(30);
+		Host.SetAxis("Mouse Y", 0f);
+		Frames(200);
+
+		Press(KeyCode.Mouse0);
+		Assert.Equal(4, BlockCreator.GetPlacedBlocks().Count);
+		player.Inventory.AddItem("Plank", 2);
+		Press(KeyCode.Mouse0);
 		SteamAPI.Shutdown();
 
-		Assert.True(block.hasBeenPlaced);
+		Block built = BlockCreator.GetPlacedBlocks().Last();
+		Assert.Equal(5, BlockCreator.GetPlacedBlocks().Count);
+		Assert.Equal(new Vector3(0.75f, 0f, 2.25f), built.transform.localPosition);
+		Assert.Equal(0, player.Inventory.GetItemCount("Plank"));
 		Assert.Equal(foundations + 1, raft.FoundationCount);
 	}
 
