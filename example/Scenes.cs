@@ -1387,11 +1387,23 @@ public static class Scenes
 			Set(row, "itemNameText", Add<TMPro.TextMeshProUGUI>(Child(row.gameObject, "Name")));
 			Set(row, "itemCountText", Add<TMPro.TextMeshProUGUI>(Child(row.gameObject, "Count")));
 		}
-		// The notes the code unlocks by number, hidden on the first page until unlocked: the landmarks'
-		// frequency notes (NoteBook.HasUnlockedFrequencyNoteAtDestination) and the relay stations' 902.
-		foreach (int index in new int[] { 2, 17, 43, 53, 60, 901, 902 })
+		// The notes the code unlocks by number, hidden on the first page until unlocked, each with its landmark,
+		// whose achievement fires once all of its notes are: the landmarks' frequency notes
+		// (NoteBook.HasUnlockedFrequencyNoteAtDestination) and the relay stations' 902, at Balboa.
+		int[] indexes = { 2, 17, 43, 53, 60, 901, 902 };
+		ChunkPointType[] landmarks = { ChunkPointType.Landmark_RadioTower, ChunkPointType.Landmark_Vasagatan, ChunkPointType.Landmark_CaravanIsland,
+			ChunkPointType.Landmark_Tangaroa, ChunkPointType.Landmark_VarunaPoint, ChunkPointType.Landmark_Balboa, ChunkPointType.Landmark_Balboa };
+		for (int i = 0; i < indexes.Length; i++)
 		{
-			Add<NoteBookNote>(Child(canvas.transform.Find("Page0").gameObject, "Note" + index, false)).noteIndex = index;
+			NoteBookNote note = Add<NoteBookNote>(Child(canvas.transform.Find("Page0").gameObject, "Note" + indexes[i], false));
+			note.noteIndex = indexes[i];
+			note.landmarkType = landmarks[i];
+			// A frequency note, once read, makes its landmark's frequency known to the receiver.
+			if (indexes[i] != 902)
+			{
+				note.isFrequencyThumbnail = true;
+				note.thumbNailLandmarkType = landmarks[i];
+			}
 		}
 	}
 

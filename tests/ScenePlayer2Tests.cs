@@ -88,7 +88,8 @@ public class ScenePlayer2Tests
 		Assert.True(friend.RessurectComponent.BeingCarried);
 	}
 
-	// Switching a receiver on unlocks note 901; a note picked up unlocks its own.
+	// Switching a receiver on unlocks note 901 and the relay station 902, Balboa's notes, firing its achievement;
+	// a note picked up unlocks its own, note 2 telling the receiver the Radio Tower's frequency.
 	[Fact]
 	public void ReceiverNoteAndPickedUpNoteShowInTheJournal()
 	{
@@ -100,18 +101,23 @@ public class ScenePlayer2Tests
 		paper.SetActive(true);
 		Frames(1);
 
-		// The receiver's own call when its battery turns it on.
+		// The receiver's own call when its battery turns it on, and the relay station screen's once all three
+		// stations are done.
 		ComponentManager<NoteBook>.Value.UnlockSpecificNoteNetworked(901, true);
+		ComponentManager<NoteBook>.Value.UnlockSpecificNoteNetworked(902, true);
 		player.GetComponent<Pickup>().PickupItemByType(pickup);
 		Frames(1);
 		SteamAPI.Shutdown();
 
-		foreach (int index in new[] { 901, 2 })
+		foreach (int index in new[] { 901, 902, 2 })
 		{
 			NoteBookNote note = player.NoteBookUI.FindNoteByIndex(index);
 			Assert.True(note.isUnlocked);
 			Assert.True(note.gameObject.activeSelf);
 		}
+		Assert.True(AchievementHandler.HasUnlocked(AchievementType.ach_allNotes_Balboa));
+		// The first of the frequencies is the Radio Tower's.
+		Assert.True(RecieverFrequency.AllFrequencies[0].IsValid());
 	}
 
 	// A rope dragged between two zipline bases sags; the electric tool lasts more than one ride on it.
