@@ -162,6 +162,16 @@ public static class Scenes
 		Set(modelScript, "fullBodyMeshHazmat", Child(model, "BodyHazmat", false));
 		Set(modelScript, "armMeshHazmat", Child(model, "ArmsHazmat", false));
 		modelScript.incapacitatedCollider = Add<BoxCollider>(model);
+		// Its hair, and the outfits the character box offers and puts on the player in the world: each a plain
+		// material for body, arms and hair.
+		modelScript.hairMeshes = new SkinnedMeshRenderer[] { Add<SkinnedMeshRenderer>(Child(model, "Hair")) };
+		modelScript.outfits = new Outfit[3];
+		for (int i = 0; i < modelScript.outfits.Length; i++)
+		{
+			Material outfitMaterial = new Material(Shader.Find("Standard"));
+			outfitMaterial.name = "Outfit" + i;
+			modelScript.outfits[i] = new Outfit { bodyMaterial = outfitMaterial, fpArmMaterial = outfitMaterial, hairMaterial = outfitMaterial };
+		}
 		Asset<SO_Character>("SO_Character/Character").modelPrefab = modelScript;
 		// A second character to choose in the character box, with the first's model.
 		SO_Character second = Asset<SO_Character>("SO_Character/Character2");
@@ -472,7 +482,19 @@ public static class Scenes
 			tab.bodyMesh = Add<SkinnedMeshRenderer>(model);
 		}
 		Set(characterBox, "charactersUnlockedFromBeginning", new List<int> { 0, 1 });
-		Set(characterBox, "tabGroupColorScheme", Add<TabGroup>(Child(character, "ColorSchemes")));
+		// A tab for each of the model's three outfits, which, clicked, dresses the chosen character's model in it;
+		// the box saves it on closing.
+		TabGroup colorSchemes = Add<TabGroup>(Child(character, "ColorSchemes"));
+		for (int i = 0; i < 3; i++)
+		{
+			TabButton_ColorScheme tab = Add<TabButton_ColorScheme>(Child(colorSchemes.gameObject, "ColorScheme" + i));
+			tab.tabIndex = i;
+			tab.button = Add<Button>(tab.gameObject);
+			tab.button.targetGraphic = Add<Image>(tab.gameObject);
+			Set(tab, "tab", Child(tab.gameObject, "Selected", false));
+			Set(tab, "characterBox", characterBox);
+		}
+		Set(characterBox, "tabGroupColorScheme", colorSchemes);
 		Set(startMenu, "characterBox", characterBox);
 
 		NewGameButton = Button(canvas, "NewGame", () => startMenu.ShowBox(newGameBox));

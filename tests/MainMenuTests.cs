@@ -1,14 +1,15 @@
 using System.IO;
 using Steamworks;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 using static Engine;
 
-// The start's main menu clicked as a user does: a character chosen in the character box and kept, a
-// saved world picked and loaded in the load box after another is deleted; and a copied research row
-// learning its recipe.
+// The start's main menu clicked as a user does: a character and its outfit chosen in the character box, kept
+// and worn in the world; a saved world picked and loaded in the load box after another is deleted; and a
+// copied research row learning its recipe.
 public class MainMenuTests : System.IDisposable
 {
 	public void Dispose()
@@ -36,13 +37,22 @@ public class MainMenuTests : System.IDisposable
 	{
 		Transform menu = StartMenu();
 		Click(menu, "Character");
+		Frames(1);
 		Click(menu, "CharacterBox/Characters/Character1");
+		menu.Find("CharacterBox/ColorSchemes/ColorScheme1").GetComponent<EventTrigger>().OnPointerClick(new PointerEventData(EventSystem.current));
 		menu.Find("CharacterBox/Name").GetComponent<InputField>().text = "Cora";
 		Click(menu, "NewGame");
 
 		RGD_Settings_Character saved = ComponentManager<Settings>.Value.Load().character;
 		Assert.Equal(1, saved.ModelIndex);
 		Assert.Equal("Cora", saved.Name);
+		Assert.Equal(1, saved.OutfitIndex);
+		Scenes.WorldNameField.text = "Cove";
+		Frames(1);
+		SceneFile.Click(Scenes.CreateGameButton);
+		Frames(60);
+		CharacterModelModifications model = ComponentManager<Raft_Network>.Value.GetLocalPlayer().currentModel;
+		Assert.Same(model.outfits[1].bodyMaterial, model.fullBodyMesh.sharedMaterial);
 	}
 
 	// Two worlds made through New game, each left to the menu; the second deleted with Yes, the first loaded.
