@@ -410,7 +410,7 @@ public static class Scenes
 		Set(newGameBox, "toggle_FriendlyFire", Add<Toggle>(Child(newGame, "FriendlyFire")));
 		Set(newGameBox, "text_nameFeedback", Add<Text>(Child(newGame, "NameFeedback")));
 		Set(newGameBox, "inputfield_Password", Add<InputField>(Child(newGame, "Password")));
-		Set(newGameBox, "tabGroup", Add<TabGroup>(Child(newGame, "GameModeTabs")));
+		Set(newGameBox, "tabGroup", GameModeTabs(newGame));
 		CreateGameButton = Button(newGame, "Create", newGameBox.Button_CreateNewGame);
 		Set(newGameBox, "createGameButton", CreateGameButton);
 		Button(newGame, "Close", newGameBox.Button_Close);
@@ -483,6 +483,27 @@ public static class Scenes
 		Button(canvas, "Options", startMenu.ToggleOptionsMenu);
 		ExitMenuButton = Button(canvas, "Exit", startMenu.ExitApplication);
 		return canvas;
+	}
+
+	// The new world's game mode: a tab for each mode the start gives values, Normal (the first) chosen as the
+	// box opens; clicked, a tab shows its own panel and highlight and selects its mode.
+	static TabGroup GameModeTabs(GameObject box)
+	{
+		TabGroup tabs = Add<TabGroup>(Child(box, "GameModeTabs"));
+		Set(tabs, "setTabAtStart", true);
+		GameMode[] modes = { GameMode.Normal, GameMode.Easy, GameMode.Hardcore, GameMode.Creative, GameMode.Peaceful };
+		for (int i = 0; i < modes.Length; i++)
+		{
+			TabButtonGameMode tab = Add<TabButtonGameMode>(Child(tabs.gameObject, modes[i].ToString()));
+			tab.tabIndex = i;
+			tab.button = Add<Button>(tab.gameObject);
+			tab.button.targetGraphic = Add<Image>(tab.gameObject);
+			tab.text = Add<Text>(Child(tab.gameObject, "Name"));
+			Set(tab, "highlight", Add<Image>(Child(tab.gameObject, "Highlight", false)));
+			Set(tab, "tab", Child(tab.gameObject, "Panel", false));
+			Set(tab, "tabGameMode", modes[i]);
+		}
+		return tabs;
 	}
 
 	// The join setting of a hosted world: friends, none (alone) or all; a choice shows or hides the box's

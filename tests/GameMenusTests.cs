@@ -1,8 +1,10 @@
 using System;
+using System.IO;
 using FMODUnity;
 using Steamworks;
 using UltimateWater;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
@@ -79,11 +81,28 @@ public class GameMenusTests : IDisposable
 		Assert.Equal(KeyCode.Space, MyInput.Keybinds["Jump"].MainKey);
 	}
 
+	// Hardcore chosen by its tab in the menu's New game box: the world is made and saved in it, and death
+	// there offers no respawn.
 	[Fact]
-	public void DeathInAModeWithoutSurrenderShowsNoRespawnButton()
+	public void DeathInAHardcoreWorldMadeFromTheMenuShowsNoRespawnButton()
 	{
-		Network_Player player = StartGame();
-		GameModeValueManager.SelectCurrentGameMode(GameMode.Hardcore);
+		Engine.Fresh();
+		Scenes.Load();
+		SteamAPI.Init();
+		SceneManager.LoadScene(Raft_Network.MenuSceneName);
+		Frames(60);
+		SceneFile.Click(Scenes.NewGameButton);
+		Frames(1);
+		Transform tab = Scenes.WorldNameField.transform.parent.Find("GameModeTabs/Hardcore");
+		tab.GetComponent<EventTrigger>().OnPointerClick(new PointerEventData(null));
+		Scenes.WorldNameField.text = "Island";
+		Frames(1);
+		SceneFile.Click(Scenes.CreateGameButton);
+		Frames(60);
+
+		RGD_Game saved = ComponentManager<SaveAndLoad>.Value.GetLatestRGDGameFromBackupFolders(new DirectoryInfo(SaveAndLoad.WorldPath + "Island"), out _);
+		Assert.Equal(GameMode.Hardcore, saved.mode);
+		Network_Player player = ComponentManager<Raft_Network>.Value.GetLocalPlayer();
 		player.Stats.Damage(1000f, player.transform.position, Vector3.up, EntityType.Enemy);
 		Frames(1);
 
