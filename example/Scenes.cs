@@ -29,6 +29,9 @@ public static class Scenes
 	public static Button YesExitButton;
 	public static Button SaveAndExitButton;
 
+	// The game modes the start gives values, each a tab in the new game box.
+	static readonly GameMode[] GameModes = { GameMode.Normal, GameMode.Easy, GameMode.Hardcore, GameMode.Creative, GameMode.Peaceful };
+
 	// The backpack's slots in the inventory, all opened by the start's backpack.
 	const int BackpackSlots = 10;
 
@@ -79,7 +82,7 @@ public static class Scenes
 
 	static void RegisterAssets()
 	{
-		foreach (GameMode mode in new GameMode[] { GameMode.Normal, GameMode.Easy, GameMode.Hardcore, GameMode.Creative, GameMode.Peaceful })
+		foreach (GameMode mode in GameModes)
 		{
 			SO_GameModeValue value = Asset<SO_GameModeValue>("GameModeSO/" + mode);
 			value.gameMode = mode;
@@ -538,17 +541,16 @@ public static class Scenes
 	{
 		TabGroup tabs = Add<TabGroup>(Child(box, "GameModeTabs"));
 		Set(tabs, "setTabAtStart", true);
-		GameMode[] modes = { GameMode.Normal, GameMode.Easy, GameMode.Hardcore, GameMode.Creative, GameMode.Peaceful };
-		for (int i = 0; i < modes.Length; i++)
+		for (int i = 0; i < GameModes.Length; i++)
 		{
-			TabButtonGameMode tab = Add<TabButtonGameMode>(Child(tabs.gameObject, modes[i].ToString()));
+			TabButtonGameMode tab = Add<TabButtonGameMode>(Child(tabs.gameObject, GameModes[i].ToString()));
 			tab.tabIndex = i;
 			tab.button = Add<Button>(tab.gameObject);
 			tab.button.targetGraphic = Add<Image>(tab.gameObject);
 			tab.text = Add<Text>(Child(tab.gameObject, "Name"));
 			Set(tab, "highlight", Add<Image>(Child(tab.gameObject, "Highlight", false)));
 			Set(tab, "tab", Child(tab.gameObject, "Panel", false));
-			Set(tab, "tabGameMode", modes[i]);
+			Set(tab, "tabGameMode", GameModes[i]);
 		}
 		return tabs;
 	}
@@ -1467,11 +1469,8 @@ public static class Scenes
 			note.noteIndex = indexes[i];
 			note.landmarkType = landmarks[i];
 			// A frequency note, once read, makes its landmark's frequency known to the receiver.
-			if (indexes[i] != 902)
-			{
-				note.isFrequencyThumbnail = true;
-				note.thumbNailLandmarkType = landmarks[i];
-			}
+			note.isFrequencyThumbnail = indexes[i] != 902;
+			note.thumbNailLandmarkType = landmarks[i];
 		}
 	}
 
