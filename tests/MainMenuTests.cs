@@ -114,7 +114,7 @@ public class MainMenuTests : System.IDisposable
 		StartGame(() =>
 		{
 			plank = Resources.Load<Item_Base>("IItems/Plank");
-			spear = Item("Spear", 12);
+			spear = ScenePlayerTests.Item("Spear", 12);
 			spear.settings_recipe.NewCost = new[] { new CostMultiple { items = new[] { plank }, amount = 1 } };
 		});
 		Inventory_ResearchTable menu = ComponentManager<Inventory_ResearchTable>.Value;
@@ -125,13 +125,5 @@ public class MainMenuTests : System.IDisposable
 
 		Assert.True(row.Learned);
 		Assert.True(spear.settings_recipe.Learned);
-	}
-
-	static Item_Base Item(string name, int index)
-	{
-		Item_Base item = SceneFile.Asset<Item_Base>("IItems/" + name);
-		item.UniqueName = name;
-		item.UniqueIndex = index;
-		return item;
 	}
 }

@@ -144,7 +144,7 @@ public class ScenePlayerTests
 		Assert.True(placed.slot.IsEmpty);
 	}
 
-	static Item_Base Item(string name, int index)
+	internal static Item_Base Item(string name, int index)
 	{
 		Item_Base item = SceneFile.Asset<Item_Base>("IItems/" + name);
 		item.UniqueName = name;
