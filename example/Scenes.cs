@@ -508,6 +508,8 @@ public static class Scenes
 			GameObject model = Child(tab.gameObject, "Model");
 			Set(tab, "tab", model);
 			tab.bodyMesh = Add<SkinnedMeshRenderer>(model);
+			// The model's own plain material, which the tab puts back when it is open to choose.
+			tab.bodyMesh.sharedMaterial = new Material(Shader.Find("Standard"));
 		}
 		Set(characterBox, "charactersUnlockedFromBeginning", new List<int> { 0, 1 });
 		// A tab for each of the model's three outfits, which, clicked, dresses the chosen character's model in it;

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.IO;
 using Steamworks;
 using UnityEngine;
@@ -36,6 +37,9 @@ public class MainMenuTests : System.IDisposable
 	public void CharacterChosenInTheCharacterBoxIsKept()
 	{
 		Transform menu = StartMenu();
+		List<string> errors = new List<string>();
+		Application.LogCallback log = (condition, stack, type) => { if (type == LogType.Exception) errors.Add(condition); };
+		Application.logMessageReceived += log;
 		Click(menu, "Character");
 		Frames(1);
 		Click(menu, "CharacterBox/Characters/Character1");
@@ -47,6 +51,12 @@ public class MainMenuTests : System.IDisposable
 		Assert.Equal(1, saved.ModelIndex);
 		Assert.Equal("Cora", saved.Name);
 		Assert.Equal(1, saved.OutfitIndex);
+		// Opened again, the box shows the saved scheme on the chosen character's model.
+		Click(menu, "Character");
+		Frames(1);
+		Application.logMessageReceived -= log;
+		Assert.Empty(errors);
+		Click(menu, "NewGame");
 		Scenes.WorldNameField.text = "Cove";
 		Frames(1);
 		SceneFile.Click(Scenes.CreateGameButton);
