@@ -51,7 +51,7 @@ public class MainMenuTests : System.IDisposable
 		Assert.Equal(1, saved.ModelIndex);
 		Assert.Equal("Cora", saved.Name);
 		Assert.Equal(1, saved.OutfitIndex);
-		// Opened again, the box shows the saved scheme on the chosen character's model.
+		// Opened again, as on the first opening, the box logs no exception.
 		Click(menu, "Character");
 		Frames(1);
 		Application.logMessageReceived -= log;
