@@ -40,6 +40,7 @@ public static class Engine
 		StorageManager.allStorages.Clear();
 		GameManager.IsQuittingGame = false;
 		Raft_Network.InMenuScene = false;
+		CanvasHelper.ActiveMenu = MenuType.None;
 		ColorPicker.Colors = null;
 		Set(typeof(NetworkIDManager), "networkIDs", new Dictionary<Type, Dictionary<NetworkIDTag, HashSet<MonoBehaviour_ID_Network>>>());
 		string folder = Path.Combine(Path.GetTempPath(), "game-" + Guid.NewGuid().ToString("N"));
