@@ -162,6 +162,7 @@ public class AI_ChargeTowards : AI_State
 
 		hornDamageBox.OnDamage -= HitPlayerLocally;
 		chargeChannel = 0f;
+		enemyTarget = null;
 
 		if (movement != null)
 		{
@@ -259,7 +260,7 @@ public class AI_ChargeTowards : AI_State
 		}
 		else
 		{
-			return true;
+			return false;
 		}
 
 		return false;
