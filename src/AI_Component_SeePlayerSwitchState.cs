@@ -138,7 +138,8 @@ public class AI_Component_SeePlayerSwitchState : AI_Component
 
                 if (useRaycast)
                 {
-                    bool hasVision = (detectionRayCastRadius == 0) ? Helper.HasClearVisionAndWithinRange(transform.position, plyr.transform.position, LayerMasks.MASK_Obstruction, detectPlayerRadius) : Helper.HasClearVision(transform.position, plyr.transform.position, detectionRayCastRadius, LayerMasks.MASK_Obstruction, QueryTriggerInteraction.Ignore);
+                    int mask = obstructionMask.value != 0 ? obstructionMask.value : (int)LayerMasks.MASK_Obstruction;
+                    bool hasVision = (detectionRayCastRadius == 0) ? Helper.HasClearVisionAndWithinRange(transform.position, plyr.transform.position, mask, detectPlayerRadius) : Helper.HasClearVision(transform.position, plyr.transform.position, detectionRayCastRadius, mask, QueryTriggerInteraction.Ignore);
 
                     if (!hasVision)
                         continue;
