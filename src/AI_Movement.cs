@@ -144,6 +144,8 @@ public class AI_Movement : MonoBehaviour
                     AssignSpeedValueToMovement(startSpeed);
                 }
             }
+            if (lerpDuration <= 0)
+                AssignSpeedValueToMovement(targetSpeed);
         }
         public bool IsDone => Time.time - lerpStartTime >= lerpDuration;
         public LerpType Type => lerpType;
@@ -262,7 +264,7 @@ public class AI_Movement : MonoBehaviour
                 groundMaterial = Helper.ObjectIsOnLayer(groundHit.transform.gameObject, LayerMasks.MASK_GroundMask_NonRaft) ? 2 : 1;
                 if (snapToGround)
                 {
-                    float newPosOffset = groundHit.point.y - model.transform.position.y + snapOffset;
+                    float newPosOffset = groundHit.point.y - transform.position.y + snapOffset;
                     model.localPosition = new Vector3(0, newPosOffset, 0);
                 }
             }
@@ -485,8 +487,8 @@ public class AI_Movement : MonoBehaviour
             customHitInfo.hitFront = Physics.BoxCast(rayStart, boxSize, self.forward, out customHitInfo.forward.hit, Quaternion.identity, rayLengthFront, obstructionLayer);
             customHitInfo.left.ray = new Ray(rayStart, self.forward - self.right * 0.5f);
             customHitInfo.right.ray = new Ray(rayStart, self.forward + self.right * 0.5f);
-            customHitInfo.left.DoRay(obstructionLayer);
-            customHitInfo.right.DoRay(obstructionLayer);
+            customHitInfo.hitLeft = customHitInfo.left.DoRay(obstructionLayer);
+            customHitInfo.hitRight = customHitInfo.right.DoRay(obstructionLayer);
             if (!customHitInfo.hitFront)
                 customHitInfo.ResetBoolHits(false);
             customHitInfo.lastUpdateTimeStamp = Time.time;
