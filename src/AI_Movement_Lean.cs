@@ -15,7 +15,7 @@ public class AI_Movement_Lean : MonoBehaviour
 	private float previousRot = 0f;
 	private void LateUpdate()
 	{
-		rotDelta = transform.eulerAngles.y - previousRot;
+		rotDelta = Mathf.DeltaAngle(previousRot, transform.eulerAngles.y);
 		float rotDeltaAbs = Mathf.Abs(rotDelta);
 		// Turns under 0.25 degrees per frame count as none, so small jitter lets the lean ease
 		// back to zero.
