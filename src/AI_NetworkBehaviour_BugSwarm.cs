@@ -1,6 +1,6 @@
 /*
  * On the host, a timer with a slightly random period is advanced in UpdateHost and, each time it
- * fires, deals 5 damage to the closest player within 5 units of the swarm.
+ * fires, deals 5 damage to the closest player within damageRadius units of the swarm.
  */
 using System;
 using UnityEngine;
@@ -45,7 +45,7 @@ public class AI_NetworkBehaviour_BugSwarm : AI_NetworkBehaviour_Animal
 
 	private void DamageClosestPlayer()
 	{
-		Network_Player closestPlayer = Helper.ClosestPlayerToPoint(transform.position, 5f, false, false);
+		Network_Player closestPlayer = Helper.ClosestPlayerToPoint(transform.position, damageRadius, false, false);
 		if(closestPlayer != null)
         {
 			network.hostNetwork.DamageEntity(closestPlayer.Stats, transform, 5f, closestPlayer.transform.position, Vector3.up, EntityType.Enemy, null);
