@@ -66,7 +66,14 @@ public class AnimatorPropertySetting_Legit
 						lerpRoutineRef = null;
 					}
 
+					if (lerpRoutine != null)
+					{
+						CoroutineManager.Singleton.StopCoroutine(lerpRoutine);
+						lerpRoutine = null;
+					}
+
 					lerpRoutineRef = CoroutineManager.Singleton.AddCoroutine(LerpFloat(anim, parameterName, floatValue, lerpSpeed));
+					lerpRoutine = lerpRoutineRef;
 				}
 				else
 				{
