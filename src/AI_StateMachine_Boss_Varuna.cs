@@ -61,6 +61,7 @@ public class AI_StateMachine_Boss_Varuna : AI_StateMachine_Animal
     public override void OnDestroy()
     {
         waypointCirculation.OnNewWaypointTarget -= NewWaypointTarget;
+        waypointCirculation.OnWaypointTraversed -= OnTraverseWaypoint;
         base.OnDestroy();
     }
 
