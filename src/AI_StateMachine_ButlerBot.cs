@@ -33,7 +33,7 @@ public class AI_StateMachine_ButlerBot : AI_StateMachine_Animal
 
         tracksRenderer.GetPropertyBlock(materialPropBlock, 1);
         materialPropBlock.SetFloat("_Offset", trackOffset);
-        tracksRenderer.SetPropertyBlock(materialPropBlock);
+        tracksRenderer.SetPropertyBlock(materialPropBlock, 1);
 
         if (emitter_Tracks != null)
         {
@@ -77,6 +77,8 @@ public class AI_StateMachine_ButlerBot : AI_StateMachine_Animal
     }
     void ShowFace(string faceName)
     {
+        if (faceName == "Screen_Damaged" && screen_Stunned.gameObject.activeSelf)
+            return;
         screen_Normal.SetActiveSafe(false);
         screen_Stunned.SetActiveSafe(false);
         screen_Help.SetActiveSafe(false);
