@@ -18,7 +18,10 @@ public class AI_State_AirLand_AwayFromPlayer : AI_State_AirLand
     }
     public override bool SetRandomLandPosition()
     {
-        base.SetRandomLandPosition();
+        if (!base.SetRandomLandPosition())
+        {
+            return false;
+        }
         int i = 0;
         while (i < 200)
         {
@@ -30,7 +33,10 @@ public class AI_State_AirLand_AwayFromPlayer : AI_State_AirLand
                 {
                     playerNearby = true;
                     Debug.DrawLine(landPosition, landPosition + Vector3.up * 3f, Color.red, 2f);
-                    base.SetRandomLandPosition();
+                    if (!base.SetRandomLandPosition())
+                    {
+                        return false;
+                    }
                     break;
                 }
             }
