@@ -60,6 +60,11 @@ public class AI_State_Attack_Block_Shark : AI_State_Attack_Block
         }
     }
 
+    private void OnDestroy()
+    {
+        BlockCreator.PlaceBlockCallStack -= OnBlockIsPlaced;
+    }
+
     private void OnDrawGizmos()
     {
         if (currentTargetBlock != null && isBitingRaft)
@@ -107,7 +112,7 @@ public class AI_State_Attack_Block_Shark : AI_State_Attack_Block
 
         stateMachineShark.animController.SetBool("BitingRaft", true);
 
-        bool isTargetBlockSharkBait = p_targetBlock is SharkBait; 
+        isTargetBlockSharkBait = p_targetBlock is SharkBait; 
 
         if (isTargetBlockSharkBait)
         {
