@@ -121,11 +121,11 @@ public class AI_State_Attack_Entity_Shark : AI_State
                     float newAttackSwimSpeed = 0;
                     if(currentBiteProgress == 0)
                     {
-                        newAttackSwimSpeed = (Vector3.Distance(transform.position, playerToAttack.transform.position) / totallBiteAnimationDuration) / Time.deltaTime;
+                        newAttackSwimSpeed = Vector3.Distance(transform.position, playerToAttack.transform.position) / totallBiteAnimationDuration;
                     }
                     else
                     {
-                        newAttackSwimSpeed = (Vector3.Distance(transform.position, playerToAttack.MovementDeltaTracker.GetApproximateTrackedTransformPositionWithDeltaMovement(1.5f)) / (totallBiteAnimationDuration / currentBiteProgress)) / Time.deltaTime;
+                        newAttackSwimSpeed = Vector3.Distance(transform.position, playerToAttack.MovementDeltaTracker.GetApproximateTrackedTransformPositionWithDeltaMovement(1.5f)) / (totallBiteAnimationDuration / currentBiteProgress);
                     }
 
                     //Cap it so it is not too fast
