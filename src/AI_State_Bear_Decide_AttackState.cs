@@ -45,7 +45,7 @@ public class AI_State_Bear_Decide_AttackState : AI_State_DecideState
 		Vector3 approximatePosition = target.MovementDeltaTracker.GetApproximateTrackedTransformPositionWithDeltaMovement(3f);
 		if (Vector3.Distance(deltaTracker.trackedTransform.position, approximatePosition) >= minimumApporximatedJumpDistance)
 		{
-			if (target.MovementDeltaTracker.GetAverageDeltaVector().sqrMagnitude >= targetMovementDeltaTriggerValue)
+			if (movementDelta.sqrMagnitude >= targetMovementDeltaTriggerValue)
 			{
 				bearStateMachine.ChangeState(jumpAttack);
 				return;
