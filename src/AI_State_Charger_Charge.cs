@@ -60,7 +60,7 @@ public class AI_State_Charger_Charge : AI_State
 	{
 		if (Vector3.Distance(stateMachine.transform.position, charger.target.transform.position) < 2f)
 		{
-			charger.networkHost.DamageEntity(charger.target.Stats, null, chargeDamage, charger.target.transform.position, charger.transform.transform.position - stateMachine.transform.position, EntityType.Enemy);
+			charger.networkHost.DamageEntity(charger.target.Stats, null, chargeDamage, charger.target.transform.position, charger.target.transform.position - stateMachine.transform.position, EntityType.Enemy);
 		}
 		yield return new WaitForSeconds(1f);
 		stateMachine.ChangeState(nextState);
