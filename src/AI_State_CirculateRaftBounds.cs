@@ -243,7 +243,7 @@ public class AI_State_CirculateRaftBounds : AI_State
 			}
 			else
 			{
-				pos = ((Component)bounds).transform.position + bounds.RightDir * Random.Range((0f - currentBounds.x) / 2f, outerBounds.x / 2f) + bounds.ForwardDir * Random.Range((0f - currentBounds.z) / 2f, outerBounds.z / 2f);
+				pos = ((Component)bounds).transform.position + bounds.RightDir * Random.Range((0f - outerBounds.x) / 2f, outerBounds.x / 2f) + bounds.ForwardDir * Random.Range((0f - outerBounds.z) / 2f, outerBounds.z / 2f);
 				pos.y = posYInterval.GetRandomValue();
 			}
 		}
