@@ -163,6 +163,7 @@ public class AI_State_Dive : AI_State
                 //RayAngleCheck gives a more accurat value of where the shark can move to. I would recomend using this.
                 float angleStep = 360f / numberOfChecks;
                 RaycastHit safeHit;
+                float travelDistance = float.IsInfinity(rayDistance) ? localDiveOffset.magnitude : rayDistance;
 
                 for (int i = 0; i < numberOfChecks; i++)
                 {
@@ -170,8 +171,8 @@ public class AI_State_Dive : AI_State
                     Vector3 dir = new Vector3(Mathf.Cos(angle * Mathf.Deg2Rad), -downwardAngle, Mathf.Sin(angle * Mathf.Deg2Rad));
                     if (!Physics.Raycast(rayStart.position, dir.normalized, out safeHit, rayDistance, obstructionMask))
                     {
-                        targetPoint = rayStart.position + dir.normalized * rayDistance;
-                        Debug.DrawRay(rayStart.position, dir.normalized * rayDistance, Color.green, 5f);
+                        targetPoint = rayStart.position + dir.normalized * travelDistance;
+                        Debug.DrawRay(rayStart.position, dir.normalized * travelDistance, Color.green, 5f);
                         return;
                     }
                     else
@@ -180,7 +181,7 @@ public class AI_State_Dive : AI_State
                     }
                 }
 
-                targetPoint = rayStart.position + forward * rayDistance + new Vector3(0f, -downwardAngle, 0f) * rayDistance;
+                targetPoint = rayStart.position + forward * travelDistance + new Vector3(0f, -downwardAngle, 0f) * travelDistance;
                 Debug.DrawLine(rayStart.position, targetPoint, Color.yellow, 5f);
                 break;
         }
