@@ -50,6 +50,10 @@ public class AI_State_HyenaBossIntro : AI_State
                 if (part2Transform != null)
                 {
                     olof = part2Transform.GetComponent<Boss_OlofPart2>();
+                    if (olof != null)
+                    {
+                        olof.dialogue.OnVoiceLinePlayed += OnVoiceLinePlayed;
+                    }
                 }
             }
 
