@@ -13,6 +13,10 @@ public class AI_State_Indexer : AI_State
 		{
 			currentIndex = -1;
 		}
+		else
+		{
+			currentIndex = nextStates.Length - 1;
+		}
 	}
 
 	public override void EnterState()
