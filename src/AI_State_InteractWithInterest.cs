@@ -23,6 +23,7 @@ public class AI_State_InteractWithInterest : AI_State
 
     private InteractState interactState;
     private float interactTimer;
+    private bool exitAnimationApplied;
     private Vector3 stateMachineEntryPosition;
     private Transform handItem;
 
@@ -51,6 +52,7 @@ public class AI_State_InteractWithInterest : AI_State
         }
         stateMachineEntryPosition = stateMachine.transform.position;
         interactTimer = 0f;
+        exitAnimationApplied = false;
 
         stateMachine.movement.SetMovementType(MovementType.Translate);
         stateMachine.movement.SetMovementSpeed(movementSpeed, true);
@@ -152,17 +154,21 @@ public class AI_State_InteractWithInterest : AI_State
             case InteractState.Interacting:
                 interactTimer += Time.deltaTime;
                 stateMachine.movement.Move_Translate(stateMachine.transform, aiInterest.interactPoint.position, stateMachine.movement.MovementSpeed);
-                if (handItem != null && !handItem.gameObject.activeSelf && interactTimer >= aiInterest.interestPointData.handItemStartDelay)
+                if (handItem != null && !exitAnimationApplied && !handItem.gameObject.activeSelf && interactTimer >= aiInterest.interestPointData.handItemStartDelay)
                 {
                     handItem.gameObject.SetActiveSafe(true);
                 }
 
                 if (interactTimer >= aiInterest.interestPointData.interactDuration)
                 {
-                    ApplyAnimationProperties(aiInterest, AIStateEvent.ExitState);
-                    if (handItem != null)
+                    if (!exitAnimationApplied)
                     {
-                        handItem.gameObject.SetActiveSafe(false);
+                        exitAnimationApplied = true;
+                        ApplyAnimationProperties(aiInterest, AIStateEvent.ExitState);
+                        if (handItem != null)
+                        {
+                            handItem.gameObject.SetActiveSafe(false);
+                        }
                     }
 
                     if (interactTimer >= aiInterest.interestPointData.interactDuration + aiInterest.interestPointData.endAnimationDelay)
