@@ -16,7 +16,7 @@ public class AI_State_MoveDirection : AI_State
 		if (Raft_Network.IsHost)
 		{
 			this.MoveInDirection();
-			if (this.nextState != null)
+			if (this.nextState != null && this.moveTime > 0f)
 			{
 				this.timer -= Time.deltaTime;
 				if (this.timer <= 0f)
