@@ -8,6 +8,7 @@ public class AI_State_MoveToInterest : AI_State_MoveToPoint
 		{
 			return;
 		}
+		this.hasValidPoint = false;
 		if (parameters.Length != 0)
 		{
 			this.interest = (InterestPoint)((object)parameters[0]);
