@@ -31,7 +31,7 @@ public class AI_State_StoneBird_GrabStone : AI_State
         base.UpdateState();
 
         grabStoneTimer += Time.deltaTime;
-        if(grabStoneTimer >= grabStoneTime)
+        if(grabStoneTimer >= grabStoneTime && lifeStoneRutine == null)
         {
             grabStoneTimer = 0;
             lifeStoneRutine = StartCoroutine(GrabStone(liftOffDelay));
@@ -51,6 +51,7 @@ public class AI_State_StoneBird_GrabStone : AI_State
         base.EnterState();
 
         pullStoneSoundTimer = 0f;
+        lifeStoneRutine = null;
 
         if (Raft_Network.IsHost)
         {
