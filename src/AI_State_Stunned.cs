@@ -9,6 +9,7 @@ public class AI_State_Stunned : AI_State
     public override void EnterState()
     {
         base.EnterState();
+        ResetState();
 
         this.stateMachine.movement.ChangeMovementSpeedTowards(0, 1);
 
