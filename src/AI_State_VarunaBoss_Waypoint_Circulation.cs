@@ -48,7 +48,7 @@ public class AI_State_VarunaBoss_Waypoint_Circulation : AI_State_Waypoint_Circul
 
 	public void RandomNewOuterCirculationCount()
     {
-		outerCirculationWaypointsLeftBeforeGoingIn = UnityEngine.Random.Range(minimumOuterCiculationWaypointCount, maximumOuterCiculationWaypointCount);
+		outerCirculationWaypointsLeftBeforeGoingIn = UnityEngine.Random.Range(minimumOuterCiculationWaypointCount, maximumOuterCiculationWaypointCount + 1);
 	}
 
 	public override void HandleOnReachWaypoint(Waypoint waypoint)
