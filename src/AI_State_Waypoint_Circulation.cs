@@ -186,9 +186,9 @@ public class AI_State_Waypoint_Circulation : AI_State
 		}
 		if (waypointHandler == null)
 		{
-			waypointHandler = ObjectManager.GetObjectOfInterest(currentCirculationID).GetComponentInChildren<WaypointHandler>(includeInactive: true);
+			UpdateWaypointHandler();
 		}
-		if (closest == null)
+		if (closest == null && waypointHandler != null)
 		{
 			SetNewClosestWaypoint(waypointHandler.GetClosestWaypoint(stateMachine.transform.position));
 		}
