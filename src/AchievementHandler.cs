@@ -175,6 +175,7 @@ public static class AchievementHandler
 	public static void OnJoinGame()
     {
 		
+		WorldManager.DayCounterChange -= OnDayCountChange;
 		WorldManager.DayCounterChange += OnDayCountChange;
 	}
     #endregion
@@ -189,6 +190,7 @@ public static class AchievementHandler
 		TempStat_beeHivesPlaced = 0;
 		TempStat_cookedARecipie = false;
 		TempStat_allMysteryLootUnlocked = false;
+		uniquePaintingIndexes.Clear();
 	}
 	#endregion
 
