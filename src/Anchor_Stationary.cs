@@ -111,7 +111,7 @@ public class Anchor_Stationary : MonoBehaviour_Network, IRaycastable
       if(raft != null)
         raft.RemoveAnchor(1);
     }
-    if(remoteControlled && raft.remoteAnchors.Contains(this))
+    if(remoteControlled && raft != null && raft.remoteAnchors.Contains(this))
       raft.remoteAnchors.Remove(this);
     if(anchorBody != null)
       Destroy(anchorBody.gameObject);
