@@ -158,6 +158,7 @@ public class AssetBundleHooker : MonoBehaviour, SceneEventInterface
             if (p_asyncedLandmark.landmark == null)
             {
                 Debug.LogError("Could not find Landmark script on object '" + t_sceneObjects[0].transform.name + "' in scene: " + p_asyncedLandmark.sceneName);
+                return;
             }
 
             p_asyncedLandmark.landmark.Initialize();
