@@ -189,8 +189,8 @@ public class AssetBundleManager : MonoBehaviour, SceneEventInterface
                         for (int j = 0; j < temp.Length; j++)
                         {
                             temp[j].SetActive(value);
-                            return true;
                         }
+                        return true;
                     }
                 }
             }
@@ -249,6 +249,12 @@ public class AssetBundleManager : MonoBehaviour, SceneEventInterface
 
     public void LoadScenePathsNonAsync()
     {
+        if (bundleLandmark == null)
+        {
+            StartCoroutine(LoadScenePathsNonAsyncWhenBundleLoaded());
+            return;
+        }
+
         string[] scenePaths = bundleLandmark.GetAllScenePaths();
         for (int i = 0; i < scenePaths.Length; i++)
         {
@@ -262,6 +268,15 @@ public class AssetBundleManager : MonoBehaviour, SceneEventInterface
         }
 
         Invoke("waitAFrameCosWaitForSceneObjects", 0.1f);
+    }
+
+    private IEnumerator LoadScenePathsNonAsyncWhenBundleLoaded()
+    {
+        while (bundleLandmark == null)
+        {
+            yield return null;
+        }
+        LoadScenePathsNonAsync();
     }
 
     private void waitAFrameCosWaitForSceneObjects()
