@@ -129,6 +129,7 @@ public class Axe : MonoBehaviour
 					{
 						chopTimer = 0f;
 						currentBlockToRemove = null;
+						canvas.SetLoadCircle(_active: false);
 					}
 				}
 			}
