@@ -180,7 +180,7 @@ public class Battery : MonoBehaviour, IRaycastable
 		if(!BatterySlotIsEmpty)
         {
 			batteryInstance.Uses = batteryUses;
-			if(batteryUses == 0)
+			if(batteryUses <= 0)
             {
 				On = false;
             }
