@@ -62,6 +62,7 @@ public class Binoculars : UsableTool
 		base.OnToolDeSelect();
 		base.StopAllCoroutines();
 		this.ResetBinoculars();
+		this.active = false;
 		this.canvas.genericBlackFade.SetAlpha(0f);
 	}
 
