@@ -208,7 +208,7 @@ public class BirdsNest : MonoBehaviour_Network, IRaycastable
 					network.SendP2P(network.HostID, msg, EP2PSend.k_EP2PSendReliable, NetworkChannel.Channel_Game);
 				}
 			}
-			if (HasFeather)
+			else if (HasFeather)
 			{
 				Message_NetworkBehaviour_SteamID msg = new Message_NetworkBehaviour_SteamID(Messages.BirdsNest_PickupFeather, this, network.GetLocalPlayer().steamID);
 
