@@ -15,7 +15,7 @@ public class BlockCollisionConsolidator : MonoBehaviour
     private const float CellSize = 8;
 
     private static readonly Vector3 SpaceSize = new Vector3(SizeXZ, SizeY, SizeXZ);
-    private static readonly Vector3 SpaceOffset = new Vector3(-SizeXZ / 2, MinY, -SizeXZ / 2);
+    private static readonly Vector3 SpaceOffset = new Vector3(-SizeXZ * CellSize / 2, MinY, -SizeXZ * CellSize / 2);
     private static readonly Vector3 SpaceABS = SpaceSize * CellSize;
 
     private static readonly Vector3 HalfCell = new Vector3(4, 4, 4);
@@ -91,7 +91,10 @@ public class BlockCollisionConsolidator : MonoBehaviour
         ComponentManager<BlockCollisionConsolidator>.Value = this;
         localPlayer = ComponentManager<Network_Player>.Value;
 
-        meshCollider = gameObject.AddComponent<MeshCollider>();
+        if (meshCollider == null)
+        {
+            meshCollider = gameObject.AddComponent<MeshCollider>();
+        }
 
         var blockList = BlockCreator.GetPlacedBlocks();
         for (int i = 0; i < blockList.Count; i++)
@@ -111,7 +114,10 @@ public class BlockCollisionConsolidator : MonoBehaviour
             {
                 for (int j = 0; j < kvp.Value[i].blockColliders.Length; j++)
                 {
-                    kvp.Value[i].blockColliders[j].enabled = true;
+                    if (kvp.Value[i].blockColliders[j] != null)
+                    {
+                        kvp.Value[i].blockColliders[j].enabled = true;
+                    }
                 }
             }
         }
@@ -179,11 +185,9 @@ public class BlockCollisionConsolidator : MonoBehaviour
                 //add them to the mesh vertices
                 foreach (var keyValuePair in queuedBlocks)
                 {
-                    int verticesStart = 0;
+                    int verticesStart = vertices.Count;
                     for (int i = 0; i < keyValuePair.Value.Length; i++)
                     {
-                        verticesStart = vertices.Count;
-
                         CollisionConverting.ConstructMeshFromBox(vertices, indices, keyValuePair.Value[i], transform);
 
                         collidersToDeactivate.Add(keyValuePair.Value[i]);
@@ -193,7 +197,8 @@ public class BlockCollisionConsolidator : MonoBehaviour
 
                     blockMeshList.Add(new SubMesh
                     {
-                        verticesStart = verticesStart
+                        verticesStart = verticesStart,
+                        cubeCount = keyValuePair.Value.Length
                     });
                     blockToIndex.Add(keyValuePair.Key, index);
                     indexToBlock.Add(index, keyValuePair.Key);
@@ -334,11 +339,6 @@ public class BlockCollisionConsolidator : MonoBehaviour
 
     public void RemoveBlock(Block removingBlock)
     {
-        if (!blockToIndex.ContainsKey(removingBlock))
-        {
-            return;
-        }
-
         Vector3 worldPos = transform.InverseTransformPoint(removingBlock.transform.position);
         var (withinBounds, indexPosition) = GetCellIndex(worldPos);
 
@@ -348,18 +348,33 @@ public class BlockCollisionConsolidator : MonoBehaviour
             listAtIndex.Remove(removingBlock);
         }
 
-        var lastIndex = blockMeshList.Count - 1;
-        var blockSubMesh = blockMeshList[blockToIndex[removingBlock]];
-        var lastSubMesh = blockMeshList[lastIndex];
-        //move last sub mesh data to the memory from the removing sub mesh 8 vertices == 1 cube
-        for (int i = 0; i < 8; i++)
+        if (!blockToIndex.ContainsKey(removingBlock))
         {
-            vertices[blockSubMesh.verticesStart + i] = vertices[lastSubMesh.verticesStart + i];
+            queuedBlocks.Remove(removingBlock);
+            return;
         }
 
-        //remove the memory of the last sub mesh data
-        vertices.RemoveRange(lastSubMesh.verticesStart,8);
-        indices.RemoveRange(lastSubMesh.indicesStart, CollisionConverting.CUBE_INDECIS.Length);
+        var lastIndex = blockMeshList.Count - 1;
+        var removingIndex = blockToIndex[removingBlock];
+        var blockSubMesh = blockMeshList[removingIndex];
+        int removedVertexCount = blockSubMesh.cubeCount * 8;
+        int removedIndexCount = blockSubMesh.cubeCount * CollisionConverting.CUBE_INDECIS.Length;
+        //remove the vertices of the removing sub mesh, 8 vertices == 1 cube
+        vertices.RemoveRange(blockSubMesh.verticesStart, removedVertexCount);
+        //every cube uses the same index pattern, so the trailing indices are removed
+        indices.RemoveRange(indices.Count - removedIndexCount, removedIndexCount);
+
+        //shift the sub meshes stored behind the removed one
+        for (int i = 0; i < blockMeshList.Count; i++)
+        {
+            if (blockMeshList[i].verticesStart > blockSubMesh.verticesStart)
+            {
+                var subMesh = blockMeshList[i];
+                subMesh.verticesStart -= removedVertexCount;
+                blockMeshList[i] = subMesh;
+            }
+        }
+        blockMeshList[removingIndex] = blockMeshList[lastIndex];
 
         var blockRelatedToLastIndex = indexToBlock[lastIndex];
 
@@ -659,6 +674,7 @@ public class BlockCollisionConsolidator : MonoBehaviour
     private struct SubMesh
     {
         public int verticesStart;
+        public int cubeCount;
         public int indicesStart => verticesStart / 8 * CollisionConverting.CUBE_INDECIS.Length;
     }
 }
