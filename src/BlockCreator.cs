@@ -682,6 +682,7 @@ public class BlockCreator : MonoBehaviour_Network, SceneEventInterface
     {
         float closestDist = float.MaxValue;
         Block closest = null;
+        isHalfFloor = false;
 
         for (int i = 0; i < placedBlocks.Count; i++)
         {
@@ -692,11 +693,11 @@ public class BlockCreator : MonoBehaviour_Network, SceneEventInterface
             }
 
             bool isWalkable = Block.IsBlockIndexFoundation(block.buildableItem.UniqueIndex) || Block.IsBlockIndexFloor(block.buildableItem.UniqueIndex);
-            isHalfFloor = false;
+            bool blockIsHalfFloor = false;
             if (!isWalkable && Block.IsBlockIndexRaisedFloor(block.buildableItem.UniqueIndex))
             {
                 isWalkable = true;
-                isHalfFloor = true;
+                blockIsHalfFloor = true;
             }
             if (!isWalkable)
             {
@@ -704,7 +705,7 @@ public class BlockCreator : MonoBehaviour_Network, SceneEventInterface
             }
 
             Vector3 blockPos = block.transform.position;
-            if (isHalfFloor)
+            if (blockIsHalfFloor)
             {
                 blockPos = block.transform.position + block.transform.up * HalfFloorHeight;
             }
@@ -715,6 +716,7 @@ public class BlockCreator : MonoBehaviour_Network, SceneEventInterface
             if (closest == null)
             {
                 closest = block;
+                isHalfFloor = blockIsHalfFloor;
                 closestDist = Vector3.Distance(blockPos, position);
             }
             else
@@ -724,6 +726,7 @@ public class BlockCreator : MonoBehaviour_Network, SceneEventInterface
                 {
                     closestDist = distance;
                     closest = block;
+                    isHalfFloor = blockIsHalfFloor;
                 }
             }
         }
@@ -1269,7 +1272,7 @@ public class BlockCreator : MonoBehaviour_Network, SceneEventInterface
         if (selectedBlock != null && selectedBlock.buildableItem.settings_buildable.MirroredVersion != null)
         {
             Item_Base mirroredBlockItem = selectedBlock.buildableItem.settings_buildable.MirroredVersion;
-            if (UnityEngine.Input.GetKeyDown(KeyCode.Z))
+            if (MyInput.GetButtonDown("Mirror"))
             {
                 SetBlockTypeToBuild(mirroredBlockItem);
             }
