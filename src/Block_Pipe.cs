@@ -20,6 +20,7 @@ public class Block_Pipe : Block
 	private Block_PipeBitmask[] pipeBitmaskConnections;
 	private GameObject currentPipeCollider;
 	private bool hasPipeSocket;
+	private Action meshChangeHandler;
 
 	public bool HasPipeConnections
 	{
@@ -37,10 +38,7 @@ public class Block_Pipe : Block
 			{
 				if (con.bitmaskTile != null)
 				{
-					con.bitmaskTile.OnMeshChange-= new Action(delegate
-						{
-							this.OnBitmaskTileChange(con.bitmaskTile);
-						});
+					con.bitmaskTile.OnMeshChange -= this.meshChangeHandler;
 					if (Raft_Network.IsHost)
 						con.bitmaskTile.OnCompleteVisual -= new Action(this.OnBitmaskTileCompleteVisual);
 				}
@@ -153,10 +151,11 @@ public class Block_Pipe : Block
 				if (!flag && con.pipe != null && !(con.pipe is PipeSocket) && con.bitmaskTile != null)
 				{
 					flag = true;
-					con.bitmaskTile.OnMeshChange += new Action(delegate
+					this.meshChangeHandler = new Action(delegate
 					{
 						this.OnBitmaskTileChange(con.bitmaskTile);
 					});
+					con.bitmaskTile.OnMeshChange += this.meshChangeHandler;
 					if (Raft_Network.IsHost)
 					{
 						con.bitmaskTile.OnCompleteVisual += new Action(this.OnBitmaskTileCompleteVisual);
