@@ -271,7 +271,7 @@ public class CarryNetworked : MonoBehaviour_ID_Network
 
 	protected bool StopCarry(Network_Player player, Vector3 position)
 	{
-		if (carryScript == null || carryScript.carryingPlayer == null)
+		if (player == null || carryScript == null || carryScript.carryingPlayer == null)
 		{
 			return false;
 		}
