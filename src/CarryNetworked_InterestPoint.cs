@@ -44,6 +44,10 @@ public class CarryNetworked_InterestPoint : CarryNetworked
 		}
 		else
 		{
+			if (!force && !AllowPlacement())
+			{
+				return;
+			}
 			Vector3 dropPosition = GetDropPosition(player, force);
 			Message_StopCarryPosition message2 = new Message_StopCarryPosition(Messages.StopCarryItem, network.NetworkIDManager, ObjectIndex, player.steamID, dropPosition);
 			if (Raft_Network.IsHost)
