@@ -407,7 +407,10 @@ public partial class ChatTextFieldController : MonoBehaviour
     {
         LayoutRebuilder.ForceRebuildLayoutImmediate(chatMessageParent);
         if (autoScrollChatToBottomOnMessage)
+        {
             scrollBarChatContentBar.value = 0;
+            currentScrollValue = 0;
+        }
     }
 
     private void SetScrollbarScroll(float p_value)
