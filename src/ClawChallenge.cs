@@ -533,7 +533,18 @@ public class ClawChallenge : MonoBehaviour_ID_Network
 			buttonForwarder.HandleMessage(message_InteractableButtonPress);
 			if (message_InteractableButtonPress.success)
 			{
-				message_InteractableButtonPress.success = ButtonPress(message_InteractableButtonPress.buttonIndex);
+				if (Raft_Network.IsHost)
+				{
+					message_InteractableButtonPress.success = ButtonPress(message_InteractableButtonPress.buttonIndex);
+				}
+				else
+				{
+					int queuedButtonIndex = message_InteractableButtonPress.buttonIndex;
+					actionQueue.Enqueue(delegate
+					{
+						ButtonPress(queuedButtonIndex);
+					});
+				}
 			}
 			return true;
 		}
