@@ -73,6 +73,7 @@ public class ColliderPrefabEnabler : MonoBehaviour
 					}
 				}
 			}
+			this.attachedColliderBlocks.RemoveAll((Block b) => b == null);
 			this.attachedColliderBlocks.Add(block);
 		}
 	}
@@ -83,12 +84,13 @@ public class ColliderPrefabEnabler : MonoBehaviour
 		{
 			UnityEngine.Object.Destroy(block.activeColliderPrefab.gameObject);
 			block.activeColliderPrefab = null;
+			this.attachedColliderBlocks.Remove(block);
 		}
 	}
 
 	private void DisableAllActiveColliderPrefabs()
 	{
-		foreach (Block block in this.attachedColliderBlocks)
+		foreach (Block block in this.attachedColliderBlocks.ToArray())
 		{
 			this.DetachColliderPrefab(block);
 		}
