@@ -57,7 +57,7 @@ public class CookingSlot : MonoBehaviour
 
     public Item_Base CurrentItem => currentItem;
 
-    public float CookingTimeLeft => CurrentItem.settings_cookable.CookingTime - CookTimer;
+    public float CookingTimeLeft => CurrentItem.settings_cookable.CookingTime * cookTimeMultiplier - CookTimer;
     
     #endregion
 
