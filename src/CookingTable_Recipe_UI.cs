@@ -32,6 +32,7 @@ public class CookingTable_Recipe_UI : MonoBehaviour
     [SerializeField]
     private Material[] materialsAllowedToRender;
     private Material uiMaterialInstance;
+    private Material sourceMaterial;
 
     public SO_CookingTable_Recipe Recipe { get => recipe; }
 
@@ -67,9 +68,14 @@ public class CookingTable_Recipe_UI : MonoBehaviour
 
             bool canRenderToCanvas = false;
 
+            if (renderedTexture != null && renderedTexture.sharedMaterial != uiMaterialInstance)
+            {
+                sourceMaterial = renderedTexture.sharedMaterial;
+            }
+
             for (int i = 0; i < materialsAllowedToRender.Length; i++)
             {
-                if (renderedTexture != null && materialsAllowedToRender[i] == renderedTexture.sharedMaterial)
+                if (renderedTexture != null && materialsAllowedToRender[i] == sourceMaterial)
                 {
                     canRenderToCanvas = true;
                     break;
@@ -80,7 +86,7 @@ public class CookingTable_Recipe_UI : MonoBehaviour
             {
                 if (!generatedMaterials.TryGetValue(recipe.Result, out uiMaterialInstance))
                 {
-                    uiMaterialInstance = Instantiate(renderedTexture.sharedMaterial);
+                    uiMaterialInstance = Instantiate(sourceMaterial);
                     canvas.gameObject.SetActive(true);
                     CanvasPrinter.RenderCanvasToMaterial(canvas, uiMaterialInstance);
                     generatedMaterials.Add(recipe.Result, uiMaterialInstance);
