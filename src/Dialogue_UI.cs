@@ -58,5 +58,9 @@ public class Dialogue_UI : MonoBehaviour
         {
             displayText.Show(string.Empty, MyInput.Keybinds["NoteBookStop"].MainKey, 0);
         }
+        else
+        {
+            displayText.Hide();
+        }
     }
 }
