@@ -65,7 +65,8 @@ public class EnvironmentLightAffector : MonoBehaviour
 			return;
 	    }
 
-		OriginLightData = new LightData(targetLight);
+		if (originLightData == null)
+			OriginLightData = new LightData(targetLight);
 		if (playAtStart)
 		{
 			PlayAffector(AffectorID.ElectricityWater);
@@ -107,6 +108,8 @@ public class EnvironmentLightAffector : MonoBehaviour
 
 	public void PlayAffector(AffectorID id)
 	{
+		if (originLightData == null && targetLight != null)
+			OriginLightData = new LightData(targetLight);
 		targetLight.SetEnabledSafe(true);
 		currentPlaying = GetAffectorData(id);
 	}
@@ -124,6 +127,11 @@ public class EnvironmentLightAffector : MonoBehaviour
 		{
 			StopCoroutine(softLightRestore);
 		}
+		if (softTurnOff != null)
+		{
+			StopCoroutine(softTurnOff);
+			softTurnOff = null;
+		}
 		softLightRestore = StartCoroutine(OriginLightData.RestoreLightSoft(targetLight, time));
     }
 
@@ -133,6 +141,11 @@ public class EnvironmentLightAffector : MonoBehaviour
 		if (softTurnOff != null)
 		{
 			StopCoroutine(softTurnOff);
+		}
+		if (softLightRestore != null)
+		{
+			StopCoroutine(softLightRestore);
+			softLightRestore = null;
 		}
 
 
@@ -188,10 +201,15 @@ public class EnvironmentLightAffector : MonoBehaviour
 		public IEnumerator RestoreLightSoft(Light light, float time)
 		{
 			light.enabled = enabled;
-			while(light.range < range || light.intensity < intensity)
+			float startRange = light.range;
+			float startIntensity = light.intensity;
+			float elapsed = 0f;
+			while(elapsed < time && (light.range < range || light.intensity < intensity))
 			{
-				light.range = Mathf.MoveTowards(light.range, range, 1 / (light.range / range));
-				light.intensity = Mathf.MoveTowards(light.intensity, intensity, 1 / (light.intensity / intensity));
+				elapsed += Time.deltaTime;
+				float t = Mathf.Clamp01(elapsed / time);
+				light.range = Mathf.Lerp(startRange, range, t);
+				light.intensity = Mathf.Lerp(startIntensity, intensity, t);
 				yield return new WaitForEndOfFrame();
 			}
 
@@ -201,10 +219,15 @@ public class EnvironmentLightAffector : MonoBehaviour
 
 		public IEnumerator TurnOffLightSoft(Light light, float time)
 		{
-			while(light.range > 0 || light.intensity > 0)
+			float startRange = light.range;
+			float startIntensity = light.intensity;
+			float elapsed = 0f;
+			while(elapsed < time && (light.range > 0 || light.intensity > 0))
 			{
-				light.range = Mathf.MoveTowards(light.range, 0, 0.01f);
-				light.intensity = Mathf.MoveTowards(light.intensity, 0, 0.01f);
+				elapsed += Time.deltaTime;
+				float t = Mathf.Clamp01(elapsed / time);
+				light.range = Mathf.Lerp(startRange, 0, t);
+				light.intensity = Mathf.Lerp(startIntensity, 0, t);
 				yield return new WaitForEndOfFrame();
 		    }
 			
