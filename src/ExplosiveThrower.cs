@@ -29,7 +29,7 @@ public class ExplosiveThrower : MonoBehaviour_ID_Network
 		this.throwTimer -= Time.deltaTime;
 		if (this.throwTimer <= 0f)
 		{
-			this.throwTimer = this.startThrowInterval.GetRandomValue();
+			this.ResetThrowTimer();
 			CoroutineManager.Singleton.AddCoroutine(this.ThrowTowardsPlayers());
 		}
 	}
