@@ -49,8 +49,11 @@ public class ExtrudeMeshComponent_Caps : ExtrudeMeshComponent
                 ClearStartCap();
 
                 startCap = InstantiatePrefab(startCapPrefab);
-                startCap.transform.SetParent(transform);
-                startCap.transform.name = startCapPrefix + startCapPrefab.name;
+                if (startCap != null)
+                {
+                    startCap.transform.SetParent(transform);
+                    startCap.transform.name = startCapPrefix + startCapPrefab.name;
+                }
             }
 
             if (startCap != null)
@@ -78,8 +81,11 @@ public class ExtrudeMeshComponent_Caps : ExtrudeMeshComponent
                 ClearEndCap();
 
                 endCap = InstantiatePrefab(endCapPrefab);
-                endCap.transform.SetParent(transform);
-                endCap.transform.name = endCapPrefix + endCapPrefab.name;
+                if (endCap != null)
+                {
+                    endCap.transform.SetParent(transform);
+                    endCap.transform.name = endCapPrefix + endCapPrefab.name;
+                }
             }
 
             if (endCap != null)
