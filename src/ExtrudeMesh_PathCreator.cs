@@ -20,6 +20,8 @@ public class ExtrudeMesh_PathCreator : ExtrudeMesh
 
     public override OrientedPoint GetOrientedPoint(float t)
     {
+        if (pathCreator == null)
+            pathCreator = GetComponent<PathCreator>();
         OrientedPoint op = new OrientedPoint
         {
             pos = pathCreator.path.GetPointAtTime(t, EndOfPathInstruction.Stop), //set position along path
@@ -31,6 +33,8 @@ public class ExtrudeMesh_PathCreator : ExtrudeMesh
 
     protected override void SetPathLength()
     {
+        if (pathCreator == null)
+            pathCreator = GetComponent<PathCreator>();
         pathLength = pathCreator.path.length;
     }
 }
