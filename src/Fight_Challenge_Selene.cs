@@ -220,11 +220,11 @@ public class Fight_Challenge_Selene : MonoBehaviour_ID_Network, IRaycastable
             emitter_handleSpin.TriggerQue();
         }
 
-        if (emitter_doorOpen != null)
+        if (emitter_doorOpen != null && !isHeld)
         {
             emitter_doorOpen.Stop();
         }
-        if (emitter_doorClose != null)
+        if (emitter_doorClose != null && !isHeld)
         {
             emitter_doorClose.Play();
         }
