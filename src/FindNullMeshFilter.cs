@@ -41,9 +41,9 @@ public class FindNullMeshFilter : MonoBehaviour
             // against the configured value, ignoring case.
             if (child.name.Equals(name, System.StringComparison.OrdinalIgnoreCase))
             {
-                // A null filterName targets the matched child itself; otherwise the search goes
+                // A null or empty filterName targets the matched child itself; otherwise the search goes
                 // below it, and a child with no such descendant is skipped.
-                Transform target = filterName != null ? child.FindChildRecursively(filterName) : child;
+                Transform target = !string.IsNullOrEmpty(filterName) ? child.FindChildRecursively(filterName) : child;
                 if (target != null)
                 {
                     MeshFilter filter = target.GetComponent<MeshFilter>();
