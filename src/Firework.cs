@@ -36,7 +36,7 @@ public class Firework : MonoBehaviour_ID_Network
 	// Token: 0x06000E22 RID: 3618 RVA: 0x0005C2B8 File Offset: 0x0005A4B8
 	private void OnCollisionEnter(Collision collision)
 	{
-		if (Raft_Network.IsHost)
+		if (Raft_Network.IsHost && !this.exploded)
 		{
 			this.TryToDamageEntity(collision.transform);
 			this.ExplodeRPC();
