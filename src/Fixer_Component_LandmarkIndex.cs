@@ -26,19 +26,21 @@ public class Fixer_Component_LandmarkIndex : Fixer_Component_ABS
     {
         bool success = false;
         var navMeshSurface = target.GetComponentInChildren<UnityEngine.AI.NavMeshSurface>(true);
-        // The scene name is parsed even when there is no surface, so int.Parse throws here if the
+        // The scene name is only parsed when there is a surface, so int.Parse throws there if the
         // part before '#' is not an integer.
-        var sceneIndex = GetSceneIndexFromSceneName(target);
+        int sceneIndex = 0;
 
         int navMeshSurfaceIndex = 0;
         if (navMeshSurface != null)
         {
+            sceneIndex = GetSceneIndexFromSceneName(target);
             ///if there is a surface but scene index is different
-            navMeshSurfaceIndex = GetNavmeshObjectNameFromTransformName(navMeshSurface);
+            string navDigits = GetStringIntAtEndofString(navMeshSurface.gameObject.name);
+            navMeshSurfaceIndex = navDigits.Length > 0 ? GetNavmeshObjectNameFromTransformName(navMeshSurface) : 0;
 
             // Example: scene "12#Beach" gives 12 and a surface named "NavMesh12" gives 12, so the
             // check passes.
-            if (sceneIndex == navMeshSurfaceIndex)
+            if (navDigits.Length > 0 && sceneIndex == navMeshSurfaceIndex)
             {
                 success = true;
             }
