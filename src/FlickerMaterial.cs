@@ -22,6 +22,10 @@ public class FlickerMaterial : MonoBehaviour
 			if (this.flickerRoutine != null)
 			{
 				CoroutineManager.Singleton.StopCoroutine(this.flickerRoutine);
+				if (this.flickerStartMaterial != null)
+				{
+					this.renderer.sharedMaterial = this.flickerStartMaterial;
+				}
 			}
 			this.flickerRoutine = CoroutineManager.Singleton.AddCoroutine(this.Flicker());
 		}
@@ -34,6 +38,7 @@ public class FlickerMaterial : MonoBehaviour
 			yield break;
 		}
 		Material startMaterial = (this.renderer != null) ? this.renderer.sharedMaterial : this.onMaterial;
+		this.flickerStartMaterial = startMaterial;
 		int count = this.numberOfTimes.GetRandomValue();
 		for (int i = 0; i < count; i++)
 		{
@@ -77,4 +82,6 @@ public class FlickerMaterial : MonoBehaviour
 	private float currentDelay;
 
 	private Coroutine flickerRoutine;
+
+	private Material flickerStartMaterial;
 }
