@@ -495,7 +495,7 @@ public class GraphicsSettingsBox : OptionsMenuBox
             {
                 case 3: resolution = VolumetricLightRenderer.VolumtericResolution.Full; break;
                 case 4: resolution = VolumetricLightRenderer.VolumtericResolution.Full; break;
-                default: enable = true; break;
+                default: break;
             }
 
             if (volumetricLightRenderer.enabled != enable)
