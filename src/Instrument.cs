@@ -56,7 +56,7 @@ public class Instrument : MonoBehaviour_ID_Network
     {
         seat = playerSeat.Seats[0];
         seat.OnStartCarryPlayer += SetCurrentUser;
-        seat.OnStopCarryPlayer += (Network_Player player) => { SetCurrentUser(null); };
+        seat.OnStopCarryPlayer += OnSeatStopCarryPlayer;
 
         animationLogic = new Instrument_Animator(0.8f);
     }
@@ -77,7 +77,7 @@ public class Instrument : MonoBehaviour_ID_Network
     protected override void OnDestroy()
     {
         seat.OnStartCarryPlayer -= SetCurrentUser;
-        seat.OnStopCarryPlayer -= (Network_Player player) => { SetCurrentUser(null); };
+        seat.OnStopCarryPlayer -= OnSeatStopCarryPlayer;
         NetworkIDManager.RemoveNetworkID(this);
 
         base.OnDestroy();
@@ -87,6 +87,11 @@ public class Instrument : MonoBehaviour_ID_Network
     {
         ObjectIndex = GetComponentInParent<Block>().ObjectIndex;
         NetworkIDManager.AddNetworkID(this);
+    }
+
+    private void OnSeatStopCarryPlayer(Network_Player player)
+    {
+        SetCurrentUser(null);
     }
 
     private void SetCurrentUser(Network_Player player)
