@@ -125,10 +125,11 @@ public class JusticeScale : MonoBehaviour_ID_Network
 				return false;
 			}
 			ScaleWeight componentInChildren = transform.GetComponentInChildren<ScaleWeight>();
-			if (componentInChildren == null)
+			if (componentInChildren == null || this.removingWeights.Contains(componentInChildren))
 			{
 				return false;
 			}
+			this.removingWeights.Add(componentInChildren);
 			CoroutineManager.Singleton.AddCoroutine(this.RemoveWeight(componentInChildren, this.weightTravelTime));
 			return true;
 		}
@@ -225,6 +226,7 @@ public class JusticeScale : MonoBehaviour_ID_Network
 			weight.transform.localScale = Vector3.one * (1f - normalizedTime);
 			yield return null;
 		}
+		this.removingWeights.Remove(weight);
 		UnityEngine.Object.Destroy(weight.gameObject);
 		yield break;
 	}
@@ -389,4 +391,6 @@ public class JusticeScale : MonoBehaviour_ID_Network
 	private InteractableButton_Network_Forwarder buttonForwarder;
 
 	private bool changingWeight;
+
+	private global::System.Collections.Generic.HashSet<ScaleWeight> removingWeights = new global::System.Collections.Generic.HashSet<ScaleWeight>();
 }
