@@ -135,11 +135,11 @@ public class KeybindInterface : MonoBehaviour
                 bool fired = false;
                 foreach (KeyCode k in System.Enum.GetValues(typeof(KeyCode)))
                 {
-                    if (Input.GetKey(k))
+                    if (Input.GetKeyDown(k))
                     {
                         if (!allowMouseKeybinds && k.ToString().Contains("Mouse", System.StringComparison.OrdinalIgnoreCase))
                         {
-                            fired = false;
+                            continue;
                         }
                         else
                         {
@@ -152,6 +152,7 @@ public class KeybindInterface : MonoBehaviour
                             {
                                 keybind.AltKey = k;
                             }
+                            break;
                         }
                     }
                 }
