@@ -60,6 +60,14 @@ public class LandmarkEntitySpawner_Repeating_QuestRequirement : LandmarkEntitySp
         }
     }
 
+    private void OnDestroy()
+    {
+        if (quest != null)
+        {
+            quest.OnQuestComplete -= HandleOnQuestIsDone;
+        }
+    }
+
     private void HandleOnQuestIsDone()
     {
         if(killSpawnedOnQuestComplete && HasSpawnedEntity())
