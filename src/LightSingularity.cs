@@ -179,6 +179,7 @@ public class LightSingularity : MonoBehaviour
 	public void AverageOutSingularityPosition()
 	{
 		Vector3 vector = Vector3.zero;
+		int num = 0;
 		for (int i = 0; i < externals.Count; i++)
 		{
 			if (!(externals[i] == null))
@@ -187,10 +188,14 @@ public class LightSingularity : MonoBehaviour
 				if ((bool)component.lightOffsetPosition)
 				{
 					vector += component.lightOffsetPosition.position;
+					num++;
 				}
 			}
 		}
-		base.transform.position = vector / externals.Count;
+		if (num > 0)
+		{
+			base.transform.position = vector / num;
+		}
 	}
 
 	private void OnDrawGizmos()
