@@ -30,7 +30,7 @@ public class LightSingularityManager : MonoBehaviour
 
         lockedPivotParent = SingletonGeneric<GameManager>.Singleton.lockedPivot;
     }
-    private void Start()
+    private void OnEnable()
     {
         BlockCreator.PlaceBlockCallStack += OnBlockIsCreated;
     }
