@@ -47,6 +47,9 @@ public class LipSync : MonoBehaviour
             dialogue.OnVoiceDataCancelled -= StopSync;
 
             StopAllCoroutines();
+            if (sync != null)
+                CoroutineManager.Singleton.StopCoroutine(sync);
+            StopFormRoutines();
         }
     }
 
@@ -64,13 +67,22 @@ public class LipSync : MonoBehaviour
         if (gameObject != null && sync != null && instance != null)
         {
             CoroutineManager.Singleton.StopCoroutine(sync);
+            volume = 0;
         }
+    }
+
+    private void StopFormRoutines()
+    {
+        if (eyebrowForm.routine != null)
+            CoroutineManager.Singleton.StopCoroutine(eyebrowForm.routine);
+        if (mouthForm.routine != null)
+            CoroutineManager.Singleton.StopCoroutine(mouthForm.routine);
     }
 
     private IEnumerator PlayAnimation(float time)
     {
-        CoroutineManager.Singleton.AddCoroutine(PingPongBlendShapeRange(eyebrowForm, time));
-        CoroutineManager.Singleton.AddCoroutine(PingPongBlendShapeRange(mouthForm, time));
+        eyebrowForm.routine = CoroutineManager.Singleton.AddCoroutine(PingPongBlendShapeRange(eyebrowForm, time));
+        mouthForm.routine = CoroutineManager.Singleton.AddCoroutine(PingPongBlendShapeRange(mouthForm, time));
 
         float timer = 0;
         while (true)
