@@ -36,7 +36,7 @@ public class LoadGame_VersionSelection : MonoBehaviour
 		{
 			text_LastPlayed.text = "Error";
 
-			if (SaveAndLoad.ConvertBackupFolderNameToDateTime(gameFolderCon.gameDirectoryInfo.Name, out System.DateTime result))
+			if (gameFolderCon != null && SaveAndLoad.ConvertBackupFolderNameToDateTime(gameFolderCon.gameDirectoryInfo.Name, out System.DateTime result))
 			{
 				text_LastPlayed.text = $"{result.ToString("yyyy/MM/dd H:mm")} Error";
 			}
