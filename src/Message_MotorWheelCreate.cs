@@ -35,7 +35,11 @@ public class Message_MotorWheelCreate : Message_NetworkBehaviour
 			{
 				if (rgdMotor != null)
 				{
-					GetMotorWheelFromObjectIndex(motorWheels, rgdMotor.BlockObjectIndex).RestoreMotor(rgdMotor);
+					MotorWheel motorWheel = GetMotorWheelFromObjectIndex(motorWheels, rgdMotor.BlockObjectIndex);
+					if (motorWheel != null)
+					{
+						motorWheel.RestoreMotor(rgdMotor);
+					}
 				}
 			}
 		}
