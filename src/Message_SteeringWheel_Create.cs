@@ -36,7 +36,11 @@ public class Message_SteeringWheel_Create : Message_NetworkBehaviour
 		{
 			if (rgd_SteeringWheel != null)
 			{
-				this.GetSteeringWheelFromObjectIndex(steeringWheels, rgd_SteeringWheel.BlockObjectIndex).RestoreWheel(rgd_SteeringWheel);
+				SteeringWheel steeringWheelFromObjectIndex = this.GetSteeringWheelFromObjectIndex(steeringWheels, rgd_SteeringWheel.BlockObjectIndex);
+				if (steeringWheelFromObjectIndex != null)
+				{
+					steeringWheelFromObjectIndex.RestoreWheel(rgd_SteeringWheel);
+				}
 			}
 		}
 	}
