@@ -10,10 +10,11 @@ public class NetCanister : Throwable_Object
 		base.Initialize(throwableComponent, throwableIndex, throwablePickupIndex, force, colliderEnabled);
 		if (this.netEnds != null)
 		{
+			this.OnHitWater -= this.OnWaterHit;
+			this.OnHitWater += this.OnWaterHit;
 			for (int i = 0; i < this.netEnds.Length; i++)
 			{
 				this.netEnds[i].AddForce(force);
-				this.OnHitWater += this.OnWaterHit;
 			}
 		}
 		base.transform.localScale = this.startScale;
