@@ -42,7 +42,7 @@ public class Network_Entity : MonoBehaviour_ID_Network
 
     public void Button_Kill()
     {
-        Damage(99999f, transform.position, Vector3.up, EntityType.Player);
+        Damage(999999f, transform.position, Vector3.up, EntityType.Player);
     }
 
     public virtual void Damage(float damage, Vector3 hitPoint, Vector3 hitNormal, EntityType damageInflictorEntityType, SO_Buff buffAsset = null)
