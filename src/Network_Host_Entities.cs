@@ -83,6 +83,7 @@ public class Network_Host_Entities : MonoBehaviour_ID_Network
         base.OnDestroy();
 
         SaveAndLoad.LoadComplete -= CheckSharkRespawnLateStarter;
+        SaveAndLoad.LoadRGDAINetworkBehaviours -= OnLoadRGDAINetworkBehaviors;
     }
 
     private void OnLoadRGDAINetworkBehaviors()
