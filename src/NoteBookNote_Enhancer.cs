@@ -140,7 +140,7 @@ public class NoteBookNote_Enhancer : MonoBehaviour, IPointerClickHandler
         Vector3 targetPosition = isEnhanced ? (Vector3.zero + enhanceOffset) 
                                             : noteStartLocalPos;
         
-        GetComponent<Animator>().enabled = !isEnhanced;
+        if (isEnhanced) GetComponent<Animator>().enabled = false;
         
         while (true)
         {
