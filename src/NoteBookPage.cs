@@ -76,6 +76,10 @@ public class NoteBookPage : MonoBehaviour
 
     public NoteBookNote GetNoteFromNoteIndex(int noteIndex)
     {
+        if (notes == null)
+        {
+            FindNotes();
+        }
         foreach (var note in notes)
         {
             if (note.noteIndex == noteIndex)
@@ -88,6 +92,10 @@ public class NoteBookPage : MonoBehaviour
 
     public void SetNoteLockState(int p_noteIndex, bool value)
     {
+        if (notes == null)
+        {
+            FindNotes();
+        }
         // p_noteIndex is a position in the cached array, not a note's noteIndex.
         if (notes[p_noteIndex] == null)
         {
