@@ -475,6 +475,8 @@ public class NoteBookUI : MonoBehaviour
         radarTowerNotes = new List<NoteBookNote>();
         vasagatanNotes = new List<NoteBookNote>();
         balboaNotes = new List<NoteBookNote>();
+        caravanNotes = new List<NoteBookNote>();
+        tangaroaNotes = new List<NoteBookNote>();
         varunaNotes = new List<NoteBookNote>();
         temperanceNotes = new List<NoteBookNote>();
 
