@@ -24,6 +24,7 @@ public class ObjectManager : MonoBehaviour
 
     private void OnDestroy()
     {
+        BlockCreator.PlaceBlockCallStack -= OnPlaceBlock;
         ObjectsOfInterest.Clear();
     }
 
