@@ -5,14 +5,20 @@ public class ObjectOfInterestTracker : MonoBehaviour
     public ObjectOfInterestType trackType;
     public float maxYDiffToInteract;
 
+    private bool registered;
+
     private void Awake()
     {
         if (trackType != ObjectOfInterestType.None && ObjectManager.GetObjectOfInterest(trackType) == null)
+        {
             ObjectManager.AddObjectOfInterest(trackType, transform);
+            registered = true;
+        }
     }
 
     private void OnDestroy()
     {
-        ObjectManager.RemoveObjectOfInterest(trackType);
+        if (registered)
+            ObjectManager.RemoveObjectOfInterest(trackType);
     }
 }
