@@ -232,6 +232,10 @@ public class ObjectSpawner : MonoBehaviour
 		PickupItem_Networked pickupItem_Networked = this.SpawnItem(spawnPosition, euler, spawnableObject, spawnObjectIndex, spawnBehaviourIndex, num);
 		if (!this.setIndexOnSpawn)
 		{
+			if (pickupItem_Networked == null)
+			{
+				return null;
+			}
 			spawnObjectIndex = pickupItem_Networked.ObjectIndex;
 			if (spawnableObject.hasNetworkBehaviour)
 			{
