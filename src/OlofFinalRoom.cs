@@ -71,6 +71,12 @@ public class OlofFinalRoom : MonoBehaviour_ID_Network
             }
         }
     }
+    private void OnDisable()
+    {
+        Quest finalQuest = QuestProgressTracker.GetQuestByType(QuestType.Utopia_People_Rescued);
+        if (finalQuest != null)
+            finalQuest.OnQuestComplete -= DisableSelf;
+    }
     private void Update()
     {
         if (hasBeenCompleted)
@@ -198,7 +204,7 @@ public class OlofFinalRoom : MonoBehaviour_ID_Network
 
         olofAnimator.SetBool("Falling", true);
         olofAnimator.SetBool("Retreating", false);
-        olofAnimator.SetFloat("Speed", 0);
+        olofAnimator.SetInteger("Speed", 0);
 
         FMODUnity.RuntimeManager.PlayOneShotAttachedSafe(eventRef_fall, olofAnimator.gameObject);
 
