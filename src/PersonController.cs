@@ -1436,7 +1436,7 @@ public class PersonController : MonoBehaviour
         moveDirection *= normalizedMoveTime;
 
         float v = 0;
-        if (moving)
+        if (!moving)
         {
             v = 0.5f;
         }
@@ -1455,8 +1455,6 @@ public class PersonController : MonoBehaviour
         {
             moveDirection.y = externalVelocity.y;
         }
-
-        moveDirection += externalVelocity;
 
         HandleSwimSound();
     }
