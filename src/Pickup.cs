@@ -134,6 +134,11 @@ public class Pickup : MonoBehaviour, SceneEventInterface
 			{
 				DisplayPickupName();
 			}
+			else if (showingText)
+			{
+				showingText = false;
+				displayTextManager.HideDisplayTexts();
+			}
 		}
 		else
 		{
