@@ -176,6 +176,7 @@ public class PickupChanneling : MonoBehaviour, IRaycastable
 						RemoveLastObject(player, forcePickupLastYield);
 					}
 					UpdateUIChannelRing(0f);
+					break;
 				}
 			}
 			return;
