@@ -37,9 +37,9 @@ public class Pickup_Specific_MysteryPackage : Pickup_Specific
             return;
         }
 
-        // An integer roll from 0 to 99. With the default of 40, rolls 0 through 40 pass, which is
-        // 41 of the 100 outcomes.
-        if (Random.Range(0, 100) <= mysteryLootDropChance)
+        // An integer roll from 0 to 99. With the default of 40, rolls 0 through 39 pass, which is
+        // 40 of the 100 outcomes.
+        if (Random.Range(0, 100) < mysteryLootDropChance)
         {
             inventory.AddItem(mysteryBoxItem.UniqueName, 1);
         }
