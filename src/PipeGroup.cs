@@ -41,10 +41,11 @@ public class PipeGroup
 
     public bool RemovePipe(Pipe pipeToRemove)
     {
+        bool removed = false;
         if (pipes.ContainsItems())
         {
             pipeToRemove.pipeGroup = null;
-            pipes.Remove(pipeToRemove);
+            removed = pipes.Remove(pipeToRemove);
         }
 
         if (pipeSockets.ContainsItems() && pipeToRemove is PipeSocket)
@@ -52,7 +53,7 @@ public class PipeGroup
             pipeSockets.Remove(pipeToRemove as PipeSocket);
         }
 
-        return false;
+        return removed;
     }
 
     public void DisbandGroup()
