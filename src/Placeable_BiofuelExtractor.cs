@@ -55,7 +55,6 @@ public class Placeable_BiofuelExtractor : Placeable_Extractor
 		base.Update();
 		bool flag = CanProcessTanks();
 		HandleParticles(flag);
-		HandleSounds(flag);
 	}
 
 	private void HoneyTankChangedCall()

@@ -49,6 +49,7 @@ public class Placeable_Extractor : MonoBehaviour_ID_Network {
             return;
 
         bool active = CanProcessTanks();
+        HandleSounds(active);
 
         if (Raft_Network.IsHost) {
             processProgress += Time.deltaTime;
