@@ -32,6 +32,11 @@ public class PlantComponent : MonoBehaviour
         {
             if (cropplot.IsFull)
             {
+                if (isDisplayingText)
+                {
+                    canvas.displayTextManager.HideDisplayTexts(0);
+                    isDisplayingText = false;
+                }
                 return;
             }
 
