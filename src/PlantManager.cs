@@ -48,6 +48,11 @@ public class PlantManager : MonoBehaviour_Network, SceneEventInterface
 			WeatherManager.OnWeatherChanged += OnWeatherChange;
 	}
 
+	private void OnDestroy()
+	{
+		WeatherManager.OnWeatherChanged -= OnWeatherChange;
+	}
+
 	void SceneEventInterface.OnSceneEvent(SceneEvent sceneEvent)
 	{
 		if(sceneEvent == SceneEvent.Cleanup)
