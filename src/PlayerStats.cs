@@ -402,6 +402,11 @@ public class PlayerStats : Network_Entity
 		}
 		if(stat_oxygen.NormalValue == 0)
 		{
+			if (coroutine_lowBreathSound != null)
+			{
+				StopCoroutine(coroutine_lowBreathSound);
+				coroutine_lowBreathSound = null;
+			}
 			if (coroutine_drowningSound == null)
 			{
 				coroutine_drowningSound = StartCoroutine(PlaySoundOnInterval(eventEmitter_Drowning));
@@ -410,6 +415,11 @@ public class PlayerStats : Network_Entity
 		else if (!stat_oxygen.MeetsWellBeing)
 		{
 
+			if (coroutine_drowningSound != null)
+			{
+				StopCoroutine(coroutine_drowningSound);
+				coroutine_drowningSound = null;
+			}
 			if (coroutine_lowBreathSound == null)
 			{
 				coroutine_lowBreathSound = StartCoroutine(PlaySoundOnInterval(eventEmitter_LowBreath));
