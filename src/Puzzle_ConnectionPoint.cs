@@ -65,7 +65,7 @@ public class Puzzle_ConnectionPoint : MonoBehaviour
 
         if (emitter_waterLeak != null && emitter_waterLeak.eventEmitter != null)
         {
-            if (IsConnected || !otherPoint.IsConnected)
+            if (IsConnected || otherPoint == null || !otherPoint.IsConnected)
                 emitter_waterLeak.Stop();
             else
                 emitter_waterLeak.PlaySafe();
