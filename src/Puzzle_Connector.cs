@@ -88,7 +88,8 @@ public class Puzzle_Connector : MonoBehaviour
 
             if (overlapTransferPipe != null)
             {
-                overlapTransferPipe.connector.NewConnection(surgeLine, overlapTransferPipe);
+                if (!surgeLine.Contains(overlapTransferPipe.connector))
+                    overlapTransferPipe.connector.NewConnection(surgeLine, overlapTransferPipe);
                 to.IsConnected = true;
             }
             else
