@@ -114,7 +114,7 @@ public class QuestInteractableComponent_MoveAlongNodes : QuestInteractableCompon
                         transformToMove.rotation = Quaternion.Slerp(transformToMove.rotation, Quaternion.LookRotation(dir), Time.deltaTime * node.rotSpeed);
                     }
 
-                    bool isPosCorrect = false;
+                    bool isPosCorrect = !node.ShouldMove && !node.ShouldRotate;
                     if (node.ShouldMove)
                     {
                         if (Vector3.Distance(transformToMove.position, nextWaypoint) < 0.01f)
