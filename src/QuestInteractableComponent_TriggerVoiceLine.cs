@@ -14,6 +14,8 @@ public class QuestInteractable_ComponentData_VoiceLine : QuestInteractable_Compo
             if (stopOnDialogStart) {
                 headIK.HeadTrackingOff();
             } else {
+                dialogue.OnVoiceLinePlayed -= StartIK;
+                dialogue.OnVoiceDataCancelled -= StopIK;
                 dialogue.OnVoiceLinePlayed += StartIK;
                 dialogue.OnVoiceDataCancelled += StopIK;
             }
