@@ -11,6 +11,10 @@ public class QuestListener : MonoBehaviour
     public void Start()
     {
         Quest questByType = QuestProgressTracker.GetQuestByType(this.triggeredQuest);
+        if (questByType == null)
+        {
+            return;
+        }
         if (questByType.isQuestComplete)
         {
             this.OnQuestRestore();
