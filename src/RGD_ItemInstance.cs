@@ -44,7 +44,7 @@ public class RGD_ItemInstance : SerializableBehaviour
         info.AddValue("ExclusiveString", exclusiveString);
     }
 
-    public RGD_ItemInstance(SerializationInfo info, StreamingContext sc)
+    public RGD_ItemInstance(SerializationInfo info, StreamingContext sc) : base(info, sc)
     {
         SerializationInfoEnumerator info2 = info.GetEnumerator();
         while (info2.MoveNext())
