@@ -27,7 +27,7 @@ public class RGD_LandmarkItem_PickupItem : RGD_LandmarkItem
             {
                 puo.networkID.OnRestored();
             }
-            if (yieldCount > 0 && puo.yieldHandler != null)
+            if (yieldCount >= 0 && puo.yieldHandler != null)
             {
                 while (puo.yieldHandler.Yield.Count > yieldCount)
                 {
