@@ -24,7 +24,10 @@ public class RGD_LandmarkItem_TradingPost : RGD_LandmarkItem
     {
         base.RestoreLandmarkItem(landmarkItem);
 
-        rgdTradingPost.Restore(landmarkItem.GetComponent<TradingPost>());
+        if (rgdTradingPost != null)
+        {
+            rgdTradingPost.Restore(landmarkItem.GetComponent<TradingPost>());
+        }
     }
 
     public override void GetObjectData(SerializationInfo info, StreamingContext sc)
