@@ -127,6 +127,8 @@ public class Raft : MonoBehaviour
             pos.y = buoyancy.CenterPointY;
             Vector3 euler = new Vector3(0, Mathf.LerpAngle(transform.eulerAngles.y, networkYRot, Time.deltaTime * networkLerpSpeed ), 0);
 
+            previousPosition = body.transform.position;
+
             transform.SetPositionAndRotation(pos, Quaternion.Euler(euler));
             body.transform.SetPositionAndRotation(transform.position, transform.rotation);
         }
