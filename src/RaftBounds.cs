@@ -171,6 +171,9 @@ public class RaftBounds : MonoBehaviour
             if (pos.z > maxZ) maxZ = pos.z;
         }
 
+        if (raftTransform == null)
+            return;
+
         // block margin to either side
         width = Mathf.Abs(maxX - minX) + 1.5f;
         length = Mathf.Abs(maxZ - minZ) + 1.5f;
@@ -202,7 +205,7 @@ public class RaftBounds : MonoBehaviour
 
         if (block.IsWalkable())
         {
-            AddWalkableBlock(block, false, true);
+            AddWalkableBlock(block, replicating, true);
         }
     }
 
