@@ -607,6 +607,7 @@ public partial class Raft_Network : MonoBehaviour, SceneEventInterface
 							OnSessionRequest(remoteID, initiateMessage.appBuildID, initiateMessage.password);
 							break;
 						case Messages.RequestNewInitiate:
+							if (IsHost) continue;
 							SendP2P(remoteID,
 									new Message_InitiateConnection
 									(Messages.InitiateSession,
@@ -671,6 +672,7 @@ public partial class Raft_Network : MonoBehaviour, SceneEventInterface
 						case Messages.RequestWorld:
 							//only the host sends the world
 							if (IsHost == false) continue;
+							if (IsUserWhitelisted(remoteID) == false) continue;
 							List<Message> world = GetWorld();
 							SendP2P(remoteID, world, EP2PSend.k_EP2PSendReliable, NetworkChannel.Channel_Game);
 							break;
@@ -684,6 +686,7 @@ public partial class Raft_Network : MonoBehaviour, SceneEventInterface
 							break;
 						case Messages.Disconnect_Notify:
 							Message_DisconnectNotify dcMessage = message as Message_DisconnectNotify;
+							if (IsHost && dcMessage.GetCSteamID() != remoteID) continue;
 							if (IsHost)
 							{
 								RPC(dcMessage, Target.Other, EP2PSend.k_EP2PSendReliable, NetworkChannel.Channel_Session);
@@ -1402,8 +1405,11 @@ public partial class Raft_Network : MonoBehaviour, SceneEventInterface
 					StartMenuScreen startMenu = FindObjectOfType<StartMenuScreen>();
 					if (args.Length >= 3 && args[2] == "PW")
 					{
-						startMenu.joinGameBox.joinPasswordBox.Open();
-						startMenu.joinGameBox.joinPasswordBox.openedViaFriendJoinArgument = id;
+						if (startMenu != null && startMenu.joinGameBox != null)
+						{
+							startMenu.joinGameBox.joinPasswordBox.Open();
+							startMenu.joinGameBox.joinPasswordBox.openedViaFriendJoinArgument = id;
+						}
 					}
 					else
 					{
