@@ -62,6 +62,8 @@ public class ReflectionProbeUpdater : MonoBehaviour {
             var res = SkyManager.DesiredReflectionResolution;
 
             if (res >= 8 && probe.resolution != res) {
+                ReleaseTextures();
+                probeRenderID = -1;
                 SetResolution(res);
             }
 
@@ -163,6 +165,20 @@ public class ReflectionProbeUpdater : MonoBehaviour {
 
         probe.resolution = resolution;
         cubemapCurrent = new Cubemap(resolution, TextureFormat.RGBA32, true);
+    }
+
+    private void ReleaseTextures() {
+        StopLerpCoroutine();
+        foreach (var rt in new[] { renderTexture0, renderTexture1, renderTextureTMP, renderTextureCombined }) {
+            if (rt != null) {
+                rt.Release();
+                Destroy(rt);
+            }
+        }
+
+        if (cubemapCurrent != null) {
+            Destroy(cubemapCurrent);
+        }
     }
 
     private void RenderCubeMap() {

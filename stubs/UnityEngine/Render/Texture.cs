@@ -177,6 +177,11 @@ namespace UnityEngine
 			isCreated = true;
 			return true;
 		}
+
+		public void Release()
+		{
+			isCreated = false;
+		}
 	}
 
 	public sealed class Sprite : Object
