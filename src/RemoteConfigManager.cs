@@ -26,6 +26,10 @@ public partial class RemoteConfigManager : MonoBehaviour
 
 	private void OnDestroy()
 	{
+		if (RemoteConfigManager.instance != this)
+		{
+			return;
+		}
 		ConfigManager.FetchCompleted -= global::RemoteConfigManager.ApplyUserStatus;
 	}
 
