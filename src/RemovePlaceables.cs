@@ -117,7 +117,8 @@ public class RemovePlaceables : MonoBehaviour
         {
             for (int i = 0; i < hits.Length; i++)
             {
-                if (hits[i].transform.GetComponentInParent<Block>().ObjectIndex == currentBlock.ObjectIndex)
+                Block hitBlock = hits[i].transform.GetComponentInParent<Block>();
+                if (hitBlock != null && hitBlock.ObjectIndex == currentBlock.ObjectIndex)
                 {
                     result = true;
                     break;
