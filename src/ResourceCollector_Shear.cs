@@ -27,6 +27,15 @@ public class ResourceCollector_Shear : ResourceCollector
         }
     }
 
+    protected override void OnDestroy()
+    {
+        base.OnDestroy();
+        if (playerNetwork != null && playerNetwork.Animator != null)
+        {
+            playerNetwork.Animator.Action_OnDeSerializeNetworkProperties -= OnNetworkProperties;
+        }
+    }
+
     protected override bool Update()
     {
         base.Update();
