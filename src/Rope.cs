@@ -59,7 +59,7 @@ public class Rope : MonoBehaviour {
         for (var i = 0; i < autoFollow.Length; i++) {
             var follow = autoFollow[i];
 
-            if (follow == null) {
+            if (follow == null || follow.index < 0 || follow.index > ropeParts.Length - 1) {
                 continue;
             }
 
@@ -130,7 +130,7 @@ public class Rope : MonoBehaviour {
                 continue;
             }
 
-            if (i == ropeParts.Length - 1) {
+            if (i == ropeParts.Length - 1 || ropeParts[i + 1] == null) {
                 part.rotation = previousRotation;
             } else {
                 part.transform.LookAt(ropeParts[i + 1].transform);
