@@ -48,7 +48,7 @@ public class SO_ObjectPlacement : ScriptableObject
 	{
 		get
 		{
-			if (this.defaultPrefab != null)
+			if (this.defaultPrefab != null && !this.randomizePrefab)
 			{
 				return true;
 			}
