@@ -59,7 +59,7 @@ public class SeagullParent : MonoBehaviour
 
     private void Update()
     {
-        if(Raft_Network.IsHost)
+        if(Raft_Network.IsHost && this.networkEntities.spawnSeagulls)
         {
             this.spawnTimer += Time.deltaTime;
         
