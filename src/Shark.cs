@@ -129,7 +129,7 @@ public class Shark : MonoBehaviour_NetworkTick, SceneEventInterface
     private bool bitingBait;
     private bool hitWhileSwimming;
 
-    public int AttackPlayerDamage => attackPlayerDamage * (int)GameModeValueManager.GetCurrentGameModeValue().sharkVariables.damageMultiplier;
+    public int AttackPlayerDamage => (int)(attackPlayerDamage * GameModeValueManager.GetCurrentGameModeValue().sharkVariables.damageMultiplier);
 
     public float SearchBlockInterval => searchBlockInterval / GameModeValueManager.GetCurrentGameModeValue().sharkVariables.attackRateMultiplier;
 
@@ -277,6 +277,9 @@ public class Shark : MonoBehaviour_NetworkTick, SceneEventInterface
             case SharkState.Dive:
                 DiveUpdate();
                 break;
+            case SharkState.AttackRaft:
+                AttackRaftUpdate();
+                break;
             case SharkState.DeadSink:
                 DeadSinkUpdate();
                 break;
@@ -345,9 +348,8 @@ public class Shark : MonoBehaviour_NetworkTick, SceneEventInterface
 		{
 			TriggerAnimation("Damaged");
 
-			if(!canAttack & !hasBitten)
+			if(state == SharkState.AttackPlayer && canAttack && !hasBitten)
 			{				
-				TriggerAnimation("Damaged");
 				canAttack = false;
 				hasBitten = true;
 				targetPoint = GetRandomWaterPointInVision(driveByDistance, driveByDistance, targetToAttack.transform);
@@ -376,7 +378,7 @@ public class Shark : MonoBehaviour_NetworkTick, SceneEventInterface
                     hitWhileSwimming = true;
                     StopCoroutine("ResetHitWhileSwimming");
                     StartCoroutine(ResetHitWhileSwimming(20f));
-                    ChangeState(SharkState.PassiveWater);
+                    targetPoint = GetRandomWaterPointInVision(newPointMinRadius, newPointMaxRadius, globalBuoyancyParent);
                 }
             }
         }
