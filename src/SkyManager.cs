@@ -203,6 +203,7 @@ public class SkyManager : MonoBehaviour
 
         float totalDistanceImportance = 0;
 
+        lastCalculatedEnvironmentProbeRegion = null;
         bool didHaveEnvironmentProbe = false;
         foreach(Subregion subRegion in RegionManager.CurrentSubregions)
         {
