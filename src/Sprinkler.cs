@@ -98,7 +98,7 @@ public class Sprinkler : MonoBehaviour_ID_Network
 			{
 				this.waterParticles.Play();
 			}
-			RuntimeManager.PlayOneShotSafe(this.eventRef_sprinkler, this.waterParticles.transform.position);
+			RuntimeManager.PlayOneShotSafe(this.eventRef_sprinkler, (this.waterParticles != null) ? this.waterParticles.transform.position : base.transform.position);
 			yield return new WaitForSeconds(this.sprayInterval.GetRandomValue());
 		}
 	}
