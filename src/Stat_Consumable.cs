@@ -96,7 +96,7 @@ public class Stat_Consumable : Stat_Target
         }
         else
         {
-            Value -= yield;
+            Value += yield;
             statTarget.Value = Value;
         }
     }
