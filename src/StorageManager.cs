@@ -120,7 +120,9 @@ public class StorageManager : MonoBehaviour_Network, SceneEventInterface
 	{
 		if (this.currentStorage != null && this.playerNetwork != null)
 		{
+			this.currentStorage.GetInventoryReference().secondInventory = (this.playerNetwork.Inventory.secondInventory = null);
 			this.currentStorage.Close(this.playerNetwork);
+			this.currentStorage = null;
 			return true;
 		}
 		return false;
