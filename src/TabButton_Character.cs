@@ -15,7 +15,7 @@ public class TabButton_Character : TabButton
 
 	private Renderer[] renderers;
 
-	private MaterialRendConnection[] materialConnections;
+	private MaterialRendConnection[] materialConnections = new MaterialRendConnection[0];
 
 	private bool hasInitializedRenderers;
 
