@@ -56,6 +56,7 @@ public class TangaroaCockpitLaunch : MonoBehaviour_ID_Network
 		if (!Application.isPlaying)
 		{
 			Debug.Log("Can't launch cockpit when game is not running");
+			return;
 		}
 		base.StopAllCoroutines();
 		this.launched = false;
@@ -199,7 +200,8 @@ public class TangaroaCockpitLaunch : MonoBehaviour_ID_Network
 		}
 		Message_TangaroaCockpitLaunch message_TangaroaCockpitLaunch = msg as Message_TangaroaCockpitLaunch;
 		base.StopAllCoroutines();
-		base.StartCoroutine(this.Launch(new Vector3(message_TangaroaCockpitLaunch.TargetLocalX, 0f, message_TangaroaCockpitLaunch.TargetLocalZ)));
+		this.latestLaunchTargetLocalPositionXZ = new Vector3(message_TangaroaCockpitLaunch.TargetLocalX, 0f, message_TangaroaCockpitLaunch.TargetLocalZ);
+		base.StartCoroutine(this.Launch(this.latestLaunchTargetLocalPositionXZ));
 		return false;
 	}
 
