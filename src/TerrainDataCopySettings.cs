@@ -15,7 +15,7 @@ public class TerrainDataCopySettings : MonoBehaviour
 
         // Replaces each target's whole detail list, so details that only a target had are lost.
         var details = sourceData.detailPrototypes;
-        foreach (var t in targetData) t.detailPrototypes = details;
+        foreach (var t in targetData) if (t != null) t.detailPrototypes = details;
     }
 
     /// <summary>
