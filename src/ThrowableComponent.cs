@@ -318,7 +318,7 @@ public class ThrowableComponent : MonoBehaviour_ID_Network
             Messages.ThrowableComponent_Throw,
             playerNetwork.Network.NetworkIDManager,
             ObjectIndex,
-            shootPoint.position,
+            shootPoint == null ? transform.position : shootPoint.position,
             force, currentAmmo.UniqueIndex);
 
         if (Raft_Network.IsHost)
