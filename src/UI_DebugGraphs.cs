@@ -121,7 +121,7 @@ public class UI_DebugGraphs : MonoBehaviour {
 	private void ReConfigureResolution() {
 		int graphWidth = this._PixelWidth - this.Padding * 2;
 		this.Size = new Vector2((float) graphWidth, (float) this.Height);
-		this.FrameSize = new Vector2(this.Size.x + 1f, this.Size.y + 1f);
+		this.FrameSize = new Vector2(this.Size.x + 2f, this.Size.y + 2f);
 		this._UVPerFrame = (float) this.PixelsPerFrame / (float) graphWidth;
 		this._GraphCamera.transform.position = new Vector3((float) (graphWidth / 2), (float) (this.Height / 2), -10f);
 		this._GraphCamera.orthographicSize = (float) (this.Height / 2);
