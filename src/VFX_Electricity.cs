@@ -81,12 +81,11 @@ public class VFX_Electricity : MonoBehaviour
         isActive = value;
         feedbackParent.SetActiveSafe(value);
 
-        if (value)
-            if (pauseRoutine != null)
-            {
-                CoroutineManager.Singleton.StopCoroutine(pauseRoutine);
-                pauseRoutine = null;
-            }
+        if (pauseRoutine != null)
+        {
+            CoroutineManager.Singleton.StopCoroutine(pauseRoutine);
+            pauseRoutine = null;
+        }
     }
 
     IEnumerator Paus(Vector3 afterPausPosition)
