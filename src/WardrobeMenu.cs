@@ -115,7 +115,7 @@ public class WardrobeMenu : MonoBehaviour
 
     private void SelectOutfitUI(int outfitIndex)
     {
-        if (outfitIndex < 0 || outfitIndex >= outfitButtons.Length)
+        if (outfitIndex < 0 || outfitIndex >= outfitButtons.Length || outfitIndex >= localPlayer.currentModel.outfits.Length)
         {
             return;
         }
