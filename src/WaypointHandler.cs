@@ -11,6 +11,8 @@ public class WaypointHandler : MonoBehaviour
 
 	private List<Waypoint> calculationWayPoints;
 
+	private bool registeredInterest;
+
 	public void SetWaypointsHandler()
 	{
 		foreach (Waypoint waypoint in waypoints)
@@ -27,13 +29,14 @@ public class WaypointHandler : MonoBehaviour
 			if (InterestID != 0 && ObjectManager.GetObjectOfInterest(InterestID) == null)
 			{
 				ObjectManager.AddObjectOfInterest(InterestID, base.transform);
+				registeredInterest = true;
 			}
 		}
 	}
 
 	private void OnDestroy()
 	{
-		if (autoHandleRegistrationInAwake)
+		if (autoHandleRegistrationInAwake && registeredInterest)
 		{
 			ObjectManager.RemoveObjectOfInterest(InterestID);
 		}
