@@ -369,7 +369,7 @@ public class AI_NetworkBehaviour_Domestic : AI_NetworkBehaviour_Animal {
 
 	protected virtual bool StopCarry(Network_Player player) {
 		// Successfully stopped carrying
-		if (carryScript == null || carryScript.carryingPlayer == null)
+		if (player == null || carryScript == null || carryScript.carryingPlayer == null)
 			return false;
 
 		if (carryScript != null) {

@@ -117,7 +117,7 @@ public class CarryNetworked_InterestPoint : CarryNetworked
 
 	private bool StopCarryInterest(Network_Player player, ObjectOfInterestType interestType)
 	{
-		if (carryScript == null || carryScript.carryingPlayer == null)
+		if (player == null || carryScript == null || carryScript.carryingPlayer == null)
 		{
 			return false;
 		}
