@@ -133,7 +133,12 @@ public class ExtrudeMeshComponent_PrefabPlacer : ExtrudeMeshComponent
             return;
         }
 
-        var newObj = InstantiatePrefab(prefab).transform;
+        GameObject clone = InstantiatePrefab(prefab);
+        if (clone == null)
+        {
+            return;
+        }
+        var newObj = clone.transform;
         // Each clone looks up the holder by name, so the first clone of a run recreates it after
         // ClearPrefabs removed it.
         newObj.SetParent(GetDecorationParent());
