@@ -215,7 +215,7 @@ public class Fight_Challenge_Selene : MonoBehaviour_ID_Network, IRaycastable
             }
         }
 
-        if (emitter_handleSpin != null && emitter_handleSpin.IsPlaying())
+        if (emitter_handleSpin != null && emitter_handleSpin.IsPlaying() && !isHeld)
         {
             emitter_handleSpin.TriggerQue();
         }
