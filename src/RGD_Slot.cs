@@ -79,7 +79,7 @@ public class RGD_Slot : SerializableBehaviour
         info.AddValue("ExclusiveString" , exclusiveString);
     }
 
-    public RGD_Slot(SerializationInfo info, StreamingContext sc)
+    public RGD_Slot(SerializationInfo info, StreamingContext sc) : base(info, sc)
     {
         SerializationInfoEnumerator info2 = info.GetEnumerator();
         while (info2.MoveNext())
