@@ -194,7 +194,8 @@ public class AI_Component_SeePlayerSwitchState : AI_Component
                 if (useRaycast)
                 {
                     // raycast to the pivot to see if the shark's pivot is within the clear FOV of the player
-                    if (Helper.HasVisionToPlayer(plyr, transform.position, false, !useRaycast, raycastQuery))
+                    int mask = obstructionMask.value != 0 ? obstructionMask.value : (int)LayerMasks.MASK_Obstruction;
+                    if (Helper.HasClearVision(transform.position, plyr.transform.position, mask, raycastQuery))
                         hasVision = true;
                 }
                 else
