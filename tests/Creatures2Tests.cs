@@ -236,6 +236,10 @@ public class Creatures2Tests
 		int health = near.Health;
 		Host.RunFrames(20);
 		Assert.Equal(health - 5, near.Health);
+
+		Object.Destroy(shark.gameObject);
+		Host.RunFrames(1);
+		Assert.DoesNotContain(BlockCreator.PlaceBlockCallStack?.GetInvocationList() ?? System.Array.Empty<System.Delegate>(), d => d.Target == (object)shark.biteRaftState);
 	}
 
 	// S9: a foundation within 5 m is skipped, not a reason to bite nothing.
@@ -275,6 +279,28 @@ public class Creatures2Tests
 		swimmer.PersonController.controllerType = ControllerType.Ground;
 		Host.RunFrames(1);
 		Assert.Same(shark.circulationSurfaceState, shark.currentState);
+	}
+
+	// Once its bite starts, the shark closes in on the swimmer at the bite animation's pace, not at its top speed.
+	[Fact]
+	public void SharkSwimsAtTheBiteAnimationsPaceOnceItsAttackStarts()
+	{
+		Engine.Fresh();
+		AI_StateMachine_Shark shark = Shark(new Vector3(5f, -1f, 0f));
+		Swimmer(Vector3.zero);
+		AI_State_Attack_Entity_Shark attack = AttackState(shark);
+		shark.gameObject.SetActive(true);
+		Host.RunFrames(1);
+		shark.ChangeState(attack);
+		for (int i = 0; i < 200 && System.Array.IndexOf(shark.animController.GetTriggers(), "Attack") < 0; i++)
+		{
+			Host.RunFrames(1);
+		}
+		float distance = Vector3.Distance(shark.transform.position, Vector3.zero);
+
+		Host.RunFrames(20);
+		Assert.False(attack.HasBitten);
+		Assert.True(Vector3.Distance(shark.transform.position, Vector3.zero) < distance);
 	}
 
 	// S7: the damage tally of one attack does not carry over into the next one.

@@ -128,6 +128,15 @@ public class ItemsPlayer3Tests : System.IDisposable
 		Assert.Equal(1, player.Inventory.GetItemCount("Scrap"));
 		Assert.False(pickup.gameObject.activeSelf);
 		Assert.Same(ComponentManager<PoolManager>.Value.transform, pickup.transform.parent);
+
+		// Channeled two a tick, a last item taken through the pickup script is given once.
+		PickupItem last = Pickup(false, new Cost(plank, 1));
+		PickupChanneling channeling = last.gameObject.AddComponent<PickupChanneling>();
+		channeling.pickupItem = last;
+		Set(channeling, "itemsTakenPerTick", 2);
+		Set(channeling, "collectLastYieldFromPickupScript", true);
+		channeling.RemoveYield(player);
+		Assert.Equal(3, player.Inventory.GetItemCount("Plank"));
 	}
 
 	[Fact]
@@ -291,6 +300,22 @@ public class ItemsPlayer3Tests : System.IDisposable
 		Assert.True(row.Learned);
 		Assert.True(spear.settings_recipe.Learned);
 		Assert.False(inventory.LearnItem(spear, player.steamID));
+
+		// A guest who opened the table and then leaves the session normally frees it on the host.
+		Set(table, "animator", table.gameObject.AddComponent<Animator>());
+		inventory.slotPrefab = table.slot.gameObject;
+		inventory.gridLayoutGroup = inventory.gameObject.AddComponent<GridLayoutGroup>();
+		ComponentManager<Inventory_ResearchTable>.Value = inventory;
+		table.OnBlockPlaced();
+		player.Network.gameObject.SetActive(true);
+		SteamAPI.Init();
+		Raft_Network.CurrentRequestJoinAuthSetting = RequestJoinAuthSetting.ALLOW_ALL;
+		using NetworkSaveTests.Peer guest = new NetworkSaveTests.Peer(71);
+		Assert.True(table.Deserialize(new Message_NetworkBehaviour_SteamID(Messages.ResearchTable_Open, table, guest.id), guest.id));
+		Assert.True(table.IsOccupied);
+		guest.Send(new Packet_Single(EP2PSend.k_EP2PSendReliable, new Message_DisconnectNotify(Messages.Disconnect_Notify, guest.id, DisconnectReason.SelfDisconnected, false)), NetworkChannel.Channel_Session);
+		Frames(3);
+		Assert.False(table.IsOccupied);
 	}
 
 	[Fact]

@@ -270,6 +270,8 @@ public class ItemsPlayerTests : System.IDisposable
 		Host.RunFrames(501);
 		Assert.Equal(69.78f, hunger.Value, 3);
 		Assert.False(hunger.Consuming);
+		hunger.Consume(-10f);
+		Assert.Equal(59.78f, hunger.Value, 3);
 	}
 
 	[Fact]
