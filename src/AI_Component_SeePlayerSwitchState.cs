@@ -138,7 +138,8 @@ public class AI_Component_SeePlayerSwitchState : AI_Component
 
                 if (useRaycast)
                 {
-                    bool hasVision = (detectionRayCastRadius == 0) ? Helper.HasClearVisionAndWithinRange(transform.position, plyr.transform.position, LayerMasks.MASK_Obstruction, detectPlayerRadius) : Helper.HasClearVision(transform.position, plyr.transform.position, detectionRayCastRadius, LayerMasks.MASK_Obstruction, QueryTriggerInteraction.Ignore);
+                    int mask = obstructionMask.value != 0 ? obstructionMask.value : (int)LayerMasks.MASK_Obstruction;
+                    bool hasVision = (detectionRayCastRadius == 0) ? Helper.HasClearVisionAndWithinRange(transform.position, plyr.transform.position, mask, detectPlayerRadius) : Helper.HasClearVision(transform.position, plyr.transform.position, detectionRayCastRadius, mask, QueryTriggerInteraction.Ignore);
 
                     if (!hasVision)
                         continue;
@@ -193,7 +194,8 @@ public class AI_Component_SeePlayerSwitchState : AI_Component
                 if (useRaycast)
                 {
                     // raycast to the pivot to see if the shark's pivot is within the clear FOV of the player
-                    if (Helper.HasVisionToPlayer(plyr, transform.position, false, !useRaycast, raycastQuery))
+                    int mask = obstructionMask.value != 0 ? obstructionMask.value : (int)LayerMasks.MASK_Obstruction;
+                    if (Helper.HasClearVision(transform.position, plyr.transform.position, mask, raycastQuery))
                         hasVision = true;
                 }
                 else

@@ -215,16 +215,16 @@ public class Fight_Challenge_Selene : MonoBehaviour_ID_Network, IRaycastable
             }
         }
 
-        if (emitter_handleSpin != null && emitter_handleSpin.IsPlaying())
+        if (emitter_handleSpin != null && emitter_handleSpin.IsPlaying() && !isHeld)
         {
             emitter_handleSpin.TriggerQue();
         }
 
-        if (emitter_doorOpen != null)
+        if (emitter_doorOpen != null && !isHeld)
         {
             emitter_doorOpen.Stop();
         }
-        if (emitter_doorClose != null)
+        if (emitter_doorClose != null && !isHeld)
         {
             emitter_doorClose.Play();
         }
