@@ -75,7 +75,7 @@ public class BuildingRaft4Tests
 		Assert.Equal(0, purifier.battery.BatteryUses);
 	}
 
-	// Slip 3.5: after a chunk point goes, the receiver kept one radar dot too many (a duplicate of a live point).
+	// After a chunk point goes, the receiver keeps no radar dot too many (no duplicate of a live point).
 	[Fact]
 	public void RecieverKeepsOneRadarDotPerUnlockedChunkPoint()
 	{

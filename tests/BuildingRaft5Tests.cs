@@ -101,7 +101,7 @@ public class BuildingRaft5Tests
 		Assert.True(player.PersonController.externalVelocity.x > 0f);
 	}
 
-	// Slips 3.13, 3.14: another player riding with the plain tool was shown holding both tools, and his spray kept playing after he let go.
+	// Another player riding with the plain tool is shown holding only that tool, and his spray stops when he lets go.
 	[Fact]
 	public void RemoteRiderShowsOnlyHisToolAndStopsItsSprayOnDetach()
 	{
@@ -154,7 +154,7 @@ public class BuildingRaft5Tests
 		Assert.Null(group.GetSocketsFromType<PipeSocket_Tank>(PipeSocketType.Input_Water));
 	}
 
-	// Slip 3.11: a pipe block with two plain pipes dropped its on/off colliders at the first and then read them at the second.
+	// A pipe block with two plain pipes drops its on/off colliders once, not at the first pipe and then reads them at the second.
 	[Fact]
 	public void PipeBlockWithTwoPlainPipesDropsItsOnOffColliderOnce()
 	{

@@ -242,7 +242,7 @@ public class Creatures2Tests
 		Assert.DoesNotContain(BlockCreator.PlaceBlockCallStack?.GetInvocationList() ?? System.Array.Empty<System.Delegate>(), d => d.Target == (object)shark.biteRaftState);
 	}
 
-	// S9: a foundation within 5 m is skipped, not a reason to bite nothing.
+	// A foundation within 5 m is skipped, not a reason to bite nothing.
 	[Fact]
 	public void SharkBesideTheRaftSkipsTheFoundationAtItsSideAndTargetsTheNextOne()
 	{
@@ -303,7 +303,7 @@ public class Creatures2Tests
 		Assert.True(Vector3.Distance(shark.transform.position, Vector3.zero) < distance);
 	}
 
-	// S7: the damage tally of one attack does not carry over into the next one.
+	// The damage tally of one attack does not carry over into the next one.
 	[Fact]
 	public void SharkHitDuringAnAttackForcesADriveByOnlyOnceTheThresholdIsReachedInThatAttack()
 	{

@@ -97,7 +97,7 @@ public class Creatures3Tests
 		Assert.False(revive.pickupColliderToReset.enabled);
 	}
 
-	// S5: the eat timer sends the boss to eat only from the states allowed to switch, not from any timed state.
+	// The eat timer sends the boss to eat only from the states allowed to switch, not from any timed state.
 	[Fact]
 	public void HyenaBossGoesToEatOnItsTimerOnlyFromStatesAllowedToSwitch()
 	{
@@ -124,7 +124,7 @@ public class Creatures3Tests
 		Assert.Same(boss.eatState, boss.currentState);
 	}
 
-	// S21: a Play on cooldown skips only itself; the Stop set for the same event still runs.
+	// A Play on cooldown skips only itself; the Stop set for the same event still runs.
 	[Fact]
 	public void StateSoundsPlayOnEnterWithACooldownAndStillStopOtherSounds()
 	{
@@ -333,7 +333,7 @@ public class Creatures3Tests
 		Assert.Equal(1f, lamp.range);
 	}
 
-	// S6: the charge-up builds speed from still to full over the charge time instead of starting at full speed.
+	// The charge-up builds speed from still to full over the charge time instead of starting at full speed.
 	[Fact]
 	public void VarunaChargingUpAtAPlayerInItsArenaGathersSpeedOverTheChargeTime()
 	{
@@ -376,7 +376,7 @@ public class Creatures3Tests
 		Assert.InRange(root.transform.position.z, 3f, 10f);
 	}
 
-	// S8: a pin-down left for another state no longer steers the boss once its target is lost.
+	// A pin-down left for another state no longer steers the boss once its target is lost.
 	[Fact]
 	public void HyenaBossSentToEatDuringAPinDownStaysEatingWhenThePinTargetIsLost()
 	{

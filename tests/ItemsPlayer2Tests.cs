@@ -4,7 +4,7 @@ using UnityEngine.UI;
 using Xunit;
 using static Engine;
 
-// Player death, respawn, sleep, hotbar and starting items (notes/player-items-tools.md J3, J4, J16, J19, J36).
+// Player death, respawn, sleep, hotbar and starting items.
 public class ItemsPlayer2Tests : System.IDisposable
 {
 	static Item_Base Item(string name, int index, bool usable = true)

@@ -6,7 +6,7 @@ using Xunit;
 using static Engine;
 using static ItemsPlayer4Tests;
 
-// Dropping, picking up, wearables, tools, throwing, research, carrying and water (notes/player-items-tools.md J15, J25, J37, J38, J41, J44, J45, J51, J55, J57, J58).
+// Dropping, picking up, wearables, tools, throwing, research, carrying and water.
 public class ItemsPlayer3Tests : System.IDisposable
 {
 	// A host session with a local player (ItemsPlayer2Tests.LocalPlayer) known to the network by its id.

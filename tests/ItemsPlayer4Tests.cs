@@ -6,7 +6,7 @@ using Xunit;
 using static Engine;
 
 // Buff items, hazmat suit, air bottle, backpack, oxygen, penalties, outfits, mystery loot, seats,
-// paint cost, fireworks, notifications, and slips S10/S11 (notes/player-items-tools.md).
+// paint cost, fireworks, notifications, an invulnerable player's bonus health and a drink used up from a stack.
 public class ItemsPlayer4Tests : System.IDisposable
 {
 	internal static Item_Base Item(string name, int index, int stackSize = 1, int maxUses = 1)

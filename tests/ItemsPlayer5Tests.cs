@@ -2,8 +2,7 @@ using UnityEngine;
 using Xunit;
 using static Engine;
 
-// Ground movement, player keys, item description, melee, binoculars, instruments, radio and item nets
-// (notes/player-items-tools.md J1, J6, J13, J40, J46, J47, J52, J54).
+// Ground movement, player keys, item description, melee, binoculars, instruments, radio and item nets.
 public class ItemsPlayer5Tests : System.IDisposable
 {
 	static Item_Base Item(string name, int index)

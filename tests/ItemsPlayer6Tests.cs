@@ -2,7 +2,7 @@ using UnityEngine;
 using Xunit;
 using static Engine;
 
-// Painting a placed block (notes/player-items-tools.md J48).
+// Painting a placed block.
 public class ItemsPlayer6Tests : System.IDisposable
 {
 	public void Dispose()

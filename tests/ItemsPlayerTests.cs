@@ -5,7 +5,7 @@ using UnityEngine.UI;
 using Xunit;
 using static Engine;
 
-// Player, inventory, items, stats and buffs (notes/player-items-tools.md).
+// Player, inventory, items, stats and buffs.
 public class ItemsPlayerTests : System.IDisposable
 {
 

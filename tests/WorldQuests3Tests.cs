@@ -6,7 +6,7 @@ using UnityEngine.UI;
 using Xunit;
 using static Engine;
 
-// Trading post, vending machine, challenges, quest items and treasure digging (notes/world-quests-story.md D, E, K, C).
+// Trading post, vending machine, challenges, quest items and treasure digging.
 public class WorldQuests3Tests : System.IDisposable
 {
 	public void Dispose()

@@ -6,7 +6,7 @@ using UnityEngine;
 using Xunit;
 using static Engine;
 
-// Cooling, tape and claw challenges, character unlock, dialogue (notes/world-quests-story.md E, G).
+// Cooling, tape and claw challenges, character unlock, dialogue.
 public class WorldQuests4Tests : System.IDisposable
 {
 	public void Dispose()
