@@ -400,7 +400,7 @@ public static class Helper
 	public static bool HasClearVision(Vector3 from, Vector3 to, float radius, LayerMask mask, QueryTriggerInteraction triggerInteraction)
 	{
 		Vector3 direction = to - from;
-		return !Physics.SphereCast(from, radius, direction, out RaycastHit hit, direction.magnitude, mask, triggerInteraction);
+		return !Physics.SphereCast(from, radius, direction, out _, direction.magnitude, mask, triggerInteraction);
 	}
 
 	public static bool HasClearVisionAndWithinRange(Vector3 from, Vector3 to, LayerMask mask, float range)

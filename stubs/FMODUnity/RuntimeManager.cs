@@ -66,7 +66,7 @@ namespace FMODUnity
 		public static void AttachInstanceToGameObject(EventInstance instance, Transform transform, bool nonRigidbodyVelocity = false)
 		{
 			instance.set3DAttributes(transform.To3DAttributes());
-			instance.setFollow(() => transform != null ? transform.To3DAttributes() : (FMOD.ATTRIBUTES_3D?)null);
+			instance.setFollow(() => transform != null ? transform.To3DAttributes() : null);
 		}
 
 		public static void DetachInstanceFromGameObject(EventInstance instance)

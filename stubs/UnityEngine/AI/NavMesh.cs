@@ -148,7 +148,7 @@ namespace UnityEngine.AI
 		public NavMeshData navMeshData { get; set; }
 		public int agentTypeID { get; set; }
 		public int defaultArea { get; set; }
-		public LayerMask layerMask { get; set; } = -1;
+		public LayerMask layerMask { get; set; } = Physics.AllLayers;
 		public Vector3 center { get; set; }
 		public Vector3 size { get; set; } = new Vector3(10f, 10f, 10f);
 	}

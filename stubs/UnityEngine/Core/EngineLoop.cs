@@ -524,7 +524,7 @@ namespace UnityEngine
 				case GameObject go:
 					DestroyGameObject(go);
 					break;
-				case Transform transform:
+				case Transform:
 					Debug.LogError("Destroying the transform component is not permitted. Destroy the GameObject instead.");
 					break;
 				case MonoBehaviour behaviour:
