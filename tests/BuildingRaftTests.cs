@@ -125,9 +125,9 @@ public class BuildingRaftTests
 			item.settings_buildable.blockPrefabs = new[] { prefab };
 		}
 		Block floor = creator.CreateBlock(foundation, Vector3.zero, Vector3.zero, DPS.Default, -1, true, 0, 0, 0);
-		Block otherFloor = creator.CreateBlock(foundation, new Vector3(1.5f, 0f, 0f), Vector3.zero, DPS.Default, -1, true, 0, 0, 0);
-		Block nearWall = creator.CreateBlock(wall, new Vector3(0f, 1.21f, 0f), Vector3.zero, DPS.Default, -1, true, 0, 0, 0);
-		Block farWall = creator.CreateBlock(wall, new Vector3(6f, 1.21f, 0f), Vector3.zero, DPS.Default, -1, true, 0, 0, 0);
+		Block otherFloor = creator.CreateBlock(foundation, new Vector3(BlockCreator.BlockSize, 0f, 0f), Vector3.zero, DPS.Default, -1, true, 0, 0, 0);
+		Block nearWall = creator.CreateBlock(wall, new Vector3(0f, BlockCreator.HalfFloorHeight, 0f), Vector3.zero, DPS.Default, -1, true, 0, 0, 0);
+		Block farWall = creator.CreateBlock(wall, new Vector3(6f, BlockCreator.HalfFloorHeight, 0f), Vector3.zero, DPS.Default, -1, true, 0, 0, 0);
 
 		BlockCreator.RemoveBlock(floor, null, false);
 		Host.RunFrames(5);

@@ -75,7 +75,7 @@ public class NetworkSaveTests
 	[Fact]
 	public void FragmentsArrivingOutOfOrderAreJoinedByIndex()
 	{
-		Raft_Network network = StartHost(RequestJoinAuthSetting.ALLOW_ALL, string.Empty);
+		StartHost(RequestJoinAuthSetting.ALLOW_ALL, string.Empty);
 		ChatManager chat = StartChat();
 		using Peer writer = new Peer(41);
 		Assert.Equal(InitiateResult.Success, writer.Join(Settings.AppBuildID, string.Empty));

@@ -73,7 +73,7 @@ public class ScenePlayer2Tests
 	[Fact]
 	public void JoinerOnTheRaftKeepsItsHeightAndKnockedOutIsPickedUp()
 	{
-		Network_Player player = Swimmer();
+		Swimmer();
 		Network_Player friend = Friend(new Vector3(5f, 1.5f, 6.5f));
 		friend.Deserialize(new Message_Player_Update(Messages.Update, friend, friend), friend.steamID);
 		Frames(30);

@@ -246,7 +246,7 @@ public class WorldQuests4Tests : System.IDisposable
 		pack.networkEntity.stat_health = SceneFile.Add<Stat_Health>(prefab);
 		GameObject scene = SceneFile.Root("World");
 		Set(SceneFile.Add<Network_Host_Entities>(scene), "AINetworkBehaviourPrefabs", new[] { pack });
-		WorldEventManager manager = SceneFile.Add<WorldEventManager>(scene);
+		SceneFile.Add<WorldEventManager>(scene);
 		scene.SetActive(true);
 		Message_WorldEvent_Create create = new Message_WorldEvent_Create(Messages.WorldEvent_Create, player.Network.NetworkIDManager);
 
