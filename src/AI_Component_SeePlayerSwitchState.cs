@@ -10,6 +10,8 @@ public class AI_Component_SeePlayerSwitchState : AI_Component
     [SerializeField] bool useRaycast;
     public QueryTriggerInteraction raycastQuery = QueryTriggerInteraction.Ignore;
     [SerializeField] LayerMask obstructionMask;
+    // The configured mask, or the global obstruction mask where none is set.
+    int VisionMask => obstructionMask.value != 0 ? obstructionMask.value : (int)LayerMasks.MASK_Obstruction;
 
     [SerializeField] float detectionRayCastRadius;
 
@@ -138,8 +140,7 @@ public class AI_Component_SeePlayerSwitchState : AI_Component
 
                 if (useRaycast)
                 {
-                    int mask = obstructionMask.value != 0 ? obstructionMask.value : (int)LayerMasks.MASK_Obstruction;
-                    bool hasVision = (detectionRayCastRadius == 0) ? Helper.HasClearVisionAndWithinRange(transform.position, plyr.transform.position, mask, detectPlayerRadius) : Helper.HasClearVision(transform.position, plyr.transform.position, detectionRayCastRadius, mask, QueryTriggerInteraction.Ignore);
+                    bool hasVision = (detectionRayCastRadius == 0) ? Helper.HasClearVisionAndWithinRange(transform.position, plyr.transform.position, VisionMask, detectPlayerRadius) : Helper.HasClearVision(transform.position, plyr.transform.position, detectionRayCastRadius, VisionMask, QueryTriggerInteraction.Ignore);
 
                     if (!hasVision)
                         continue;
@@ -194,8 +195,7 @@ public class AI_Component_SeePlayerSwitchState : AI_Component
                 if (useRaycast)
                 {
                     // raycast to the pivot to see if the shark's pivot is within the clear FOV of the player
-                    int mask = obstructionMask.value != 0 ? obstructionMask.value : (int)LayerMasks.MASK_Obstruction;
-                    if (Helper.HasClearVision(transform.position, plyr.transform.position, mask, raycastQuery))
+                    if (Helper.HasClearVision(transform.position, plyr.transform.position, VisionMask, raycastQuery))
                         hasVision = true;
                 }
                 else
