@@ -675,6 +675,5 @@ public class BlockCollisionConsolidator : MonoBehaviour
     {
         public int verticesStart;
         public int cubeCount;
-        public int indicesStart => verticesStart / 8 * CollisionConverting.CUBE_INDECIS.Length;
     }
 }
