@@ -86,6 +86,7 @@ public partial class Raft_Network : MonoBehaviour, SceneEventInterface
 	private const int MaxReliableFragmentSize = 997996;
 
 	private static List<Message_FragmentedPacket> savedFragmentedPackets = new List<Message_FragmentedPacket>();
+	private static DeserializationContext packetContext = new DeserializationContext() { Binder = new GameTypeBinder_Packets() };
 	[Serializable]
 	public class Message_FragmentedPacket : Message
 	{
@@ -581,7 +582,7 @@ public partial class Raft_Network : MonoBehaviour, SceneEventInterface
 					}
 				}
 
-				Packet packet = SerializationUtility.DeserializeValue<Packet>(receivedBytes, DataFormat.Binary);
+				Packet packet = SerializationUtility.DeserializeValue<Packet>(receivedBytes, DataFormat.Binary, packetContext);
 				Packet_Single deSerializePacketSingle = null;
 				Packet_Multiple deserializePacketMulti = null;
 				if (packet.PacketType == PacketType.Single)
@@ -719,7 +720,7 @@ public partial class Raft_Network : MonoBehaviour, SceneEventInterface
 				// to those users yet
 				if (IsUserWhitelisted(remoteID) == false) return;
 
-				Packet packet = SerializationUtility.DeserializeValue<Packet>(receivedBytes, DataFormat.Binary);
+				Packet packet = SerializationUtility.DeserializeValue<Packet>(receivedBytes, DataFormat.Binary, packetContext);
 				Packet_Single deSerializePacketSingle = null;
 				Packet_Multiple deserializePacketMulti = null;
 				if (packet.PacketType == PacketType.Single)
@@ -863,7 +864,7 @@ public partial class Raft_Network : MonoBehaviour, SceneEventInterface
 				byteList.AddRange(sort.packetData);
 				savedFragmentedPackets.Remove(sort);
 			}
-			return SerializationUtility.DeserializeValue<Packet_Single>(byteList.ToArray(), DataFormat.Binary);
+			return SerializationUtility.DeserializeValue<Packet_Single>(byteList.ToArray(), DataFormat.Binary, packetContext);
 		}
 		return null;
 	}

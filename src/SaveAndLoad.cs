@@ -462,6 +462,7 @@ public class SaveAndLoad : MonoBehaviour, SceneEventInterface
 		if (File.Exists(filename))
 		{
 			BinaryFormatter binaryFormatter = new BinaryFormatter();
+			binaryFormatter.Binder = new GameTypeBinder();
 			FileStream fileStream = FileManager.OpenFile(filename, FileMode.Open);
 			bool flag = false;
 			T result = default(T);

@@ -107,6 +107,10 @@ public class NetworkSaveTests
 		Message_PingPong pong = client.Wait<Message_PingPong>();
 		Assert.Equal(Messages.Pong, pong.Type);
 		Assert.Equal(1.5f, pong.timeSent);
+
+		// A packet naming a type that the game does not send is not read.
+		client.Send(new Packet_Single(EP2PSend.k_EP2PSendReliable, new Message_PingFromElsewhere(2.5f)), NetworkChannel.Channel_Game);
+		Assert.Null(client.Wait<Message_PingPong>());
 	}
 
 	[Fact]
@@ -138,6 +142,35 @@ public class NetworkSaveTests
 		RGD_Game loaded = save.Load<RGD_Game>(SaveAndLoad.WorldPath + "Island");
 		Assert.Equal(("Island", GameMode.Hardcore, 42u, 7, 90f), (loaded.name, loaded.mode, loaded.versionNumber, loaded.biggestObjectIndex, loaded.timePlayedSeconds));
 		Assert.Null(save.Load<RGD_Game>(SaveAndLoad.WorldPath + "Missing"));
+
+		// A save file naming a type that the game does not write is not read.
+		game.behaviours.Add(new RGD_FromElsewhere());
+		using (FileStream file = FileManager.CreateFile(SaveAndLoad.WorldPath + "Elsewhere.rgd"))
+		{
+			new System.Runtime.Serialization.Formatters.Binary.BinaryFormatter().Serialize(file, game);
+		}
+		Assert.Null(save.Load<RGD_Game>(SaveAndLoad.WorldPath + "Elsewhere"));
+	}
+
+	// A save record and a message of types from outside the game.
+	[Serializable]
+	public class RGD_FromElsewhere : RGD
+	{
+		public RGD_FromElsewhere() : base(RGDType.World, RGDSortingOrder.First)
+		{
+		}
+
+		public RGD_FromElsewhere(System.Runtime.Serialization.SerializationInfo info, System.Runtime.Serialization.StreamingContext sc) : base(info, sc)
+		{
+		}
+	}
+
+	[Serializable]
+	public class Message_PingFromElsewhere : Message_PingPong
+	{
+		public Message_PingFromElsewhere(float timeSent) : base(Messages.Ping, timeSent)
+		{
+		}
 	}
 
 	// A game started straight in the game scene hosts itself; the menu's choice then sets who may join.

@@ -1,7 +1,9 @@
 // Stand-in for Odin Serializer's SerializationUtility (namespace Sirenix.Serialization): values are
 // written and read with BinaryFormatter, whatever the DataFormat, so [Serializable] objects such as
-// the network packets round-trip whole.
+// the network packets round-trip whole. A context's binder decides each type that a read names.
+using System;
 using System.IO;
+using System.Runtime.Serialization;
 using System.Runtime.Serialization.Formatters.Binary;
 
 namespace Sirenix.Serialization
@@ -19,6 +21,40 @@ namespace Sirenix.Serialization
 
 	public sealed class DeserializationContext
 	{
+		public TwoWaySerializationBinder Binder { get; set; }
+	}
+
+	public sealed class DebugContext
+	{
+	}
+
+	public abstract class TwoWaySerializationBinder
+	{
+		public abstract Type BindToType(string typeName, DebugContext debugContext = null);
+	}
+
+	public class DefaultSerializationBinder : TwoWaySerializationBinder
+	{
+		public override Type BindToType(string typeName, DebugContext debugContext = null)
+		{
+			return Type.GetType(typeName);
+		}
+	}
+
+	// Hands BinaryFormatter's type lookups to the context's binder.
+	sealed class ContextBinder : SerializationBinder
+	{
+		readonly TwoWaySerializationBinder binder;
+
+		public ContextBinder(TwoWaySerializationBinder binder)
+		{
+			this.binder = binder;
+		}
+
+		public override Type BindToType(string assemblyName, string typeName)
+		{
+			return binder.BindToType(typeName + ", " + assemblyName);
+		}
 	}
 
 	public static class SerializationUtility
@@ -36,7 +72,12 @@ namespace Sirenix.Serialization
 		{
 			using (MemoryStream stream = new MemoryStream(bytes))
 			{
-				return (T)new BinaryFormatter().Deserialize(stream);
+				BinaryFormatter formatter = new BinaryFormatter();
+				if (context != null && context.Binder != null)
+				{
+					formatter.Binder = new ContextBinder(context.Binder);
+				}
+				return (T)formatter.Deserialize(stream);
 			}
 		}
 	}
