@@ -146,10 +146,10 @@ public class AI_State_Charge : AI_State
     public override void EnterState()
     {
 		base.EnterState();
-		chargeDamageBox.OnDamage += HitPlayerLocally;
 
 		if (chargeDamageBox != null)
 		{
+			chargeDamageBox.OnDamage += HitPlayerLocally;
 			chargeDamageBox.SetDamageBoxActive(true);
 		}
 			
@@ -168,7 +168,6 @@ public class AI_State_Charge : AI_State
 	public override void ExitState()
 	{
 		base.ExitState();
-		chargeDamageBox.OnDamage -= HitPlayerLocally;
 		chargeChannel = 0f;
 
 		if (movement != null)
@@ -179,6 +178,7 @@ public class AI_State_Charge : AI_State
 		
 		if (chargeDamageBox != null)
 		{
+			chargeDamageBox.OnDamage -= HitPlayerLocally;
 			chargeDamageBox.SetDamageBoxActive(false);
 		}
 	}

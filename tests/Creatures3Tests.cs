@@ -364,7 +364,10 @@ public class Creatures3Tests
 		Set(chargeUp, "originChargeTimeMin", 2f);
 		chargeUp.cancelIfNoVisionToPlayer = false;
 		chargeUp.cancelChargeUpState = State<AI_State>(root, "Cancel");
-		Set(chargeUp, "chargeChannelDoneState", State<AI_State>(root, "Charge"));
+		AI_State_VarunaBoss_Charge charge = State<AI_State_VarunaBoss_Charge>(root, "Charge");
+		charge.animCont = boss.animController;
+		Set(charge, "chargeMovementType", MovementType.Rigidbody);
+		Set(chargeUp, "chargeChannelDoneState", charge);
 		root.SetActive(true);
 		Host.RunFrames(1);
 
@@ -374,6 +377,12 @@ public class Creatures3Tests
 		Assert.InRange(root.transform.position.z, 0.05f, 0.8f);
 		Host.RunFrames(60);
 		Assert.InRange(root.transform.position.z, 3f, 10f);
+
+		// A charge with no damage box still starts: the boss charges and gathers charge speed.
+		Host.RunFrames(60);
+		Assert.Same(charge, boss.currentState);
+		Assert.True(root.GetComponent<Animator>().GetBool("Charging"));
+		Assert.True(movement.MovementSpeed > movement.defaultMovementSpeed);
 	}
 
 	// A pin-down left for another state no longer steers the boss once its target is lost.
