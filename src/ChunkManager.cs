@@ -562,11 +562,14 @@ public class ChunkManager : MonoBehaviour_ID_Network, SceneEventInterface
 		}
 		if (chunkPoints.ContainsKey(pointType))
 		{
-			foreach (ChunkPoint item in chunkPoints[pointType])
+			List<ChunkPoint> points = chunkPoints[pointType];
+			for (int i = points.Count - 1; i >= 0; i--)
 			{
+				ChunkPoint item = points[i];
 				if (safeZoneRadiusFromRaft == 0 || !(RaftTransform.position.DistanceXZ(item.worldPosition) < safeZoneRadiusFromRaft))
 				{
 					item.OnDestroyed();
+					points.RemoveAt(i);
 				}
 			}
 			if (!chunkPoints[pointType].ContainsItems())

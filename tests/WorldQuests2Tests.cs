@@ -212,6 +212,14 @@ public class WorldQuests2Tests
 		Assert.Equal(17, points.Count);
 		Assert.Contains(points, p => p.worldPosition == new Vector3(0f, 0f, 500f));
 		Assert.All(points, p => Assert.InRange(Mathf.Max(Mathf.Abs(p.worldPosition.x), Mathf.Abs(p.worldPosition.z)), 500f, 1500f));
+
+		// Clearing a point type destroys and drops its points outside the safe zone, then the rest.
+		int near = points.FindAll(p => p.worldPosition.DistanceXZ(Vector3.zero) < 1000f).Count;
+		manager.ClearChunkPoints(ChunkPointType.Landmark_Small, 1000u);
+		Assert.Equal(near, manager.GetAllChunkPointsList().Count);
+		Assert.All(manager.GetAllChunkPointsList(), p => Assert.False(p.IsCorrupt));
+		manager.ClearChunkPoints(ChunkPointType.Landmark_Small);
+		Assert.Null(manager.GetChunkPointsFromPointType(ChunkPointType.Landmark_Small));
 	}
 
 	[Fact]
