@@ -1,11 +1,10 @@
 /*
  * Lets a save file or a network packet name only the types that the game writes into them: its own
- * and the engine's types, plain values, and arrays and generic collections of these. Any other type
- * stops the read with a SerializationException, before an object of it is made.
+ * types, plain values, and arrays and generic collections of these. Any other type stops the read
+ * with a SerializationException, before an object of it is made.
  */
 using System;
 using System.Runtime.Serialization;
-using UnityEngine;
 
 public class GameTypeBinder : SerializationBinder
 {
@@ -41,8 +40,7 @@ public class GameTypeBinder : SerializationBinder
 			}
 			type = type.GetGenericTypeDefinition();
 		}
-		return type.IsPrimitive || type.IsEnum || type == typeof(string)
-			|| type.Assembly == typeof(GameTypeBinder).Assembly || type.Assembly == typeof(Vector3).Assembly
+		return type.IsPrimitive || type.IsEnum || type == typeof(string) || type.Assembly == typeof(GameTypeBinder).Assembly
 			|| (type.Assembly == typeof(object).Assembly && type.Namespace == "System.Collections.Generic");
 	}
 }

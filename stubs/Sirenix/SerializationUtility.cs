@@ -33,12 +33,8 @@ namespace Sirenix.Serialization
 		public abstract Type BindToType(string typeName, DebugContext debugContext = null);
 	}
 
-	public class DefaultSerializationBinder : TwoWaySerializationBinder
+	public abstract class DefaultSerializationBinder : TwoWaySerializationBinder
 	{
-		public override Type BindToType(string typeName, DebugContext debugContext = null)
-		{
-			return Type.GetType(typeName);
-		}
 	}
 
 	// Hands BinaryFormatter's type lookups to the context's binder.
